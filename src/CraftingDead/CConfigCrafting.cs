@@ -1,0 +1,524 @@
+using System;
+using System.Collections.Generic;
+
+namespace CraftingDead
+{
+	/// <summary>
+	/// One stack of a block type. It serves as an ingredient cost in craftingCombosResources and as
+	/// an output inside SCraftingProduct.
+	/// </summary>
+	public struct SCraftingResource
+	{
+		public EBlockType blockType;
+		public int amount;
+
+		public SCraftingResource(EBlockType pBlockType, int pAmount)
+		{
+			this.blockType = pBlockType;
+			this.amount = pAmount;
+		}
+
+		/// <summary>
+		/// The argument is ignored. The result is None with amount 0, the same as
+		/// default(SCraftingResource).
+		/// </summary>
+		public SCraftingResource(int p)
+		{
+			this.blockType = EBlockType.None;
+			this.amount = 0;
+		}
+	}
+
+	/// <summary>
+	/// Output of one craft. produceTime is in the same unit as the literals below. For example,
+	/// StoneShovel01 yields one StoneShovel after 10.
+	/// </summary>
+	public struct SCraftingProduct
+	{
+		public SCraftingResource product;
+		public float produceTime;
+
+		public SCraftingProduct(SCraftingResource pProduct, float pProduceTime)
+		{
+			this.product = pProduct;
+			this.produceTime = pProduceTime;
+		}
+
+		/// <summary>
+		/// This overload leaves produceTime at 0, meaning no crafting delay is encoded.
+		/// </summary>
+		public SCraftingProduct(SCraftingResource pProduct)
+		{
+			this.product = pProduct;
+			this.produceTime = 0f;
+		}
+	}
+
+	/// <summary>
+	/// Menu placement for one combo. Entries are stored by value, so edits go through
+	/// SetCraftComboFavorite.
+	/// </summary>
+	public struct SCraftingCategory
+	{
+		public ECraftingTab tab;
+		public ECraftingSource source;
+		public bool isFavorite;
+
+
+		public SCraftingCategory(ECraftingTab pCraftingTab, ECraftingSource pSource, bool pIsFavorite = false)
+		{
+			tab = pCraftingTab;
+			source = pSource;
+			isFavorite = pIsFavorite;
+		}
+
+		/// <summary>
+		/// The check is not symmetric. "this" is the stored category and pCategory is the query. A
+		/// stored source of None matches a query with any source, but a stored CraftingTable source
+		/// only matches a CraftingTable query. The tab must always be equal. Favourite state is
+		/// compared only when pControlFavorite is true.
+		/// </summary>
+		public bool Compare(SCraftingCategory pCategory, bool pControlFavorite = false)
+		{
+			return (pCategory.tab == this.tab) && (this.source == ECraftingSource.None || pCategory.source == this.source) && (!pControlFavorite || this.isFavorite == pCategory.isFavorite);
+		}
+	}
+
+	/// <summary>
+	/// Static recipe table. Three dictionaries share the ECraftingComboComparer key type:
+	/// categories for menu placement, craftingCombosResources for costs and craftingCombosProducts
+	/// for outputs. A combo can be present in some of them and absent from others, so every lookup
+	/// has to cope with a missing key.
+	/// </summary>
+	public static class CConfigCrafting
+	{
+		/// <summary>
+		/// readonly only fixes the references. The dictionaries themselves stay mutable, and
+		/// callers share the same instances.
+		/// </summary>
+		public static readonly Dictionary<ECraftingCombo, SCraftingResource[]> craftingCombosResources;
+		public static readonly Dictionary<ECraftingCombo, SCraftingProduct> craftingCombosProducts;
+
+		#region CategoryAss
+		/// <summary>
+		/// Favourite flags start here: true for the CraftingTable tools and weapons, false
+		/// elsewhere. SetCraftComboFavorite overwrites them at runtime.
+		/// </summary>
+		static Dictionary<ECraftingCombo, SCraftingCategory> categories = new Dictionary<ECraftingCombo, SCraftingCategory>(new ECraftingComboComparer())
+		{
+			#region Block
+			// Wood
+			{ ECraftingCombo.PlankWood01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.PlankWood02, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.PlankWood03, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.PlankWood04, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.PlankWood05, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			// Stair
+			{ ECraftingCombo.StairStone01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.StairBigOak, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.StairStoneBrick, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.StairBirch, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.StairMossy, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			// Plank
+			{ ECraftingCombo.PlankBigOak01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.PlankBirch01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.PlankJungle01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.PlankOak01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.PlankSpruce01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			// Stone
+			{ ECraftingCombo.StoneBrick01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			// Door
+			{ ECraftingCombo.Door01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.Door02, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			// Bed
+			{ ECraftingCombo.Bed01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			// BlockPlace
+			{ ECraftingCombo.CraftingTable, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.Chest, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.Furnace, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.Bookshelf, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.WoodLadder, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			// Fence
+			{ ECraftingCombo.Fence01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			#endregion
+			#region Food
+			{ ECraftingCombo.BowlEmpty, new SCraftingCategory( ECraftingTab.Food, ECraftingSource.None) },
+			{ ECraftingCombo.BowlMushroom, new SCraftingCategory( ECraftingTab.Food, ECraftingSource.None) },
+			#endregion
+			#region Armor
+			{ ECraftingCombo.Hat, new SCraftingCategory( ECraftingTab.Armor, ECraftingSource.None) },
+			#endregion
+			#region Utility
+			{ ECraftingCombo.Torch, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
+			{ ECraftingCombo.StoneHammer01, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.IronHammer, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.GoldHammer, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.DiaHammer, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			#endregion
+			#region Weapon
+			{ ECraftingCombo.StoneKnife, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.IronKnife, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.GoldKnife, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.DiaKnife, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.StoneSpear, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.IronSpear, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.GoldSpear, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.DiaSpear, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.StonePickAxe01, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.IronPickAxe, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.GoldPickAxe, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.DiaPickAxe, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.StoneShovel01, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.IronShovel, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.GoldShovel, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.DiaShovel, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.StoneAxe01, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.IronAxe, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.GoldAxe, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.DiaAxe, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.StoneBow, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.IronBow, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.GoldBow, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.DiaBow, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.Arrow01, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			{ ECraftingCombo.WoodSpikes01, new SCraftingCategory( ECraftingTab.Weapon, ECraftingSource.CraftingTable, true) },
+			#endregion
+			#region Furnace
+			{ ECraftingCombo.HalfStone01, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.Furnace) },
+			#endregion
+		};
+		#endregion
+
+		#region Category Methods
+		/// <summary>
+		/// The list is built from product keys only. A combo with costs or a category but no
+		/// product entry is never listed, and a listed combo can still lack costs or a category.
+		/// The result is a fresh list, so changing it does not touch the table.
+		/// </summary>
+		public static List<ECraftingCombo> GetAllItems()
+		{
+			return new List<ECraftingCombo>(CConfigCrafting.craftingCombosProducts.Keys);
+		}
+
+		/// <summary>
+		/// Compare is called without pControlFavorite, so favourite flags never filter this list.
+		/// Querying with source None returns only combos stored with source None. Querying with
+		/// Furnace returns those entries plus every source-None entry on the same tab. The order
+		/// follows Dictionary enumeration, which is not guaranteed, so callers that need a stable
+		/// menu order must sort the result.
+		/// </summary>
+		public static List<ECraftingCombo> GetItemsByCategory(SCraftingCategory pCategory)
+		{
+			List<ECraftingCombo> temp = new List<ECraftingCombo>();
+
+			foreach (var keyValuePair in CConfigCrafting.categories)
+			{
+				if (keyValuePair.Value.Compare(pCategory))
+				{
+					temp.Add(keyValuePair.Key);
+				}
+			}
+
+			return temp;
+		}
+
+		/// <summary>
+		/// Combos with no category entry fall back to Other. Callers cannot tell them apart from a
+		/// combo explicitly filed under Other.
+		/// </summary>
+		public static ECraftingTab GetComboCategoryTab(ECraftingCombo pCraftCombo)
+		{
+			SCraftingCategory category;
+		
+			if (CConfigCrafting.categories.TryGetValue(pCraftCombo, out category))
+			{
+				return category.tab;
+			}
+
+			return ECraftingTab.Other;
+		}
+
+		/// <summary>
+		/// Unlike GetItemsByCategory, this treats Favorite as a virtual tab: a favourite combo
+		/// passes both for its own tab and for Favorite. Combos with no category entry never pass,
+		/// not even for Favorite.
+		/// </summary>
+		public static bool CheckCraftComboTab(ECraftingCombo pCraftCombo, ECraftingTab pTab)
+		{
+			SCraftingCategory category;
+
+			if (CConfigCrafting.categories.TryGetValue(pCraftCombo, out category))
+			{
+				return category.tab == pTab || (category.isFavorite && pTab == ECraftingTab.Favorite);
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// A missing entry returns None. Under the Compare rule, None means the recipe is not tied
+		/// to any station.
+		/// </summary>
+		public static ECraftingSource GetComboSource(ECraftingCombo pCraftCombo)
+		{
+			SCraftingCategory category;
+
+			if (CConfigCrafting.categories.TryGetValue(pCraftCombo, out category))
+			{
+				return category.source;
+			}
+
+			return ECraftingSource.None;
+		}
+
+		/// <summary>
+		/// A missing entry reads as not favourite, the same as an explicit false.
+		/// </summary>
+		public static bool GetComboFavoriteInfo(ECraftingCombo pCraftCombo)
+		{
+			SCraftingCategory category;
+
+			if (CConfigCrafting.categories.TryGetValue(pCraftCombo, out category))
+			{
+				return category.isFavorite;
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// SCraftingCategory is a struct, so TryGetValue hands back a copy. Changing isFavorite on
+		/// that copy alone leaves the dictionary untouched, which is why the copy is written back
+		/// through the indexer. A combo with no category entry is ignored silently, so it cannot be
+		/// made a favourite. The change lives only in this static dictionary and lasts until the
+		/// domain is reloaded.
+		/// </summary>
+		public static void SetCraftComboFavorite(ECraftingCombo pCraftCombo, bool pFavoriteState)
+		{
+			SCraftingCategory category;
+
+			if (CConfigCrafting.categories.TryGetValue(pCraftCombo, out category))
+			{
+				category.isFavorite = pFavoriteState;
+				CConfigCrafting.categories[pCraftCombo] = category;
+			}
+		}
+
+		#endregion
+
+		/// <summary>
+		/// The static field initializer for categories runs before this body, so both tables exist
+		/// by the time any member is reached. Dictionary.Add throws ArgumentException on a
+		/// duplicate key. Inside a static constructor, that makes the type initializer fail, and
+		/// every later access to CConfigCrafting then throws TypeInitializationException. Each
+		/// combo may therefore be added only once per table.
+		/// </summary>
+		static CConfigCrafting()
+		{
+			// Each value array lists every ingredient of one craft. An upgrade tier consumes the
+			// previous tool. For example, IronShovel takes 1 StoneShovel plus 4 Plank, so a
+			// DiaShovel built from scratch costs 1 Stone and 16 Plank across four crafts, with
+			// times 10 + 15 + 20 + 40 = 85.
+			Dictionary<ECraftingCombo, SCraftingResource[]> temp1 = new Dictionary<ECraftingCombo, SCraftingResource[]>(new ECraftingComboComparer());
+
+			#region Glass
+			temp1.Add(ECraftingCombo.Glass01, new SCraftingResource[] { new SCraftingResource(EBlockType.SilverOre, 2) });
+			temp1.Add(ECraftingCombo.Glass02, new SCraftingResource[] { new SCraftingResource(EBlockType.Sand, 2) });
+			#endregion
+			#region Plank
+			// These five trade 1 log for 2 generic Plank in 3. The species entries below instead
+			// trade 4 logs for 4 species planks in 5.
+			temp1.Add(ECraftingCombo.PlankWood01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood1, 1) });
+			temp1.Add(ECraftingCombo.PlankWood02, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood2, 1) });
+			temp1.Add(ECraftingCombo.PlankWood03, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood3, 1) });
+			temp1.Add(ECraftingCombo.PlankWood04, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood4, 1) });
+			temp1.Add(ECraftingCombo.PlankWood05, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood5, 1) });
+			temp1.Add(ECraftingCombo.PlankBirch01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood1, 4) });
+			temp1.Add(ECraftingCombo.PlankBigOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood2, 4) });
+			temp1.Add(ECraftingCombo.PlankSpruce01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood3, 4) });
+			temp1.Add(ECraftingCombo.PlankOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood4, 4) });
+			temp1.Add(ECraftingCombo.PlankJungle01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood5, 4) });
+			#endregion
+			#region Stair and Half
+			temp1.Add(ECraftingCombo.StoneBrick01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 4) });
+			temp1.Add(ECraftingCombo.StairStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1) });
+			// Stairs consume species planks or bricks, not the generic Plank that tools use. Those
+			// inputs must first come from the Plank section or StoneBrick01.
+			temp1.Add(ECraftingCombo.StairBigOak, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankBigOak, 1) });
+			temp1.Add(ECraftingCombo.StairStoneBrick, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBrick, 1) });
+			temp1.Add(ECraftingCombo.StairBirch, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankBirch, 1) });
+			temp1.Add(ECraftingCombo.StairMossy, new SCraftingResource[] { new SCraftingResource(EBlockType.MossyStone, 1) });
+			// HalfStone01 is the only entry with a Furnace source in categories. It therefore
+			// appears only in Furnace queries on the Block tab.
+			temp1.Add(ECraftingCombo.HalfStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1) });
+			#endregion
+			#region Shovel
+			temp1.Add(ECraftingCombo.StoneShovel01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.IronShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneShovel, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.GoldShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.IronShovel, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.DiaShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldShovel, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			#endregion
+			#region Knife
+			temp1.Add(ECraftingCombo.StoneKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.IronKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneKnife, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.GoldKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.IronKnife, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.DiaKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldKnife, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			#endregion
+			#region Spear
+			temp1.Add(ECraftingCombo.StoneSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 2), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.IronSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneSpear, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.GoldSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.IronSpear, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.DiaSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldSpear, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			#endregion
+			#region Axe
+			temp1.Add(ECraftingCombo.StoneAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.IronAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneAxe, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.GoldAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronAxe, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.DiaAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldAxe, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			#endregion
+			#region Pick Axe
+			// Pickaxes take 2 Plank per tier where the other tools take 4. The Stone tier also
+			// needs 2 Stone.
+			temp1.Add(ECraftingCombo.StonePickAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 2), new SCraftingResource(EBlockType.Plank, 2) });
+			temp1.Add(ECraftingCombo.IronPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StonePickAxe, 1), new SCraftingResource(EBlockType.Plank, 2) });
+			temp1.Add(ECraftingCombo.GoldPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronPickAxe, 1), new SCraftingResource(EBlockType.Plank, 2) });
+			temp1.Add(ECraftingCombo.DiaPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldPickAxe, 1), new SCraftingResource(EBlockType.Plank, 2) });
+			#endregion
+			#region Hammer
+			temp1.Add(ECraftingCombo.StoneHammer01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.IronHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneHammer, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.GoldHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.IronHammer, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.DiaHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldHammer, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			#endregion
+			#region Bow
+			// StoneBow is the only first-tier tool without Stone. Each bow tier costs 5 Plank plus
+			// the previous bow.
+			temp1.Add(ECraftingCombo.StoneBow, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
+			temp1.Add(ECraftingCombo.IronBow, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBow, 1), new SCraftingResource(EBlockType.Plank, 5) });
+			temp1.Add(ECraftingCombo.GoldBow, new SCraftingResource[] { new SCraftingResource(EBlockType.IronBow, 1), new SCraftingResource(EBlockType.Plank, 5) });
+			temp1.Add(ECraftingCombo.DiaBow, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldBow, 1), new SCraftingResource(EBlockType.Plank, 5) });
+			#endregion
+			#region Arrow
+			temp1.Add(ECraftingCombo.Arrow01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 1) });
+			#endregion
+			#region Misc
+			temp1.Add(ECraftingCombo.WoodSpikes01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 1) });
+			temp1.Add(ECraftingCombo.Bed01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 1) });
+			temp1.Add(ECraftingCombo.Door01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 50) });
+			temp1.Add(ECraftingCombo.Door02, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
+			temp1.Add(ECraftingCombo.CraftingTable, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
+			temp1.Add(ECraftingCombo.Chest, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 10) });
+			temp1.Add(ECraftingCombo.Furnace, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 5) });
+			temp1.Add(ECraftingCombo.Bookshelf, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
+			temp1.Add(ECraftingCombo.WoodLadder, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
+			temp1.Add(ECraftingCombo.Fence01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 2) });
+			#endregion
+			#region Food
+			temp1.Add(ECraftingCombo.BowlEmpty, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 1) });
+			// This needs a Bowl, the output of BowlEmpty, so the empty bowl must be crafted first.
+			temp1.Add(ECraftingCombo.BowlMushroom, new SCraftingResource[] { new SCraftingResource(EBlockType.Bowl, 1), new SCraftingResource(EBlockType.Leaves, 6) });
+			#endregion
+
+			#region Hat
+			temp1.Add(ECraftingCombo.Hat, new SCraftingResource[] { new SCraftingResource(EBlockType.Cloth, 10) });
+			#endregion
+
+			#region Torch
+			temp1.Add(ECraftingCombo.Torch, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
+			#endregion
+
+			// The table is published only after every Add succeeded, so readers never see a partly
+			// filled dictionary.
+			craftingCombosResources = temp1;
+
+			Dictionary<ECraftingCombo, SCraftingProduct> temp2 = new Dictionary<ECraftingCombo, SCraftingProduct>(new ECraftingComboComparer());
+
+			#region Glass
+			// Both glass recipes yield the same single Glass in 5 from different inputs.
+			temp2.Add(ECraftingCombo.Glass01, new SCraftingProduct(new SCraftingResource(EBlockType.Glass, 1), 5));
+			temp2.Add(ECraftingCombo.Glass02, new SCraftingProduct(new SCraftingResource(EBlockType.Glass, 1), 5));
+			#endregion
+			#region Plank
+			temp2.Add(ECraftingCombo.PlankWood01, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
+			temp2.Add(ECraftingCombo.PlankWood02, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
+			temp2.Add(ECraftingCombo.PlankWood03, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
+			temp2.Add(ECraftingCombo.PlankWood04, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
+			temp2.Add(ECraftingCombo.PlankWood05, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
+			temp2.Add(ECraftingCombo.PlankBirch01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankBirch, 4), 5));
+			temp2.Add(ECraftingCombo.PlankBigOak01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankBigOak, 4), 5));
+			temp2.Add(ECraftingCombo.PlankOak01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankOak, 4), 5));
+			temp2.Add(ECraftingCombo.PlankJungle01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankJungle, 4), 5));
+			temp2.Add(ECraftingCombo.PlankSpruce01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankSpruce, 4), 5));
+			#endregion
+			#region Stair and Half
+			temp2.Add(ECraftingCombo.StairStone01, new SCraftingProduct(new SCraftingResource(EBlockType.StairStone, 1), 5));
+			temp2.Add(ECraftingCombo.StairBigOak, new SCraftingProduct(new SCraftingResource(EBlockType.StairBigOak, 1), 5));
+			temp2.Add(ECraftingCombo.StairStoneBrick, new SCraftingProduct(new SCraftingResource(EBlockType.StairStoneBrick, 1), 5));
+			temp2.Add(ECraftingCombo.StairBirch, new SCraftingProduct(new SCraftingResource(EBlockType.StairBirch, 1), 5));
+			temp2.Add(ECraftingCombo.StairMossy, new SCraftingProduct(new SCraftingResource(EBlockType.StairMossy, 1), 5));
+			temp2.Add(ECraftingCombo.HalfStone01, new SCraftingProduct(new SCraftingResource(EBlockType.HalfStone, 1), 5));
+			#endregion
+			#region Shovel
+			temp2.Add(ECraftingCombo.StoneShovel01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneShovel, 1), 10));
+			temp2.Add(ECraftingCombo.IronShovel, new SCraftingProduct(new SCraftingResource(EBlockType.IronShovel, 1), 15));
+			temp2.Add(ECraftingCombo.GoldShovel, new SCraftingProduct(new SCraftingResource(EBlockType.GoldShovel, 1), 20));
+			temp2.Add(ECraftingCombo.DiaShovel, new SCraftingProduct(new SCraftingResource(EBlockType.DiaShovel, 1), 40));
+			#endregion
+			#region Axe
+			temp2.Add(ECraftingCombo.StoneAxe01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneAxe, 1), 15));
+			temp2.Add(ECraftingCombo.IronAxe, new SCraftingProduct(new SCraftingResource(EBlockType.IronAxe, 1), 20));
+			temp2.Add(ECraftingCombo.GoldAxe, new SCraftingProduct(new SCraftingResource(EBlockType.GoldAxe, 1), 30));
+			temp2.Add(ECraftingCombo.DiaAxe, new SCraftingProduct(new SCraftingResource(EBlockType.DiaAxe, 1), 60));
+			#endregion
+			#region Pick Axe
+			temp2.Add(ECraftingCombo.StonePickAxe01, new SCraftingProduct(new SCraftingResource(EBlockType.StonePickAxe, 1), 20));
+			temp2.Add(ECraftingCombo.IronPickAxe, new SCraftingProduct(new SCraftingResource(EBlockType.IronPickAxe, 1), 30));
+			temp2.Add(ECraftingCombo.GoldPickAxe, new SCraftingProduct(new SCraftingResource(EBlockType.GoldPickAxe, 1), 40));
+			temp2.Add(ECraftingCombo.DiaPickAxe, new SCraftingProduct(new SCraftingResource(EBlockType.DiaPickAxe, 1), 80));
+			#endregion
+			#region Hammer
+			temp2.Add(ECraftingCombo.StoneHammer01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneHammer, 1), 15));
+			temp2.Add(ECraftingCombo.IronHammer, new SCraftingProduct(new SCraftingResource(EBlockType.IronHammer, 1), 20));
+			temp2.Add(ECraftingCombo.GoldHammer, new SCraftingProduct(new SCraftingResource(EBlockType.GoldHammer, 1), 30));
+			temp2.Add(ECraftingCombo.DiaHammer, new SCraftingProduct(new SCraftingResource(EBlockType.DiaHammer, 1), 60));
+			#endregion
+			#region Bow
+			temp2.Add(ECraftingCombo.StoneBow, new SCraftingProduct(new SCraftingResource(EBlockType.StoneBow, 1), 15));
+			temp2.Add(ECraftingCombo.IronBow, new SCraftingProduct(new SCraftingResource(EBlockType.IronBow, 1), 20));
+			temp2.Add(ECraftingCombo.GoldBow, new SCraftingProduct(new SCraftingResource(EBlockType.GoldBow, 1), 30));
+			temp2.Add(ECraftingCombo.DiaBow, new SCraftingProduct(new SCraftingResource(EBlockType.DiaBow, 1), 60));
+			#endregion
+			#region Arrow
+			temp2.Add(ECraftingCombo.Arrow01, new SCraftingProduct(new SCraftingResource(EBlockType.Arrow, 1), 5));
+			#endregion
+			#region Misc
+			// The output block type differs from the combo name: WoodSpikes01 yields TrapOff.
+			temp2.Add(ECraftingCombo.WoodSpikes01, new SCraftingProduct(new SCraftingResource(EBlockType.TrapOff, 1), 5));
+			temp2.Add(ECraftingCombo.StoneBrick01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneBrick, 1), 5));
+			temp2.Add(ECraftingCombo.Bed01, new SCraftingProduct(new SCraftingResource(EBlockType.Bed, 1), 5));
+			temp2.Add(ECraftingCombo.BowlEmpty, new SCraftingProduct(new SCraftingResource(EBlockType.Bowl, 1), 5));
+			temp2.Add(ECraftingCombo.BowlMushroom, new SCraftingProduct(new SCraftingResource(EBlockType.BowlMushroom, 1), 5));
+			#endregion
+			#region Hat
+			temp2.Add(ECraftingCombo.Hat, new SCraftingProduct(new SCraftingResource(EBlockType.Hat, 1), 5));
+			#endregion
+			#region Torch
+			temp2.Add(ECraftingCombo.Torch, new SCraftingProduct(new SCraftingResource(EBlockType.Torch, 1), 5));
+			#endregion
+			#region Block
+			temp2.Add(ECraftingCombo.Door01, new SCraftingProduct(new SCraftingResource(EBlockType.Door1, 1), 5));
+			temp2.Add(ECraftingCombo.Door02, new SCraftingProduct(new SCraftingResource(EBlockType.Door2, 1), 5));
+			temp2.Add(ECraftingCombo.CraftingTable, new SCraftingProduct(new SCraftingResource(EBlockType.CraftTable, 1), 10));
+			temp2.Add(ECraftingCombo.Chest, new SCraftingProduct(new SCraftingResource(EBlockType.Chest, 1), 10));
+			temp2.Add(ECraftingCombo.Furnace, new SCraftingProduct(new SCraftingResource(EBlockType.Furnace, 1), 10));
+			temp2.Add(ECraftingCombo.Bookshelf, new SCraftingProduct(new SCraftingResource(EBlockType.BookShelf, 1), 15));
+			temp2.Add(ECraftingCombo.WoodLadder, new SCraftingProduct(new SCraftingResource(EBlockType.Ladder, 1), 5));
+			temp2.Add(ECraftingCombo.Fence01, new SCraftingProduct(new SCraftingResource(EBlockType.Fence, 1), 5));
+			#endregion
+
+			// Output amounts are per craft. For example, PlankBirch01 yields 4 PlankBirch for 4
+			// Wood1, a 1:1 ratio, while PlankWood01 doubles its input.
+			craftingCombosProducts = temp2;
+		}
+	}
+}

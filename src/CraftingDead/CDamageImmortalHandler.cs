@@ -1,0 +1,28 @@
+namespace CraftingDead
+{
+    using UnityEngine;
+
+    /// <summary>
+    /// A handler that ignores every hit. One shared instance serves all users, so its health is
+    /// common to all of them.
+    /// </summary>
+    public class CDamageImmortalHandler : CDamageHandlerBase
+    {
+        public static CDamageImmortalHandler sharedInstance = new CDamageImmortalHandler();
+
+        /// <summary>
+        /// Health and maxHealth start at 32767, the short maximum, so alive stays true.
+        /// </summary>
+        protected CDamageImmortalHandler() : base(0x7fff, 0x7fff)
+        {
+        }
+
+        public override void Damage(DamageInfo pDamageInfo)
+        {
+        }
+
+        public override void Damage(int pRawDamage)
+        {
+        }
+    }
+}

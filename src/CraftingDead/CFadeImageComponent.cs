@@ -1,0 +1,62 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CraftingDead
+{
+	/// <summary>
+	/// Shows or hides an image, immediately or by tweening its alpha between 0 and 1 with
+	/// LeanTween.
+	/// </summary>
+	public class CFadeImageComponent : CMonoBehaviour
+	{
+		[SerializeField, Tooltip("Povinne. Reference na image, ktery se bude fadeovat")]
+		Image image;
+		[SerializeField, Tooltip("Jak dlouho bude trvat")]
+		float fadeDuration;
+
+		private static readonly Color whiteColor = new Color(1, 1, 1, 1);
+
+		public void Show()
+		{
+			SetImageAlpha( 1 );
+			gameObject.SetActive( true );
+		}
+
+		public void ShowFade()
+		{
+			ShowFade( fadeDuration );
+		}
+
+		public void ShowFade( float pSeconds )
+		{
+			SetImageAlpha( 0 );
+			gameObject.SetActive( true );
+			// Tweens to opaque white, so any tint on the image is replaced, not only its alpha.
+			LeanTween.color( image.rectTransform, whiteColor, pSeconds );
+		}
+
+		public void HideFade()
+		{
+			HideFade( fadeDuration );
+		}
+
+		public void HideFade( float pSeconds )
+		{
+			// The object is deactivated only once the fade finishes.
+			LeanTween.color( image.rectTransform, new Color( 1, 1, 1, 0 ), pSeconds )
+				.onComplete = Hide;
+		}
+
+		public void Hide()
+		{
+			gameObject.SetActive( false );
+		}
+
+		void SetImageAlpha( float pAlpha )
+		{
+			var imageColor = image.color;
+			imageColor.a = pAlpha;
+			image.color = imageColor;
+		}
+	}
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CraftingDead
+{
+	/// <summary>
+	/// Text counterpart of CFadeImageComponent: shows or hides text directly or by an alpha tween.
+	/// </summary>
+	public class CFadeTextComponent : CMonoBehaviour
+	{
+		[SerializeField, Tooltip("Nastavi text, ktery se bude fadovat")]
+		Text text;
+		[SerializeField, Tooltip("Jak dlouho bude trvat fadovani")]
+		float fadeDuration;
+
+		public void Show()
+		{
+			SetTextAlpha( 1 );
+			gameObject.SetActive( true );
+		}
+
+		public void ShowFade()
+		{
+			ShowFade( fadeDuration );
+		}
+
+		public void ShowFade( float pSeconds )
+		{
+			SetTextAlpha( 0 );
+			gameObject.SetActive( true );
+			// The target colour is white, so the text colour ends up white whatever it was set to.
+			LeanTween.textColor( text.rectTransform, new Color( 1, 1, 1, 1 ), pSeconds );
+		}
+
+
+		public void HideFade()
+		{
+			HideFade( fadeDuration );
+		}
+
+		public void HideFade( float pSeconds )
+		{
+			LeanTween.textColor( text.rectTransform, new Color( 1, 1, 1, 0 ), pSeconds )
+				.onComplete = Hide;
+		}
+
+		public void Hide()
+		{
+			gameObject.SetActive( false );
+		}
+
+		void SetTextAlpha( float pAlpha )
+		{
+			var imageColor = text.color;
+			imageColor.a = pAlpha;
+			text.color = imageColor;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace CraftingDead
+{
+	/// <summary>
+	/// Empty component; carries only the CMonoBehaviour base behaviour.
+	/// </summary>
+	public class CLiveCoroutines : SolvoTix.CMonoBehaviour
+	{
+	
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace CraftingDead
+{
+    public class CPlayerCollisionController : SolvoTix.CMonoBehaviour
+    {
+        private void OnTriggerEnter(Collider pCollider)
+        {
+            CEnemyNpc aenemy = pCollider.GetComponent<CEnemyNpc>();
+            
+            // Any enemy entering the player's trigger turns to face the player's position.
+            if (aenemy.IsNotNull())
+            {
+                aenemy.SetLookingDirection(transform.position);
+			}
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using SolvoTix;
+using UnityEngine;
+using UnityEngine.Assertions;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Tooltip = UnityEngine.TooltipAttribute;
+
+namespace CraftingDead {
+    public class CUIStartHelp : MonoBehaviour {
+        #region UI Callbacks
+
+        /// <summary>
+        /// Records the help as shown so it is not offered again.
+        /// </summary>
+        public void ButtonOK() {
+            
+            CCraftingDead.Instance.SetFirstStartHelpShown();
+            CInGameController.Instance.inGameManager.CloseActualMenu();
+        }
+        #endregion
+    }
+}
