@@ -147,7 +147,7 @@ namespace CraftingDead {
 				case EBlockType.Torch:
 					// Torches loaded from a save keep their stored rotation; only torches placed
 					// in play are tilted toward the aimed wall.
-					if (pSource == ESource.Game) {
+					if (pSource == ESource.PlayerOrNPC) {
 						this.SetTorchDirection();
 					}
 					// Lighting is added through the main thread, since SetBlock may run on a

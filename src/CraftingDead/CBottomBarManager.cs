@@ -175,7 +175,7 @@ namespace CraftingDead {
 			} else {
 
                 // Outside survival mode a slot shows its block with no count and is never cleared.
-                if (CInGameController.Instance.gameMode != EGameMode.Survival) {
+                if (CInGameController.Instance.gameMode != CCraftingDead.EGameMode.SurvivalMode) {
                     barItemImages[pItemIndex].sprite = CConfigBlocks.GetBlockSprite(type);
                     barItemCounters[pItemIndex].text = String.Empty;
                     bottomBarItemColor.a = 1f;

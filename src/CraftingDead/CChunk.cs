@@ -16,6 +16,10 @@ namespace CraftingDead
     {
         #region Constants
         public const int CHUNK_SIZE = 10;
+        /// <summary>
+        /// Same value as CHUNK_SIZE: the cells per axis.
+        /// </summary>
+        public const int LENGTH = CHUNK_SIZE;
         public const int CHUNK_SIZE_HALF = 5;
         /// <summary>
         /// Index of the last cell on each axis, always CHUNK_SIZE - 1. The side-only mesh fill and
@@ -705,6 +709,15 @@ namespace CraftingDead
             }
 
             childArrows.Add(pArrow);
+        }
+
+
+        /// <summary>
+        /// Removes the child at a world position, converted to the local cell as AddArrow does.
+        /// </summary>
+        public void RemoveChild(Vector3 pWorldPos)
+        {
+            RemoveChild(GetLocalBlockPosition((CPosition3)pWorldPos));
         }
 
 

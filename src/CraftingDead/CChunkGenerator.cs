@@ -300,7 +300,7 @@ namespace CraftingDead
                     }
                     if (isBottomChunk)
                     {
-                        world.CreateBlock(EBlockType.Bedrock, x, 0, z, SDirectionInfo.defaultDirection, pSource, chunk);
+                        world.CreateBlock(EBlockType.DarkMaterial, x, 0, z, SDirectionInfo.defaultDirection, pSource, chunk);
                         // Bottom ore layer is 4 to 9 blocks deep by smooth noise, never deeper
                         // than the surface.
                         int pVerticalRange = (int)(Mathf.PerlinNoise(x * 0.1f, z * 0.1f) * 6f) + 4;
@@ -421,9 +421,9 @@ namespace CraftingDead
                         // jsme pod poy -> doplnim zem
                         for (int y = height; y < pPoiPosition.y; y++)
                         {
-                            world.CreateBlock(EBlockType.HardGround, x, y, z, SDirectionInfo.defaultDirection, ESource.PoiTerrainGenerator);
+                            world.CreateBlock(EBlockType.Ground, x, y, z, SDirectionInfo.defaultDirection, ESource.PoiTerrainGenerator);
                         }
-                        world.CreateBlock(EBlockType.HardGround, x, pPoiPosition.y, z, SDirectionInfo.defaultDirection, ESource.PoiTerrainGenerator);
+                        world.CreateBlock(EBlockType.Ground, x, pPoiPosition.y, z, SDirectionInfo.defaultDirection, ESource.PoiTerrainGenerator);
                     }
                 }
             }
@@ -467,7 +467,7 @@ namespace CraftingDead
             switch (plantIndex)
             {
                 case 0:
-                    world.CreateBlock(EBlockType.Bush, x, y, z, SDirectionInfo.defaultDirection, ESource.BushGenerator);
+                    world.CreateBlock(EBlockType.Deadbush, x, y, z, SDirectionInfo.defaultDirection, ESource.BushGenerator);
                     break;
             }
         }

@@ -146,7 +146,6 @@ namespace CraftingDead
 			{ ECraftingCombo.BowlMushroom, new SCraftingCategory( ECraftingTab.Food, ECraftingSource.None) },
 			#endregion
 			#region Armor
-			{ ECraftingCombo.Hat, new SCraftingCategory( ECraftingTab.Armor, ECraftingSource.None) },
 			#endregion
 			#region Utility
 			{ ECraftingCombo.Torch, new SCraftingCategory( ECraftingTab.Block, ECraftingSource.None) },
@@ -322,109 +321,104 @@ namespace CraftingDead
 			Dictionary<ECraftingCombo, SCraftingResource[]> temp1 = new Dictionary<ECraftingCombo, SCraftingResource[]>(new ECraftingComboComparer());
 
 			#region Glass
-			temp1.Add(ECraftingCombo.Glass01, new SCraftingResource[] { new SCraftingResource(EBlockType.SilverOre, 2) });
 			temp1.Add(ECraftingCombo.Glass02, new SCraftingResource[] { new SCraftingResource(EBlockType.Sand, 2) });
 			#endregion
 			#region Plank
 			// These five trade 1 log for 2 generic Plank in 3. The species entries below instead
 			// trade 4 logs for 4 species planks in 5.
-			temp1.Add(ECraftingCombo.PlankWood01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood1, 1) });
-			temp1.Add(ECraftingCombo.PlankWood02, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood2, 1) });
-			temp1.Add(ECraftingCombo.PlankWood03, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood3, 1) });
-			temp1.Add(ECraftingCombo.PlankWood04, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood4, 1) });
-			temp1.Add(ECraftingCombo.PlankWood05, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood5, 1) });
-			temp1.Add(ECraftingCombo.PlankBirch01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood1, 4) });
-			temp1.Add(ECraftingCombo.PlankBigOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood2, 4) });
-			temp1.Add(ECraftingCombo.PlankSpruce01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood3, 4) });
-			temp1.Add(ECraftingCombo.PlankOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood4, 4) });
-			temp1.Add(ECraftingCombo.PlankJungle01, new SCraftingResource[] { new SCraftingResource(EBlockType.Wood5, 4) });
+			temp1.Add(ECraftingCombo.PlankWood01, new SCraftingResource[] { new SCraftingResource(EBlockType.Birch, 1) });
+			temp1.Add(ECraftingCombo.PlankWood02, new SCraftingResource[] { new SCraftingResource(EBlockType.BigOak, 1) });
+			temp1.Add(ECraftingCombo.PlankWood03, new SCraftingResource[] { new SCraftingResource(EBlockType.Spruce, 1) });
+			temp1.Add(ECraftingCombo.PlankWood04, new SCraftingResource[] { new SCraftingResource(EBlockType.Oak, 1) });
+			temp1.Add(ECraftingCombo.PlankWood05, new SCraftingResource[] { new SCraftingResource(EBlockType.TreeJungle, 1) });
+			temp1.Add(ECraftingCombo.PlankBirch01, new SCraftingResource[] { new SCraftingResource(EBlockType.Birch, 4) });
+			temp1.Add(ECraftingCombo.PlankBigOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.BigOak, 4) });
+			temp1.Add(ECraftingCombo.PlankSpruce01, new SCraftingResource[] { new SCraftingResource(EBlockType.Spruce, 4) });
+			temp1.Add(ECraftingCombo.PlankOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.Oak, 4) });
+			temp1.Add(ECraftingCombo.PlankJungle01, new SCraftingResource[] { new SCraftingResource(EBlockType.TreeJungle, 4) });
 			#endregion
 			#region Stair and Half
-			temp1.Add(ECraftingCombo.StoneBrick01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 4) });
-			temp1.Add(ECraftingCombo.StairStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1) });
+			temp1.Add(ECraftingCombo.StoneBrick01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 4) });
+			temp1.Add(ECraftingCombo.StairStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1) });
 			// Stairs consume species planks or bricks, not the generic Plank that tools use. Those
 			// inputs must first come from the Plank section or StoneBrick01.
 			temp1.Add(ECraftingCombo.StairBigOak, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankBigOak, 1) });
 			temp1.Add(ECraftingCombo.StairStoneBrick, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBrick, 1) });
 			temp1.Add(ECraftingCombo.StairBirch, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankBirch, 1) });
-			temp1.Add(ECraftingCombo.StairMossy, new SCraftingResource[] { new SCraftingResource(EBlockType.MossyStone, 1) });
+			temp1.Add(ECraftingCombo.StairMossy, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBrickMossy, 1) });
 			// HalfStone01 is the only entry with a Furnace source in categories. It therefore
 			// appears only in Furnace queries on the Block tab.
-			temp1.Add(ECraftingCombo.HalfStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1) });
+			temp1.Add(ECraftingCombo.HalfStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1) });
 			#endregion
 			#region Shovel
-			temp1.Add(ECraftingCombo.StoneShovel01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.IronShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneShovel, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.GoldShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.IronShovel, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.DiaShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldShovel, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.StoneShovel01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.IronShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneShovel, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.GoldShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.IronShovel, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.DiaShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldShovel, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Knife
-			temp1.Add(ECraftingCombo.StoneKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.IronKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneKnife, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.GoldKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.IronKnife, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.DiaKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldKnife, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.StoneKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.IronKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneKnife, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.GoldKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.IronKnife, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.DiaKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldKnife, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Spear
-			temp1.Add(ECraftingCombo.StoneSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 2), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.IronSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneSpear, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.GoldSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.IronSpear, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.DiaSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldSpear, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.StoneSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 2), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.IronSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneSpear, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.GoldSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.IronSpear, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.DiaSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldSpear, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Axe
-			temp1.Add(ECraftingCombo.StoneAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.IronAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneAxe, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.GoldAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronAxe, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.DiaAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldAxe, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.StoneAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.IronAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneAxe, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.GoldAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronAxe, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.DiaAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldAxe, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Pick Axe
 			// Pickaxes take 2 Plank per tier where the other tools take 4. The Stone tier also
 			// needs 2 Stone.
-			temp1.Add(ECraftingCombo.StonePickAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 2), new SCraftingResource(EBlockType.Plank, 2) });
-			temp1.Add(ECraftingCombo.IronPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StonePickAxe, 1), new SCraftingResource(EBlockType.Plank, 2) });
-			temp1.Add(ECraftingCombo.GoldPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronPickAxe, 1), new SCraftingResource(EBlockType.Plank, 2) });
-			temp1.Add(ECraftingCombo.DiaPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldPickAxe, 1), new SCraftingResource(EBlockType.Plank, 2) });
+			temp1.Add(ECraftingCombo.StonePickAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 2), new SCraftingResource(EBlockType.PlankWood, 2) });
+			temp1.Add(ECraftingCombo.IronPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StonePickAxe, 1), new SCraftingResource(EBlockType.PlankWood, 2) });
+			temp1.Add(ECraftingCombo.GoldPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronPickAxe, 1), new SCraftingResource(EBlockType.PlankWood, 2) });
+			temp1.Add(ECraftingCombo.DiaPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldPickAxe, 1), new SCraftingResource(EBlockType.PlankWood, 2) });
 			#endregion
 			#region Hammer
-			temp1.Add(ECraftingCombo.StoneHammer01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.IronHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneHammer, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.GoldHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.IronHammer, 1), new SCraftingResource(EBlockType.Plank, 4) });
-			temp1.Add(ECraftingCombo.DiaHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldHammer, 1), new SCraftingResource(EBlockType.Plank, 4) });
+			temp1.Add(ECraftingCombo.StoneHammer01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.IronHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneHammer, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.GoldHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.IronHammer, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			temp1.Add(ECraftingCombo.DiaHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldHammer, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Bow
 			// StoneBow is the only first-tier tool without Stone. Each bow tier costs 5 Plank plus
 			// the previous bow.
-			temp1.Add(ECraftingCombo.StoneBow, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
-			temp1.Add(ECraftingCombo.IronBow, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBow, 1), new SCraftingResource(EBlockType.Plank, 5) });
-			temp1.Add(ECraftingCombo.GoldBow, new SCraftingResource[] { new SCraftingResource(EBlockType.IronBow, 1), new SCraftingResource(EBlockType.Plank, 5) });
-			temp1.Add(ECraftingCombo.DiaBow, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldBow, 1), new SCraftingResource(EBlockType.Plank, 5) });
+			temp1.Add(ECraftingCombo.StoneBow, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			temp1.Add(ECraftingCombo.IronBow, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBow, 1), new SCraftingResource(EBlockType.PlankWood, 5) });
+			temp1.Add(ECraftingCombo.GoldBow, new SCraftingResource[] { new SCraftingResource(EBlockType.IronBow, 1), new SCraftingResource(EBlockType.PlankWood, 5) });
+			temp1.Add(ECraftingCombo.DiaBow, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldBow, 1), new SCraftingResource(EBlockType.PlankWood, 5) });
 			#endregion
 			#region Arrow
-			temp1.Add(ECraftingCombo.Arrow01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 1) });
+			temp1.Add(ECraftingCombo.Arrow01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
 			#endregion
 			#region Misc
-			temp1.Add(ECraftingCombo.WoodSpikes01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 1) });
-			temp1.Add(ECraftingCombo.Bed01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 1) });
-			temp1.Add(ECraftingCombo.Door01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 50) });
-			temp1.Add(ECraftingCombo.Door02, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
-			temp1.Add(ECraftingCombo.CraftingTable, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
-			temp1.Add(ECraftingCombo.Chest, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 10) });
-			temp1.Add(ECraftingCombo.Furnace, new SCraftingResource[] { new SCraftingResource(EBlockType.Stone, 5) });
-			temp1.Add(ECraftingCombo.Bookshelf, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
-			temp1.Add(ECraftingCombo.WoodLadder, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
-			temp1.Add(ECraftingCombo.Fence01, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 2) });
+			temp1.Add(ECraftingCombo.WoodSpikes01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
+			temp1.Add(ECraftingCombo.Bed01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
+			temp1.Add(ECraftingCombo.Door01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 50) });
+			temp1.Add(ECraftingCombo.Door02, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			temp1.Add(ECraftingCombo.CraftingTable, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			temp1.Add(ECraftingCombo.Chest, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 10) });
+			temp1.Add(ECraftingCombo.Furnace, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 5) });
+			temp1.Add(ECraftingCombo.Bookshelf, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			temp1.Add(ECraftingCombo.WoodLadder, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			temp1.Add(ECraftingCombo.Fence01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 2) });
 			#endregion
 			#region Food
-			temp1.Add(ECraftingCombo.BowlEmpty, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 1) });
-			// This needs a Bowl, the output of BowlEmpty, so the empty bowl must be crafted first.
-			temp1.Add(ECraftingCombo.BowlMushroom, new SCraftingResource[] { new SCraftingResource(EBlockType.Bowl, 1), new SCraftingResource(EBlockType.Leaves, 6) });
-			#endregion
-
-			#region Hat
-			temp1.Add(ECraftingCombo.Hat, new SCraftingResource[] { new SCraftingResource(EBlockType.Cloth, 10) });
+			temp1.Add(ECraftingCombo.BowlEmpty, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
+			// This needs the output of BowlEmpty, so the empty bowl must be crafted first.
+			temp1.Add(ECraftingCombo.BowlMushroom, new SCraftingResource[] { new SCraftingResource(EBlockType.BowlEmpty, 1), new SCraftingResource(EBlockType.Leafs1, 6) });
 			#endregion
 
 			#region Torch
-			temp1.Add(ECraftingCombo.Torch, new SCraftingResource[] { new SCraftingResource(EBlockType.Plank, 5) });
+			temp1.Add(ECraftingCombo.Torch, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
 			#endregion
 
 			// The table is published only after every Add succeeded, so readers never see a partly
@@ -434,16 +428,14 @@ namespace CraftingDead
 			Dictionary<ECraftingCombo, SCraftingProduct> temp2 = new Dictionary<ECraftingCombo, SCraftingProduct>(new ECraftingComboComparer());
 
 			#region Glass
-			// Both glass recipes yield the same single Glass in 5 from different inputs.
-			temp2.Add(ECraftingCombo.Glass01, new SCraftingProduct(new SCraftingResource(EBlockType.Glass, 1), 5));
 			temp2.Add(ECraftingCombo.Glass02, new SCraftingProduct(new SCraftingResource(EBlockType.Glass, 1), 5));
 			#endregion
 			#region Plank
-			temp2.Add(ECraftingCombo.PlankWood01, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
-			temp2.Add(ECraftingCombo.PlankWood02, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
-			temp2.Add(ECraftingCombo.PlankWood03, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
-			temp2.Add(ECraftingCombo.PlankWood04, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
-			temp2.Add(ECraftingCombo.PlankWood05, new SCraftingProduct(new SCraftingResource(EBlockType.Plank, 2), 3));
+			temp2.Add(ECraftingCombo.PlankWood01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
+			temp2.Add(ECraftingCombo.PlankWood02, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
+			temp2.Add(ECraftingCombo.PlankWood03, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
+			temp2.Add(ECraftingCombo.PlankWood04, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
+			temp2.Add(ECraftingCombo.PlankWood05, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
 			temp2.Add(ECraftingCombo.PlankBirch01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankBirch, 4), 5));
 			temp2.Add(ECraftingCombo.PlankBigOak01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankBigOak, 4), 5));
 			temp2.Add(ECraftingCombo.PlankOak01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankOak, 4), 5));
@@ -455,7 +447,7 @@ namespace CraftingDead
 			temp2.Add(ECraftingCombo.StairBigOak, new SCraftingProduct(new SCraftingResource(EBlockType.StairBigOak, 1), 5));
 			temp2.Add(ECraftingCombo.StairStoneBrick, new SCraftingProduct(new SCraftingResource(EBlockType.StairStoneBrick, 1), 5));
 			temp2.Add(ECraftingCombo.StairBirch, new SCraftingProduct(new SCraftingResource(EBlockType.StairBirch, 1), 5));
-			temp2.Add(ECraftingCombo.StairMossy, new SCraftingProduct(new SCraftingResource(EBlockType.StairMossy, 1), 5));
+			temp2.Add(ECraftingCombo.StairMossy, new SCraftingProduct(new SCraftingResource(EBlockType.StairStoneBrickMossy, 1), 5));
 			temp2.Add(ECraftingCombo.HalfStone01, new SCraftingProduct(new SCraftingResource(EBlockType.HalfStone, 1), 5));
 			#endregion
 			#region Shovel
@@ -492,32 +484,28 @@ namespace CraftingDead
 			temp2.Add(ECraftingCombo.Arrow01, new SCraftingProduct(new SCraftingResource(EBlockType.Arrow, 1), 5));
 			#endregion
 			#region Misc
-			// The output block type differs from the combo name: WoodSpikes01 yields TrapOff.
-			temp2.Add(ECraftingCombo.WoodSpikes01, new SCraftingProduct(new SCraftingResource(EBlockType.TrapOff, 1), 5));
+			temp2.Add(ECraftingCombo.WoodSpikes01, new SCraftingProduct(new SCraftingResource(EBlockType.WoodSpikes, 1), 5));
 			temp2.Add(ECraftingCombo.StoneBrick01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneBrick, 1), 5));
 			temp2.Add(ECraftingCombo.Bed01, new SCraftingProduct(new SCraftingResource(EBlockType.Bed, 1), 5));
-			temp2.Add(ECraftingCombo.BowlEmpty, new SCraftingProduct(new SCraftingResource(EBlockType.Bowl, 1), 5));
+			temp2.Add(ECraftingCombo.BowlEmpty, new SCraftingProduct(new SCraftingResource(EBlockType.BowlEmpty, 1), 5));
 			temp2.Add(ECraftingCombo.BowlMushroom, new SCraftingProduct(new SCraftingResource(EBlockType.BowlMushroom, 1), 5));
-			#endregion
-			#region Hat
-			temp2.Add(ECraftingCombo.Hat, new SCraftingProduct(new SCraftingResource(EBlockType.Hat, 1), 5));
 			#endregion
 			#region Torch
 			temp2.Add(ECraftingCombo.Torch, new SCraftingProduct(new SCraftingResource(EBlockType.Torch, 1), 5));
 			#endregion
 			#region Block
-			temp2.Add(ECraftingCombo.Door01, new SCraftingProduct(new SCraftingResource(EBlockType.Door1, 1), 5));
-			temp2.Add(ECraftingCombo.Door02, new SCraftingProduct(new SCraftingResource(EBlockType.Door2, 1), 5));
-			temp2.Add(ECraftingCombo.CraftingTable, new SCraftingProduct(new SCraftingResource(EBlockType.CraftTable, 1), 10));
+			temp2.Add(ECraftingCombo.Door01, new SCraftingProduct(new SCraftingResource(EBlockType.Door01, 1), 5));
+			temp2.Add(ECraftingCombo.Door02, new SCraftingProduct(new SCraftingResource(EBlockType.Door02, 1), 5));
+			temp2.Add(ECraftingCombo.CraftingTable, new SCraftingProduct(new SCraftingResource(EBlockType.CraftingTable, 1), 10));
 			temp2.Add(ECraftingCombo.Chest, new SCraftingProduct(new SCraftingResource(EBlockType.Chest, 1), 10));
 			temp2.Add(ECraftingCombo.Furnace, new SCraftingProduct(new SCraftingResource(EBlockType.Furnace, 1), 10));
-			temp2.Add(ECraftingCombo.Bookshelf, new SCraftingProduct(new SCraftingResource(EBlockType.BookShelf, 1), 15));
-			temp2.Add(ECraftingCombo.WoodLadder, new SCraftingProduct(new SCraftingResource(EBlockType.Ladder, 1), 5));
-			temp2.Add(ECraftingCombo.Fence01, new SCraftingProduct(new SCraftingResource(EBlockType.Fence, 1), 5));
+			temp2.Add(ECraftingCombo.Bookshelf, new SCraftingProduct(new SCraftingResource(EBlockType.Bookshelf, 1), 15));
+			temp2.Add(ECraftingCombo.WoodLadder, new SCraftingProduct(new SCraftingResource(EBlockType.WoodLadder, 1), 5));
+			temp2.Add(ECraftingCombo.Fence01, new SCraftingProduct(new SCraftingResource(EBlockType.Fence01, 1), 5));
 			#endregion
 
 			// Output amounts are per craft. For example, PlankBirch01 yields 4 PlankBirch for 4
-			// Wood1, a 1:1 ratio, while PlankWood01 doubles its input.
+			// Birch, a 1:1 ratio, while PlankWood01 doubles its input.
 			craftingCombosProducts = temp2;
 		}
 	}

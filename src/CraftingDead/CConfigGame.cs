@@ -84,22 +84,22 @@ namespace CraftingDead
 			public const int C_BOTTOM_BAR_ITEM_COUNT = 5;
 			public const int C_CRAFT_SOURCE_RANGE = 8;
 
-			public struct SurvivalMode
+			public class SurvivalMode
 			{
-				public static readonly Dictionary<EBlockType, SInventoryItem> inventoryItems =
+				public readonly Dictionary<EBlockType, SInventoryItem> inventoryItems =
 					new Dictionary<EBlockType, SInventoryItem>(new EBlockTypeComparer())
 				{
 					{ EBlockType.Sand, new SInventoryItem(60) },
-					{ EBlockType.StoneSword, new SInventoryItem(1) },
-					{ EBlockType.NormalHand, new SInventoryItem(1) },
+					{ EBlockType.StoneKnife, new SInventoryItem(1) },
+					{ EBlockType.StoneBow, new SInventoryItem(1) },
 					{ EBlockType.Arrow, new SInventoryItem(30) },
-					{ EBlockType.WoodenAxe, new SInventoryItem(1) },
-					{ EBlockType.Dirt, new SInventoryItem(50) },
-					{ EBlockType.Cane, new SInventoryItem(8) },
-					{ EBlockType.Snow, new SInventoryItem(20) }
+					{ EBlockType.StoneAxe, new SInventoryItem(1) },
+					{ EBlockType.Ground, new SInventoryItem(50) },
+					{ EBlockType.Torch, new SInventoryItem(8) },
+					{ EBlockType.PlankBirch, new SInventoryItem(20) }
 				};
 
-				public static readonly EBlockType[] backpackItems =
+				public readonly EBlockType[] backpackItems =
 				{
 					EBlockType.PlankBirch,
 					EBlockType.StoneKnife,
@@ -109,7 +109,7 @@ namespace CraftingDead
 				};
 			}
 
-			public struct CreativeMode
+			public class CreativeMode
 			{
 				public const int C_ITEM_COUNT = 99;
 
@@ -118,7 +118,7 @@ namespace CraftingDead
 				/// Built lazily on first access and cached; every block type except forbiddenBlocks
 				/// gets C_ITEM_COUNT items. Callers share and can mutate this one dictionary.
 				/// </summary>
-				public static Dictionary<EBlockType, SInventoryItem> inventoryItems
+				public Dictionary<EBlockType, SInventoryItem> inventoryItems
 				{
 					get
 					{
@@ -150,7 +150,7 @@ namespace CraftingDead
 					EBlockType.DarkMaterial
 				};
 
-				public static readonly EBlockType[] backpackItems =
+				public readonly EBlockType[] backpackItems =
 				{
 					EBlockType.StonePickAxe,
 					EBlockType.GreyBrick,
@@ -160,7 +160,7 @@ namespace CraftingDead
 				};
 			}
 
-			public struct EditorPoi
+			public class EditorPoi
 			{
 				public const int C_ITEM_COUNT = 99;
 
@@ -169,7 +169,7 @@ namespace CraftingDead
 				/// Same lazy cache as CreativeMode, but only None and Placeholder are excluded, so
 				/// DarkMaterial is offered.
 				/// </summary>
-				public static Dictionary<EBlockType, SInventoryItem> inventoryItems
+				public Dictionary<EBlockType, SInventoryItem> inventoryItems
 				{
 					get
 					{
@@ -191,7 +191,7 @@ namespace CraftingDead
 					}
 				}
 
-				public static readonly EBlockType[] backpackItems =
+				public readonly EBlockType[] backpackItems =
 				{
 					EBlockType.StonePickAxe,
 					EBlockType.GreyBrick,
@@ -201,7 +201,7 @@ namespace CraftingDead
 				};
 			}
 
-			public struct EditorMap
+			public class EditorMap
 			{
 				public const int C_ITEM_COUNT = 99;
 
@@ -209,7 +209,7 @@ namespace CraftingDead
 				/// <summary>
 				/// Same lazy cache as EditorPoi, with its own separate dictionary instance.
 				/// </summary>
-				public static Dictionary<EBlockType, SInventoryItem> inventoryItems
+				public Dictionary<EBlockType, SInventoryItem> inventoryItems
 				{
 					get
 					{
@@ -231,7 +231,7 @@ namespace CraftingDead
 					}
 				}
 
-				public static readonly EBlockType[] backpackItems =
+				public readonly EBlockType[] backpackItems =
 				{
 					EBlockType.StonePickAxe,
 					EBlockType.GreyBrick,

@@ -51,47 +51,55 @@ namespace CraftingDead
 	public static class CConfigWeapons
 	{
 		/// <summary>
-		/// Weapons not listed here are not found by GetWeaponInfo. Hand entries use a much larger
-		/// speed value than the 0.15 default.
+		/// Weapons not listed here are not found by GetWeaponInfo. Each family keeps one damage
+		/// type; the Iron, Gold and Dia tiers take two, three and four times the first tier's damage
+		/// and force.
 		/// </summary>
 		private static readonly Dictionary<EBlockType, WeaponInfo> weaponDamages = 
 			new Dictionary<EBlockType, WeaponInfo>(new EBlockTypeComparer())
 			{
-				{ EBlockType.WoodenHammer, new WeaponInfo(4, EWeaponType.Hammer, 0.2f, 0.15f) },
-				{ EBlockType.WoodenShovel, new WeaponInfo(3, EWeaponType.Pickaxe, 0.15f, 0.15f) },
-				{ EBlockType.WoodenExcavator, new WeaponInfo(4, EWeaponType.Shovel, 0.25f, 0.15f) },
-				{ EBlockType.WoodenAxe, new WeaponInfo(4, EWeaponType.Axe, 0.2f, 0.15f) },
-				{ EBlockType.NormalHand, new WeaponInfo(4, EWeaponType.Hand, 0.1f, 1.0f) },
-				{ EBlockType.StoneSword, new WeaponInfo(4, EWeaponType.Sharp, 0.25f, 0.15f) },
-				{ EBlockType.HeavySword, new WeaponInfo(4, EWeaponType.Sharp, 0.35f, 0.15f) },
-
 				{ EBlockType.StoneHammer, new WeaponInfo(8, EWeaponType.Hammer, 0.4f, 0.15f) },
-				{ EBlockType.StoneShovel, new WeaponInfo(6, EWeaponType.Pickaxe, 0.3f, 0.15f) },
-				{ EBlockType.StoneExcavator, new WeaponInfo(8, EWeaponType.Shovel, 0.5f, 0.15f) },
+				{ EBlockType.StonePickAxe, new WeaponInfo(6, EWeaponType.Pickaxe, 0.3f, 0.15f) },
+				{ EBlockType.StoneShovel, new WeaponInfo(8, EWeaponType.Shovel, 0.5f, 0.15f) },
 				{ EBlockType.StoneAxe, new WeaponInfo(8, EWeaponType.Axe, 0.4f, 0.15f) },
-				{ EBlockType.StoneHand, new WeaponInfo(8, EWeaponType.Hand, 0.2f, 2.0f) },
 				{ EBlockType.StoneKnife, new WeaponInfo(8, EWeaponType.Sharp, 0.5f, 0.15f) },
-				{ EBlockType.StoneBroadSword, new WeaponInfo(8, EWeaponType.Sharp, 0.7f, 0.15f) },
+				{ EBlockType.StoneSpear, new WeaponInfo(8, EWeaponType.Sharp, 0.7f, 0.15f) },
+
+				{ EBlockType.IronHammer, new WeaponInfo(16, EWeaponType.Hammer, 0.8f, 0.15f) },
+				{ EBlockType.IronPickAxe, new WeaponInfo(12, EWeaponType.Pickaxe, 0.6f, 0.15f) },
+				{ EBlockType.IronShovel, new WeaponInfo(16, EWeaponType.Shovel, 1.0f, 0.15f) },
+				{ EBlockType.IronAxe, new WeaponInfo(16, EWeaponType.Axe, 0.8f, 0.15f) },
+				{ EBlockType.IronKnife, new WeaponInfo(16, EWeaponType.Sharp, 1.0f, 0.15f) },
+				{ EBlockType.IronSpear, new WeaponInfo(16, EWeaponType.Sharp, 1.4f, 0.15f) },
+
+				{ EBlockType.GoldHammer, new WeaponInfo(24, EWeaponType.Hammer, 1.2f, 0.15f) },
+				{ EBlockType.GoldPickAxe, new WeaponInfo(18, EWeaponType.Pickaxe, 0.9f, 0.15f) },
+				{ EBlockType.GoldShovel, new WeaponInfo(24, EWeaponType.Shovel, 1.5f, 0.15f) },
+				{ EBlockType.GoldAxe, new WeaponInfo(24, EWeaponType.Axe, 1.2f, 0.15f) },
+				{ EBlockType.GoldKnife, new WeaponInfo(24, EWeaponType.Sharp, 1.5f, 0.15f) },
+				{ EBlockType.GoldSpear, new WeaponInfo(24, EWeaponType.Sharp, 2.1f, 0.15f) },
+
+				{ EBlockType.DiaHammer, new WeaponInfo(32, EWeaponType.Hammer, 1.6f, 0.15f) },
+				{ EBlockType.DiaPickAxe, new WeaponInfo(24, EWeaponType.Pickaxe, 1.2f, 0.15f) },
+				{ EBlockType.DiaShovel, new WeaponInfo(32, EWeaponType.Shovel, 2.0f, 0.15f) },
+				{ EBlockType.DiaAxe, new WeaponInfo(32, EWeaponType.Axe, 1.6f, 0.15f) },
+				{ EBlockType.DiaKnife, new WeaponInfo(32, EWeaponType.Sharp, 2.0f, 0.15f) },
+				{ EBlockType.DiaSpear, new WeaponInfo(32, EWeaponType.Sharp, 2.8f, 0.15f) },
 
 				{ EBlockType.StoneBow, new WeaponInfo(5, EWeaponType.Hand, 0.15f, 0.15f) },
-				{ EBlockType.Slingshot, new WeaponInfo(5, EWeaponType.Hand, 0.15f, 0.15f) },
+				{ EBlockType.IronBow, new WeaponInfo(10, EWeaponType.Hand, 0.3f, 0.15f) },
+				{ EBlockType.GoldBow, new WeaponInfo(15, EWeaponType.Hand, 0.45f, 0.15f) },
+				{ EBlockType.DiaBow, new WeaponInfo(20, EWeaponType.Hand, 0.6f, 0.15f) },
+
 				{ EBlockType.Arrow, new WeaponInfo(5, EWeaponType.Arrow, 0, 0.15f) },
+				{ EBlockType.ArrowIron, new WeaponInfo(10, EWeaponType.Arrow, 0, 0.15f) },
+				{ EBlockType.ArrowGold, new WeaponInfo(15, EWeaponType.Arrow, 0, 0.15f) },
+				{ EBlockType.ArrowDia, new WeaponInfo(20, EWeaponType.Arrow, 0, 0.15f) },
 
-				{ EBlockType.DiamondHammer, new WeaponInfo(16, EWeaponType.Hammer, 0.8f, 0.15f) },
-				{ EBlockType.DiamondShovel, new WeaponInfo(12, EWeaponType.Pickaxe, 0.6f, 0.15f) },
-				{ EBlockType.DiamondExcavator, new WeaponInfo(16, EWeaponType.Shovel, 1.0f, 0.15f) },
-				{ EBlockType.DiamondAxe, new WeaponInfo(16, EWeaponType.Axe, 0.8f, 0.15f) },
-				{ EBlockType.DiamondHand, new WeaponInfo(16, EWeaponType.Hand, 0.4f, 4.0f) },
-				{ EBlockType.DiamondKnife, new WeaponInfo(16, EWeaponType.Sharp, 1.0f, 0.15f) },
-				{ EBlockType.DiamondBroadSword, new WeaponInfo(16, EWeaponType.Sharp, 1.4f, 0.15f) },
-
-				{ EBlockType.DiamondHeavyHammer, new WeaponInfo(32, EWeaponType.Hammer, 1.6f, 0.15f) },
-				{ EBlockType.DiamondBloodShovel, new WeaponInfo(24, EWeaponType.Pickaxe, 1.2f, 0.15f) },
-				{ EBlockType.DiamondTriExcavator, new WeaponInfo(32, EWeaponType.Shovel, 2.0f, 0.15f) },
-				{ EBlockType.DiamondHeavyAxe, new WeaponInfo(32, EWeaponType.Axe, 1.6f, 0.15f) },
-				{ EBlockType.DiamondRockHand, new WeaponInfo(32, EWeaponType.Hand, 0.8f, 8.0f) },
-				{ EBlockType.DiamondHeavyKnife, new WeaponInfo(32, EWeaponType.Sharp, 2.0f, 0.15f) },
-				{ EBlockType.DiamondBattleBroadSword, new WeaponInfo(32, EWeaponType.Sharp, 2.8f, 0.15f) },
+				{ EBlockType.WoodSpikes, new WeaponInfo(4, EWeaponType.Sharp, 0, 0.15f) },
+				{ EBlockType.IronSpikes, new WeaponInfo(8, EWeaponType.Sharp, 0, 0.15f) },
+				{ EBlockType.GoldSpikes, new WeaponInfo(12, EWeaponType.Sharp, 0, 0.15f) },
+				{ EBlockType.DiaSpikes, new WeaponInfo(16, EWeaponType.Sharp, 0, 0.15f) },
 			};
 
 		/// <summary>
@@ -108,7 +116,7 @@ namespace CraftingDead
 			WeaponInfo x;
 			if (!weaponDamages.TryGetValue(pWeapon, out x))
 			{
-				CDebug.LogError($"{pWeapon} neni v CConfigBlocks.weaponDamages");
+				CDebug.LogError($"{pWeapon} neni v CConfigWeapons.weaponDamages");
 			}
 
 			return x;

@@ -1,4 +1,3 @@
-using grabs.utils;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -405,9 +404,9 @@ namespace CraftingDead
 
                 CConfigCrafting.craftingCombosProducts.TryGetValue(items[i], out product);
 
-                // A product of Air marks a missing or empty entry, since TryGetValue leaves the
+                // A product of None marks a missing or empty entry, since TryGetValue leaves the
                 // struct at its default value, so no tile is built for it.
-                if (product.product.blockType == EBlockType.Air)
+                if (product.product.blockType == EBlockType.None)
                 {
                     continue;
                 }
@@ -692,7 +691,7 @@ namespace CraftingDead
                     {
                         // The materials are taken out of the inventory when the item is queued,
                         // not when it is finished, so cancelling has to give them back.
-                        if (craftingBlocks[j].blockType != EBlockType.Air)
+                        if (craftingBlocks[j].blockType != EBlockType.None)
                             blockManager.RemoveItem(craftingBlocks[j].blockType, craftingBlocks[j].amount * craftingBlocksMultiplier[j]);
                     }
 
@@ -1016,8 +1015,8 @@ namespace CraftingDead
             {
                 for (int j = 0; j < sourceValues.Length; j++)
                 {
-                    // Air entries are padding in a resource list, and nothing is added for them.
-                    if (sourceValues[j].blockType != EBlockType.Air)
+                    // None entries are padding in a resource list, and nothing is added for them.
+                    if (sourceValues[j].blockType != EBlockType.None)
                         blockManager.AddItem(sourceValues[j].blockType, sourceValues[j].amount * item1.GetMultiplier());
                 }
             }
@@ -1089,7 +1088,7 @@ namespace CraftingDead
                 {
                     for (int j = 0; j < sourceValues.Length; j++)
                     {                    
-                        if (sourceValues[j].blockType != EBlockType.Air)
+                        if (sourceValues[j].blockType != EBlockType.None)
                             blockManager.AddItem(sourceValues[j].blockType, sourceValues[j].amount * waitingCraftItem.GetMultiplier());
                     }
                 }

@@ -26,7 +26,7 @@ namespace CraftingDead
         public virtual void Damage(int pRawDamage)
         {
             // Outside Survival mode any hit takes all remaining health.
-            if (CSingleton<CInGameController>.Instance.gameMode != EGameMode.Survival)
+            if (CSingleton<CInGameController>.Instance.gameMode != CCraftingDead.EGameMode.SurvivalMode)
             {
                 pRawDamage = health;
             }

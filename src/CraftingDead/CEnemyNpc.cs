@@ -223,7 +223,7 @@ namespace CraftingDead {
         /// Attacking the player cancels any detour outright, but breaking a block keeps the detour
         /// state so the route can continue afterwards.
         /// </summary>
-        protected void SetDamageTarget(IDamageable pDamageableObject, bool pIsBlock) {
+        protected void SetDamageTarget(IDamageable pDamageableObject, bool pIsBlock = false) {
            this.SetMovingState(EMovingState.Attacking);
             this.isDamagingBlock = pIsBlock;
             if (!pIsBlock) {

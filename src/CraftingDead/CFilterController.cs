@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
-using Tooltip = UnityEngine.TooltipAttribute;
 
 namespace CraftingDead {
     public  class CFilterController : CMonoBehaviour {

@@ -162,7 +162,7 @@ namespace CraftingDead {
         /// so grazing can resume.
         /// </summary>
         protected void CompleteEat() {
-            this.eatingBlock.SetBlock(EBlockType.Dirt);
+            this.eatingBlock.SetBlock(EBlockType.Ground);
             this.eatingBlock.chunk.UpdateNext();
             this.eatingBlock.chunk.Timer(delegate {
                 this.eatingBlock.type = EBlockType.Grass;

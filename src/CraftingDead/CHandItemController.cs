@@ -4,8 +4,8 @@ using EnumDict = System.Collections.Generic.Dictionary<CraftingDead.EBlockType, 
 
 namespace CraftingDead {
   /// <summary>
-  /// Shows the held tool, weapon or grenade, drives its animator, and fires arrows from a pool of
-  /// ten reused objects.
+  /// Shows the held tool or weapon, drives its animator, and fires arrows from a pool of ten
+  /// reused objects.
   /// </summary>
   public class CHandItemController : CMonoBehaviour {
     [Tooltip("Povinne. Vsechny dostupne zbrane. Pozice musi korespondovat s prom. indexTable!")]
@@ -77,34 +77,34 @@ namespace CraftingDead {
 
     public CHandItemController() {
       indexTable = new EnumDict(new EBlockTypeComparer()) {
-        { EBlockType.IronSword       , 0 },
-        { EBlockType.IronPickaxe     , 0 },
+        { EBlockType.IronKnife       , 0 },
+        { EBlockType.IronPickAxe     , 0 },
         { EBlockType.IronAxe         , 0 },
         { EBlockType.IronShovel      , 0 },
-        { EBlockType.GoldSword       , 1 },
-        { EBlockType.GoldPickaxe     , 1 },
+        { EBlockType.IronHammer      , 0 },
+        { EBlockType.IronSpear       , 0 },
+        { EBlockType.IronBow         , 0 },
+        { EBlockType.GoldKnife       , 1 },
+        { EBlockType.GoldPickAxe     , 1 },
         { EBlockType.GoldAxe         , 1 },
         { EBlockType.GoldShovel      , 1 },
-        { EBlockType.DiaSword        , 2 },
-        { EBlockType.DiaPickaxe      , 2 },
+        { EBlockType.GoldHammer      , 1 },
+        { EBlockType.GoldSpear       , 1 },
+        { EBlockType.GoldBow         , 1 },
+        { EBlockType.DiaKnife        , 2 },
+        { EBlockType.DiaPickAxe      , 2 },
         { EBlockType.DiaAxe          , 2 },
         { EBlockType.DiaShovel       , 2 },
-        { EBlockType.StoneSword      , 3 },
-        { EBlockType.StonePickaxe    , 3 },
+        { EBlockType.DiaHammer       , 2 },
+        { EBlockType.DiaSpear        , 2 },
+        { EBlockType.DiaBow          , 2 },
+        { EBlockType.StoneKnife      , 3 },
+        { EBlockType.StonePickAxe    , 3 },
         { EBlockType.StoneAxe        , 3 },
         { EBlockType.StoneShovel     , 3 },
-        { EBlockType.WoodenSword     , 4 },
-        { EBlockType.WoodenPickaxe   , 4 },
-        { EBlockType.WoodenAxe       , 4 },
-        { EBlockType.WoodenShovel    , 4 },
-        { EBlockType.GrenadeBlue     , 5 },
-        { EBlockType.GrenadeRed      , 5 },
-        { EBlockType.GrenadeGreen    , 5 },
-        { EBlockType.GrenadeDeepBlue , 5 },
-        { EBlockType.GrenadePurple   , 6 },
-        { EBlockType.GrenadeOrange   , 6 },
-        { EBlockType.GrenadeYellow   , 6 },
-        { EBlockType.GrenadeWhite    , 6 }
+        { EBlockType.StoneHammer     , 3 },
+        { EBlockType.StoneSpear      , 3 },
+        { EBlockType.StoneBow        , 3 }
       };
     }
 

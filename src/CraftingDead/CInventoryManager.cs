@@ -152,7 +152,7 @@ namespace CraftingDead {
 
             // Outside survival mode nothing is counted, and the bottom bar draws blocks without a
             // count.
-            if ( CInGameController.Instance.gameMode != EGameMode.Survival ) {
+            if ( CInGameController.Instance.gameMode != CCraftingDead.EGameMode.SurvivalMode ) {
                 return;
             }
 
@@ -185,7 +185,7 @@ namespace CraftingDead {
         public void RemoveItem( EBlockType pType, int pAmount = 1 ) {
 
             // Outside survival mode, placing blocks does not use up stock.
-            if ( CInGameController.Instance.gameMode != EGameMode.Survival ) {
+            if ( CInGameController.Instance.gameMode != CCraftingDead.EGameMode.SurvivalMode ) {
                 return;
             }
 

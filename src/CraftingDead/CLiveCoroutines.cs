@@ -3,7 +3,7 @@ namespace CraftingDead
 	/// <summary>
 	/// Empty component; carries only the CMonoBehaviour base behaviour.
 	/// </summary>
-	public class CLiveCoroutines : SolvoTix.CMonoBehaviour
+	public class CLiveCoroutines : CMonoBehaviour
 	{
 	
 	}

@@ -165,7 +165,7 @@ namespace CraftingDead
         /// <summary>
         /// NPC zpusobi spike blocku 1 poskozeni
         /// </summary>
-        private DamageInfo spikesDamageInfo = new DamageInfo(1, EWeaponType.Melee);
+        private DamageInfo spikesDamageInfo = new DamageInfo(1, EWeaponType.Hammer);
 
         private bool canGetDamage = true;
 
@@ -199,9 +199,9 @@ namespace CraftingDead
             color.a = 1;
             meshRenderer.material.color = color;
 
-            // Spike damage from collisions is only possible in Normal and Creative mode.
+            // Spike damage from collisions is only possible in Survival and Creative mode.
             // TryToGetDamage still resets the flag to true one second after any hit.
-            canGetDamage = gameController.gameMode == CCraftingDead.EGameMode.NormalMode || gameController.gameMode == CCraftingDead.EGameMode.CreativeMode;
+            canGetDamage = gameController.gameMode == CCraftingDead.EGameMode.SurvivalMode || gameController.gameMode == CCraftingDead.EGameMode.CreativeMode;
             transform.rotation = Quaternion.identity;
             anim.enabled = true;
             body.useGravity = true;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace CraftingDead
 {
-    public class CPlayerCollisionController : SolvoTix.CMonoBehaviour
+    public class CPlayerCollisionController : CMonoBehaviour
     {
         private void OnTriggerEnter(Collider pCollider)
         {

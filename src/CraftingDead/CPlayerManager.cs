@@ -37,7 +37,7 @@ namespace CraftingDead
 		/// Damage the player deals back to a spikes block each time they hurt the player; its
 		/// source is set in Awake once the transform exists.
 		/// </summary>
-		DamageInfo spikesDamageInfo = new DamageInfo( 1, EWeaponType.Undefined );
+		DamageInfo spikesDamageInfo = new DamageInfo( 1, EWeaponType.Hammer );
 
 		public bool canGetDamage { get; private set; }
 
@@ -135,7 +135,7 @@ namespace CraftingDead
 				{
 					case CCraftingDead.EGameMode.SurvivalMode:
 					{
-						var config = CConfigGame.Player.SurvivalMode;
+						var config = new CConfigGame.Player.SurvivalMode();
 
 						inventory.Init( config.inventoryItems );
 						bottomBar.Init( config.backpackItems );
@@ -143,21 +143,21 @@ namespace CraftingDead
 					}
 					case CCraftingDead.EGameMode.CreativeMode:
 					{
-						var config = CConfigGame.Player.CreativeMode;
+						var config = new CConfigGame.Player.CreativeMode();
 						inventory.Init( config.inventoryItems );
 						bottomBar.Init( config.backpackItems );
 						break;
 					}
 					case CCraftingDead.EGameMode.EditorPoi:
 					{
-						var config = CConfigGame.Player.EditorPoi;
+						var config = new CConfigGame.Player.EditorPoi();
 						inventory.Init( config.inventoryItems );
 						bottomBar.Init( config.backpackItems );
 						break;
 					}
 					case CCraftingDead.EGameMode.EditorMap:
 					{
-						var config = CConfigGame.Player.EditorMap;
+						var config = new CConfigGame.Player.EditorMap();
 						inventory.Init( config.inventoryItems );
 						bottomBar.Init( config.backpackItems );
 						break;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SolvoTix;
 
 namespace CraftingDead
 {
@@ -153,7 +154,7 @@ namespace CraftingDead
                         CBlock noneedtoeveninit = chunk.GetBlock(x, 0, z, false);
                         // Bedrock is skipped where grass already covers the bottom layer.
                         if (noneedtoeveninit == null || noneedtoeveninit.type != EBlockType.Grass)// dont draw under grass top layer!
-                            inGamemanager.world.CreateBlock(EBlockType.Bedrock, x, 0, z, SDirectionInfo.defaultDirection, ESource.PoiGenerator);
+                            inGamemanager.world.CreateBlock(EBlockType.DarkMaterial, x, 0, z, SDirectionInfo.defaultDirection, ESource.PoiGenerator);
                     }
                 }
 

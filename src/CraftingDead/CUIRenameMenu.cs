@@ -2,7 +2,6 @@ using SolvoTix;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
-using Tooltip = UnityEngine.TooltipAttribute;
 
 namespace CraftingDead {
     public class CUIRenameMenu : MonoBehaviour {

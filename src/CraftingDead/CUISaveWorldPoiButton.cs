@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
-using Tooltip = UnityEngine.TooltipAttribute;
 
 namespace CraftingDead {
     public class CUISaveWorldPoiButton : CMonoBehaviour {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Tooltip = UnityEngine.TooltipAttribute;
 
 namespace CraftingDead {
     public class CUIStartHelp : MonoBehaviour {

@@ -704,7 +704,7 @@ namespace CraftingDead
             {
                 case EBlockType.Door01:
                 case EBlockType.Door02:
-                    if (pSource == ESource.BlockObject)
+                    if (pSource == ESource.PlayerOrNPC)
                     {
                         this.doorStateMap[pParentBlock.globalPosition] = false;
                     }
@@ -713,7 +713,7 @@ namespace CraftingDead
                     // Beds are recorded one block above the bed, where the player stands;
                     // OnBlockRemoved removes the same offset.
                     this.bedPositions.Add(pParentBlock.globalPosition + CPosition3.up);
-                    if (pSource == ESource.BlockObject)
+                    if (pSource == ESource.PlayerOrNPC)
                     {
                         this.gameController.tooltipController.AddTooltip("Respawn point was set.", 2f);
                     }

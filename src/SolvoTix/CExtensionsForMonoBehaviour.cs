@@ -10,6 +10,14 @@ namespace SolvoTix
       return true;
     }
 
+    /// <summary>
+    /// Same check as <see cref="CAssert.AutoCheck{T}"/> with the default settings.
+    /// </summary>
+    public static void AutoCheck(this MonoBehaviour pChild)
+    {
+      CAssert.AutoCheck(pChild);
+    }
+
 
     private static string GetGameObjectPath(Transform pObject)
     {

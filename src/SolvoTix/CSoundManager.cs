@@ -31,6 +31,8 @@ namespace SolvoTix
             clipsDb = new Dictionary<TEnumCat, Dictionary<int, CAudioEventBase<TEnumCat>>>(new EnumEqualityComparer<TEnumCat>());
 
             InitMusicSource(pPersistentHolder);
+            for (int i = 0; i < musicClips.Length; i++)
+                music.db[musicClips[i].GetMusicId()] = musicClips[i];
         }
 
         public void RegisterClip(CAudioEventBase<TEnumCat> pClip)
@@ -102,14 +104,16 @@ namespace SolvoTix
             {
                 // Uses unscaled time, so changes to Time.timeScale do not change the wait. For a
                 // 90 s clip, the wait ends 90 real seconds after it starts.
-                float loopTime = Time.unscaledTime + clip.GetClip().length;
+                music.musicSource.clip = clip.GetClip();
+                music.musicSource.Play();
+                float loopTime = Time.unscaledTime + music.musicSource.clip.length;
                 while (Time.unscaledTime < loopTime)
                 {
                     yield return null;
                 }
 
                 // The next round runs as a new coroutine on the holder.
-                music.persistentHolder.StartCoroutine(DoPlayMusic(pMusicId));
+                music.persistentHolder.StartCoroutine(music.musicHandler = DoPlayMusic(pMusicId));
             }
             else
             {

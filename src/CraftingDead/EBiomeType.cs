@@ -1,0 +1,5 @@
+namespace CraftingDead {
+	public enum EBiomeType {
+		Field
+	}
+}

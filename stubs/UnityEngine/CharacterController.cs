@@ -1,0 +1,66 @@
+// Stands in for UnityEngine.CharacterController: a capsule, handled as an upright box, moved by Move() against the other colliders.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class CharacterController : Collider
+    {
+        private float m_Radius = 0.5f;
+        private float m_Height = 2f;
+        private Vector3 m_Center = Vector3.zero;
+
+        [NonSerialized] private bool m_IsGrounded;
+        [NonSerialized] private CollisionFlags m_CollisionFlags;
+        [NonSerialized] private Vector3 m_Velocity;
+
+        public float radius { get { return m_Radius; } set { m_Radius = value; ShapeChanged(); } }
+        public float height { get { return m_Height; } set { m_Height = value; ShapeChanged(); } }
+        public Vector3 center { get { return m_Center; } set { m_Center = value; ShapeChanged(); } }
+        public bool isGrounded { get { return m_IsGrounded; } }
+        public CollisionFlags collisionFlags { get { return m_CollisionFlags; } }
+        public Vector3 velocity { get { return m_Velocity; } }
+
+        // The capsule's bounding box: radius*2 wide, height tall (at least the radius*2), world-aligned.
+        internal override bool GetBox(out Obb box)
+        {
+            Vector3 position, scale;
+            Quaternion rotation;
+            Pose(out position, out rotation, out scale);
+            float r = m_Radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.z));
+            float h = Math.Max(m_Height * Math.Abs(scale.y) * 0.5f, r);
+            box = new Obb(position + rotation * Vector3.Scale(m_Center, scale), Quaternion.identity, new Vector3(r, h, r));
+            return true;
+        }
+
+        // Moves up, then sideways (sliding along what it meets), then down; stops at what is in the way
+        // and sends OnControllerColliderHit for each collider met.
+        public CollisionFlags Move(Vector3 motion)
+        {
+            if (!enabled || !gameObject.activeInHierarchy)
+                return CollisionFlags.None;
+            Obb box;
+            GetBox(out box);
+            List<PhysicsMotion.MoveHit> hits = new List<PhysicsMotion.MoveHit>();
+            CollisionFlags flags;
+            Obb[] boxes = { box };
+            Vector3 offset = PhysicsMotion.Move(boxes, PhysicsMotion.Candidates(boxes, transform, motion), motion, hits, out flags);
+            transform.position += offset;
+            m_CollisionFlags = flags;
+            m_IsGrounded = (flags & CollisionFlags.Below) != 0;
+            float dt = Time.deltaTime;
+            m_Velocity = dt > 0f ? offset / dt : Vector3.zero;
+            for (int i = 0; i < hits.Count; i++)
+            {
+                PhysicsMotion.MoveHit h = hits[i];
+                ControllerColliderHit message = new ControllerColliderHit();
+                message.m_Collider = h.collider;
+                message.m_Point = h.point;
+                message.m_Normal = h.normal;
+                message.m_MoveDirection = h.direction;
+                gameObject.SendMessage("OnControllerColliderHit", message);
+            }
+            return flags;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+// Stands in for UnityEngine.UI.Scrollbar: value and size kept in 0..1, changes reported through onValueChanged.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Scrollbar : Selectable
+    {
+        [Serializable]
+        public class ScrollEvent : UnityEvent<float>
+        {
+        }
+
+        float scrollValue;
+        float scrollSize = 0.2f;
+
+        public ScrollEvent onValueChanged = new ScrollEvent();
+
+        public float size { get { return scrollSize; } set { scrollSize = Mathf.Clamp01(value); } }
+
+        public float value
+        {
+            get { return scrollValue; }
+            set
+            {
+                float v = Mathf.Clamp01(value);
+                if (v == scrollValue)
+                    return;
+                scrollValue = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+}
