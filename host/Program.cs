@@ -1,11 +1,77 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 namespace Host
 {
-    /// <summary>The start: does the engine's part and reads typed commands (scenes come with the host issue).</summary>
+    /// <summary>The start: does Unity's part (data folders, scenes, frames) and reads typed commands from
+    /// stdin, one per line, until EOF or quit.</summary>
     public static class Program
     {
+        public const string DataVariable = "CRAFTINGDEAD_DATA";
+
         public static int Main(string[] args)
         {
+            string data = Environment.GetEnvironmentVariable(DataVariable);
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else
+                {
+                    Console.Error.WriteLine("usage: Host [--data DIR]   (commands on stdin; " + DataVariable + " also sets DIR)");
+                    return 2;
+                }
+            }
+            Start(string.IsNullOrEmpty(data) ? "savedata" : data);
+
+            Console.WriteLine("Commands: click NAME | type NAME TEXT | slide NAME VALUE | toggle NAME on|off | key KEYCODE [FRAMES] | touch X Y [FRAMES] | look DX DY | move H V [FRAMES] | wait FRAMES | screen | quit");
+            Commands.Screen(Console.Out);
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                Console.WriteLine("> " + line);
+                if (!Commands.Run(line, Console.Out) || Application.quitRequested) break;
+                Console.Out.Flush();
+            }
+            Quit();
             return 0;
+        }
+
+        /// <summary>Sets the data folders, registers the scenes and shows the main menu.</summary>
+        public static void Start(string dataFolder)
+        {
+            Directory.CreateDirectory(dataFolder);
+            Application.persistentDataPath = Path.GetFullPath(dataFolder);
+            string assets = FindAssets();
+            if (assets != null) Application.dataPath = assets;
+            else Debug.LogWarning("No Assets/Resources folder found above " + Directory.GetCurrentDirectory() + " or " + AppContext.BaseDirectory);
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.MainMenu);
+            Commands.Step(2);
+        }
+
+        /// <summary>Closing the app: OnApplicationQuit, then every object is destroyed (OnDestroy: the save
+        /// writer finishes its queue, settings are flushed).</summary>
+        public static void Quit()
+        {
+            if (!Application.quitRequested) Application.Quit();
+            Engine.Reset();
+            PlayerPrefs.Save();
+        }
+
+        /// <summary>The nearest Assets folder holding Resources, upwards from the current directory, else from the program's folder.</summary>
+        public static string FindAssets()
+        {
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            {
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    string assets = Path.Combine(dir.FullName, "Assets");
+                    if (Directory.Exists(Path.Combine(assets, "Resources"))) return assets;
+                }
+            }
+            return null;
         }
     }
 }

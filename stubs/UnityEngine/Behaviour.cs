@@ -75,6 +75,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serialization.FillNulls(so);
             Engine.Send(so, "Awake");
             Engine.Send(so, "OnEnable");
             return so;

@@ -86,6 +86,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(componentType)) return ReplaceTransform(componentType);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            Serialization.FillNulls(c);
             c.m_GameObject = this;
             components.Add(c);
             var mb = c as MonoBehaviour;

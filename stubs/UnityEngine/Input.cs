@@ -74,7 +74,7 @@ namespace UnityEngine
         static readonly Held buttons = new Held();
         static readonly Dictionary<string, KeyValuePair<float, int>> axisHeld = new Dictionary<string, KeyValuePair<float, int>>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static Vector2 touchPosition;
+        static Vector2 touchPosition, touchStep;
         static int touchFrames, touchLeft;
         static Touch touch;
         static bool touching;
@@ -118,7 +118,17 @@ namespace UnityEngine
         public static void HoldTouch(Vector2 position, int frames)
         {
             touchPosition = position;
+            touchStep = Vector2.zero;
             touchFrames = touchLeft = Math.Max(frames, 2);
+        }
+
+        // Not Unity: a one-finger drag: Began at start, Moved by an equal step each of moveFrames frames until delta is covered, then Ended.
+        public static void DragTouch(Vector2 start, Vector2 delta, int moveFrames)
+        {
+            moveFrames = Math.Max(moveFrames, 1);
+            touchPosition = start;
+            touchStep = delta * (1f / moveFrames);
+            touchFrames = touchLeft = moveFrames + 2;
         }
 
         // Not Unity: also moves the mouse to position.
@@ -142,8 +152,10 @@ namespace UnityEngine
             }
             touching = touchLeft > 0;
             if (!touching) return;
-            var phase = touchLeft == touchFrames ? TouchPhase.Began : touchLeft == 1 ? TouchPhase.Ended : TouchPhase.Stationary;
-            touch = new Touch { fingerId = 0, position = touchPosition, deltaTime = Time.deltaTime, phase = phase };
+            var phase = touchLeft == touchFrames ? TouchPhase.Began : touchLeft == 1 ? TouchPhase.Ended : touchStep == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+            var step = phase == TouchPhase.Moved ? touchStep : Vector2.zero;
+            touchPosition += step;
+            touch = new Touch { fingerId = 0, position = touchPosition, deltaPosition = step, deltaTime = Time.deltaTime, phase = phase };
             touchLeft--;
         }
 

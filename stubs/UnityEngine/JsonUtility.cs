@@ -152,6 +152,20 @@ namespace UnityEngine
             return c != null ? c.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
         }
 
+        // As Unity's serializer leaves a new project component or asset: null strings, arrays, lists and
+        // serializable classes among its serialized fields become empty ones.
+        internal static void FillNulls(object o, int depth = 0)
+        {
+            if (depth > 7 || IsStubType(o.GetType())) return;
+            foreach (var f in UnityFields(o.GetType()))
+            {
+                if (typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                var v = f.GetValue(o);
+                if (v == null && (v = Empty(f.FieldType)) != null) f.SetValue(o, v);
+                if (v != null && !f.FieldType.IsValueType && IsSerializableClass(f.FieldType)) FillNulls(v, depth + 1);
+            }
+        }
+
         internal static object Empty(Type t)
         {
             if (t == typeof(string)) return "";

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Threading;
+using CraftingDead;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The start, as a player types it: the host's own scenes and commands take a new survival world
+	/// from the main menu to its HUD and back to the main menu through the pause menu.
+	/// </summary>
+	[Collection("Engine")]
+	public class HostTests
+	{
+		[Fact]
+		public void NewSurvivalWorldAndBackToMainMenu()
+		{
+			Engine.Reset();
+			string oldData = Application.persistentDataPath, oldAssets = Application.dataPath;
+			string data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				Program.Start(data);
+				string world = Path.Combine(data, "Saves", "HostTest");
+
+				Assert.Contains("button ButtonCreateNewWorld", Run("screen"));
+				Run("click ButtonCreateNewWorld");
+				Run("type InputWorldName HostTest");
+				Run("toggle ToggleSurvival on");
+				Run("click ButtonNewGame");
+				for (int i = 0; i < 120 && !File.Exists(Path.Combine(world, "ok")); i++)
+					Run("wait 5");
+				Assert.True(File.Exists(Path.Combine(world, "ok")), "the new world was not generated");
+
+				// Survival opens the first-start help over the HUD; OK returns to the HUD.
+				Run("wait 2");
+				Assert.Equal("FirstStartHelp", CInGameController.Instance.inGameManager.GetActualMenu());
+				Run("click ButtonOK");
+				string hud = Run("screen");
+				Assert.Equal("InGameMenu", CInGameController.Instance.inGameManager.GetActualMenu());
+				Assert.Contains("menu: InGameMenu", hud);
+				Assert.Contains("button ButtonPause", hud);
+				Assert.Contains("health 100/100", hud);
+				Assert.False(CInGameController.Instance.paused);
+
+				Run("wait 30");
+				Run("click ButtonPause");
+				Assert.Equal("PausaMenu", CInGameController.Instance.inGameManager.GetActualMenu());
+				Run("click ButtonMainMenu");
+				Run("wait 3");
+				for (int i = 0; i < 100 && !(File.Exists(Path.Combine(world, "world")) && File.Exists(Path.Combine(world, "player"))); i++)
+					Thread.Sleep(100);
+				Assert.True(File.Exists(Path.Combine(world, "world")));
+				Assert.True(File.Exists(Path.Combine(world, "player")));
+				Assert.True(File.Exists(Path.Combine(world, "ok")));
+
+				string menu = Run("screen");
+				Assert.Contains("scene MainMenu", menu);
+				Assert.Contains("button ButtonLoadWorld_HostTest \"HostTest\"", menu);
+			}
+			finally
+			{
+				Program.Quit();
+				Application.persistentDataPath = oldData;
+				Application.dataPath = oldAssets;
+				try { Directory.Delete(data, true); } catch (IOException) { }
+			}
+		}
+
+		static string Run(string command)
+		{
+			var output = new StringWriter();
+			Assert.True(Commands.Run(command, output));
+			Assert.DoesNotContain("error:", output.ToString());
+			return output.ToString();
+		}
+	}
+}
