@@ -15,8 +15,7 @@ namespace Host
         static GameObject[] npcs;
         static bool registered;
 
-        /// <summary>Block models CConfigBlocks loads: weapons, spikes, torch, chest, bed, doors and the six fence shapes;
-        /// and the debug configuration asset.</summary>
+        /// <summary>Block models CConfigBlocks loads: weapons, spikes, torch, chest, bed, doors and the six fence shapes.</summary>
         public static void Register()
         {
             if (registered) return;
@@ -41,10 +40,6 @@ namespace Host
             foreach (var shape in new[] { "NoSide", "OneSide", "TwoSides", "ThreeSides", "FourSides", "TwoSides90" })
                 BlockModel("Fence01_" + shape, false);
 
-            var config = ScriptableObject.CreateInstance<CConfigDebug>();
-            config.name = "CConfigDebug";
-            Kit.Fill(config);
-            Resources.Register("CConfigDebug", config);
         }
 
         /// <summary>A model prefab: its mesh (a unit cube) on a MeshFilter the model component points at.</summary>
@@ -59,7 +54,6 @@ namespace Host
             var model = door ? prefab.AddComponent<CGameObjectDoor>() : prefab.AddComponent<CGameObjectComponent>();
             Kit.Set(model, "meshFilter", filter);
             if (door) Kit.Set(model, "_pivot", new Vector3(-0.5f, 0, 0.5f));
-            Kit.FillTree(prefab);
             Resources.Register(path, prefab);
         }
 
@@ -71,7 +65,6 @@ namespace Host
                 if (chunk != null) return chunk;
                 chunk = Kit.Prefab("Chunk");
                 Scenes.ChunkPrefab(chunk);
-                Kit.FillTree(chunk);
                 return chunk;
             }
         }
@@ -88,7 +81,6 @@ namespace Host
                 light.intensity = 2;
                 Kit.Set(torchLight.AddComponent<CObjectsPoolId>(), "poolId", EBlockType.Torch, "poolSize", 8);
                 torchLight.AddComponent<CTorchLight>();
-                Kit.FillTree(torchLight);
                 return torchLight;
             }
         }
@@ -108,7 +100,6 @@ namespace Host
                 var component = arrow.AddComponent<CGameObjectArrow>();
                 component.col = col;
                 component.body = body;
-                Kit.FillTree(arrow);
                 return arrow;
             }
         }
@@ -182,17 +173,19 @@ namespace Host
             }
             bool enemy = kind == Kind.Enemy || kind == Kind.Shooter || kind == Kind.Spider;
             Kit.Set(npc, "maxHealth", (short)(enemy ? 20 : 10), "armor", (short)0, "walkMovement", 0.02f, "runMovement", 0.05f,
-                "baseSpeedAnim", 1f, "runningSpeedAnim", 1.5f, "jumpSpeed", 5f, "npcType", type, "movingType", moving,
+                "baseSpeedAnim", 1f, "runningSpeedAnim", 1.5f, "jumpSpeed", 1.2f, "npcType", type, "movingType", moving,
                 "raycastPivot", new Vector3(0, 0.5f, length / 2 + 0.1f), "size", size, "meshRenderer", renderer, "mainCollider", main);
+            Kit.Set(npc, "rewards", kind == Kind.Shooter
+                ? new[] { new SReward { type = EBlockType.Meat, amount = 1, probability = 1f }, new SReward { type = EBlockType.Arrow, amount = 2, probability = 1f } }
+                : new[] { new SReward { type = EBlockType.Meat, amount = 1, probability = 1f } });
             if (enemy)
             {
                 Kit.Set(npc, "nightSpeedRate", 1.3f, "visibilityRange", 12f, "visibilityIncreaseAtNight", 6f, "visibilityAngle", 120f,
                     "damagePause", 1.5f, "damageDelay", 0.5f, "damageHeight", height * 0.8f,
                     "minDayCount", CConfigGame.NPC.npcGeneratorData[type].minDaysCount,
                     "damageInfo", new DamageInfo(kind == Kind.Shooter ? 4 : 5, EWeaponType.Hand, 2f),
-                    "damageRange", kind == Kind.Shooter ? 10f : 1.2f, "playerRayOffset", new Vector3(0, 1.5f, 0));
+                    "damageRange", kind == Kind.Shooter ? 10f : 1.2f, "playerRayOffset", new Vector3(0, 0.3f, 0));
             }
-            Kit.FillTree(g);
             return g;
         }
 
@@ -218,7 +211,7 @@ namespace Host
                 var load = r.gameObject.AddComponent<CUILoadGameButton>();
                 Kit.Set(load, "worldNameText", Kit.Text("Label", r));
                 r.GetComponent<Button>().onClick.AddListener(load.ButtonClick);
-                return loadGameButton = Done(r);
+                return loadGameButton = r.gameObject;
             }
         }
 
@@ -230,7 +223,7 @@ namespace Host
                 if (savePoiButton != null) return savePoiButton;
                 var r = Kit.Prefab("SavePoiButton").AddComponent<RectTransform>();
                 Scenes.SaveButton(r);
-                return savePoiButton = Done(r);
+                return savePoiButton = r.gameObject;
             }
         }
 
@@ -244,7 +237,7 @@ namespace Host
                 var load = r.gameObject.AddComponent<CUILoadWorldPoiButton>();
                 Kit.Set(load, "nameText", Kit.Text("Label", r));
                 r.GetComponent<Button>().onClick.AddListener(load.ButtonClick);
-                return loadPoiButton = Done(r);
+                return loadPoiButton = r.gameObject;
             }
         }
 
@@ -258,7 +251,7 @@ namespace Host
                 var cell = r.gameObject.AddComponent<CInventoryItemComponent>();
                 Kit.Set(cell, "frameImage", r.GetComponent<Image>(), "itemImage", Kit.Image("Item", r), "itemAmountText", Kit.Text("Amount", r));
                 r.GetComponent<Button>().onClick.AddListener(cell.Select);
-                return inventoryItem = Done(r);
+                return inventoryItem = r.gameObject;
             }
         }
 
@@ -276,7 +269,7 @@ namespace Host
                     "abilityIcon", Kit.Image("AbilityIcon", r), "sourceIcon", Kit.Image("SourceIcon", r), "abilityNum", Kit.Text("AbilityNum", r),
                     "productTime", Kit.Text("ProductTime", time), "timeTransform", time.transform, "abilityIcons", Art.Sprites(4), "sourceIcons", Art.Sprites(2));
                 r.GetComponent<Button>().onClick.AddListener(tile.Select);
-                return craftItem = Done(r);
+                return craftItem = r.gameObject;
             }
         }
 
@@ -287,12 +280,6 @@ namespace Host
             r.gameObject.AddComponent<Image>().sprite = Art.Sprite;
             r.gameObject.AddComponent<Button>();
             return r;
-        }
-
-        static GameObject Done(RectTransform r)
-        {
-            Kit.FillTree(r.gameObject);
-            return r.gameObject;
         }
     }
 }

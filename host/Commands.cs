@@ -174,9 +174,10 @@ namespace Host
         {
             string[] a = Words(args);
             if (a.Length != 2) throw new FormatException("look DX DY");
-            Input.SetAxis("Mouse X", ParseFloat(a[0], "dx"), 1);
-            Input.SetAxis("Mouse Y", ParseFloat(a[1], "dy"), 1);
-            Step();
+            // The game turns the view from a moving touch: a one-frame drag from the screen centre.
+            var centre = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            Input.DragTouch(centre, new Vector2(ParseFloat(a[0], "dx"), ParseFloat(a[1], "dy")), 1);
+            Step(3);
         }
 
         static void Move(string args, TextWriter output)
@@ -214,8 +215,26 @@ namespace Host
                 var health = game.playerManager.damageHandler;
                 if (health != null) sb.Append(", health ").Append(health.health).Append('/').Append(health.maxHealth).Append(", armor ").Append(health.armor);
                 sb.Append(game.paused ? ", paused" : "").Append('\n');
+                Hotbar(game, sb);
             }
             output.Write(sb.ToString());
+        }
+
+        // The hotbar's items by name (their icons are blank placeholders), the selected one in brackets;
+        // counts as survival shows them.
+        static void Hotbar(CInGameController game, StringBuilder sb)
+        {
+            var items = game.bottomBar != null ? game.bottomBar.BackpackItems : null;
+            if (items == null) return;
+            sb.Append("hotbar:");
+            for (int i = 0; i < items.Length; i++)
+            {
+                string item = items[i] == EBlockType.None ? "-" : items[i].ToString();
+                if (items[i] != EBlockType.None && game.gameMode == CCraftingDead.EGameMode.SurvivalMode)
+                    item += " x" + game.playerManager.GetAmountItem(items[i]);
+                sb.Append(' ').Append(i + 1).Append(':').Append(i == game.bottomBar.SelectedIndex ? "[" + item + "]" : item);
+            }
+            sb.Append('\n');
         }
 
         static string CurrentMenu()

@@ -41,53 +41,6 @@ namespace Host
             return null;
         }
 
-        /// <summary>What deserializing a scene file gives: serialized fields left null become empty strings,
-        /// arrays and lists and new [Serializable] objects, on every game component of the tree (inactive parts too).</summary>
-        public static void FillTree(GameObject g)
-        {
-            foreach (var c in g.GetComponents<Component>())
-                if (c != null && c.GetType().Assembly == GameAssembly) Fill(c);
-            for (int i = 0; i < g.transform.childCount; i++)
-                FillTree(g.transform.GetChild(i).gameObject);
-        }
-
-        static readonly Assembly GameAssembly = typeof(CraftingDead.CWorld).Assembly;
-
-        public static void Fill(object target)
-        {
-            Fill(target, 0);
-        }
-
-        static void Fill(object target, int depth)
-        {
-            if (depth > 6) return;
-            for (var t = target.GetType(); t != null && t.Assembly == GameAssembly; t = t.BaseType)
-            {
-                foreach (var f in t.GetFields(Fields))
-                {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-                    var type = f.FieldType;
-                    var value = f.GetValue(target);
-                    if (value == null)
-                    {
-                        if (type == typeof(string)) value = "";
-                        else if (type.IsArray) value = Array.CreateInstance(type.GetElementType(), 0);
-                        else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) value = Activator.CreateInstance(type);
-                        else if (Serializable(type)) value = Activator.CreateInstance(type, true);
-                        else continue;
-                        f.SetValue(target, value);
-                    }
-                    if (Serializable(type)) Fill(value, depth + 1);
-                }
-            }
-        }
-
-        static bool Serializable(Type t)
-        {
-            return t.IsClass && !t.IsAbstract && t.Assembly == GameAssembly && t.IsDefined(typeof(SerializableAttribute), false)
-                && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
-        }
-
         // --- objects ---
 
         /// <summary>A GameObject under parent (set before any component is added, so assets stay assets).</summary>
@@ -97,16 +50,6 @@ namespace Host
             if (parent != null) g.transform.SetParent(parent, false);
             if (!active) g.SetActive(false);
             return g;
-        }
-
-        public static GameObject Go(string name, Component parent, bool active = true)
-        {
-            return Go(name, parent.transform, active);
-        }
-
-        public static T Add<T>(GameObject g) where T : Component
-        {
-            return g.AddComponent<T>();
         }
 
         /// <summary>A GameObject with a component of type T.</summary>

@@ -64,8 +64,6 @@ namespace Host
             Kit.Set(manager, "mainMenuGO", main.gameObject, "optionsMenuGO", options, "createNewWorldMenuGO", create.gameObject);
             create.gameObject.SetActive(false);
             options.SetActive(false);
-            Kit.FillTree(controllerGo);
-            Kit.FillTree(canvas.gameObject);
         }
 
         // ---------------------------------------------------------------- shared UI

@@ -34,7 +34,9 @@ namespace Host
             Kit.Set(game.world, "chunkPrefabGO", Assets.Chunk, "chunkContainer", chunks.transform,
                 "poolManager", Pool(worldPools.transform, Assets.TorchLight));
 
+            // Disabled in the scene: the game enables it once the world is generated.
             game.chunkRecycler = Kit.Go<CChunkRecycler>("ChunkRecycler", null);
+            game.chunkRecycler.enabled = false;
 
             var levelGo = Kit.Go("LevelGenerator");
             game.levelGenerator = levelGo.AddComponent<CLevelGenerator>();
@@ -69,7 +71,12 @@ namespace Host
             outline.gameObject.AddComponent<MeshRenderer>();
             outline.gameObject.SetActive(false);
             var editorOutline = Kit.Go<COutlineCube>("EditorOutlineCube", null);
+            editorOutline.gameObject.AddComponent<MeshFilter>().sharedMesh = Art.Cube;
+            editorOutline.gameObject.AddComponent<MeshRenderer>();
             editorOutline.gameObject.SetActive(false);
+            // The editor's quick-build tool (nothing in the code calls it) and its outline.
+            var fastBuild = Kit.Go<CFastBuild>("FastBuild", null);
+            Kit.Set(fastBuild, "editorOutlineBox", editorOutline);
             Kit.Set(game.handPicker, "outlineBox", outline);
 
             // --- NPCs (after the player: enemy Awake reads the player manager) ---
@@ -96,10 +103,6 @@ namespace Host
 
             if (mapLoader)
                 Kit.Set(Kit.Go<CMapLoader>("MapLoader", null), "isLoading", true);
-
-            foreach (var root in new[] { controllerGo, worldGo, game.chunkRecycler.gameObject, levelGo, game.dayController.gameObject,
-                sun.gameObject, player.root, outline.gameObject, editorOutline.gameObject, npcGo, hud.gameObject, game.inGameManager.gameObject })
-                Kit.FillTree(root);
         }
 
         static CPoolManager Pool(Transform holder, params GameObject[] prefabs)

@@ -72,7 +72,7 @@ namespace Host
             var arrowPos = Kit.Go("ArrowPos", handGo.transform);
             arrowPos.transform.localPosition = new Vector3(0, 0, 0.5f);
             var weaponArrow = Kit.Go("WeaponArrow", handGo.transform);
-            var arrows = Kit.Go("Arrows", (Transform)null);
+            var arrows = Kit.Go("Arrows");
             var crosshair = Kit.Image("Crosshair", hud).gameObject;
             crosshair.SetActive(false);
             Kit.Set(p.hand, "weapons", weapons, "weaponArrow", weaponArrow, "container", arrows, "arrowPrefab", Assets.Arrow,

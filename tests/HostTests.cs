@@ -46,7 +46,13 @@ namespace Tests
 				Assert.Contains("health 100/100", hud);
 				Assert.False(CInGameController.Instance.paused);
 
-				Run("wait 30");
+				// Stay until the terrain around has streamed in and the save writer has caught up: on
+				// leaving, the game queues the world and player files behind every pending chunk save
+				// on its writer thread, and the main menu lists only worlds whose world file exists.
+				var w = CInGameController.Instance.world;
+				for (int i = 0; i < 60 && (w.chunksToGenerate.Count > 0 || w.chunksToSave.Count > 0); i++)
+					Run("wait 5");
+				Thread.Sleep(500);
 				Run("click ButtonPause");
 				Assert.Equal("PausaMenu", CInGameController.Instance.inGameManager.GetActualMenu());
 				Run("click ButtonMainMenu");
