@@ -35,7 +35,7 @@ namespace Host
                         model = true;
                         break;
                 }
-                if (model) BlockModel(type.ToString(), type == EBlockType.Door01 || type == EBlockType.Door02);
+                if (model) BlockModel(type.ToString(), type == EBlockType.Door01 || type == EBlockType.Door02 || type == EBlockType.DoorGold || type == EBlockType.DoorDia);
             }
             foreach (var shape in new[] { "NoSide", "OneSide", "TwoSides", "ThreeSides", "FourSides", "TwoSides90" })
                 BlockModel("Fence01_" + shape, false);

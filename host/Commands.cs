@@ -74,6 +74,9 @@ namespace Host
                     case "move":
                         Move(rest, output);
                         break;
+                    case "wheel":
+                        Wheel(rest, output);
+                        break;
                     case "wait":
                         Wait(rest, output);
                         break;
@@ -81,7 +84,7 @@ namespace Host
                         Screen(output);
                         break;
                     default:
-                        output.WriteLine("error: unknown command '" + verb + "' (click, type, slide, toggle, key, touch, look, move, wait, screen, quit)");
+                        output.WriteLine("error: unknown command '" + verb + "' (click, type, slide, toggle, key, touch, look, move, wheel, wait, screen, quit)");
                         break;
                 }
             }
@@ -188,6 +191,19 @@ namespace Host
             Input.SetAxis("Horizontal", ParseFloat(a[0], "h"), frames);
             Input.SetAxis("Vertical", ParseFloat(a[1], "v"), frames);
             Step(frames);
+        }
+
+        // The mouse wheel: each notch is one frame of the "Mouse ScrollWheel" axis at +-0.1 (up is positive), then a frame at rest.
+        static void Wheel(string args, TextWriter output)
+        {
+            string s = args.Trim();
+            bool down = s.StartsWith("-");
+            int notches = ParseInt(down ? s.Substring(1) : s, "notches");
+            for (int i = 0; i < notches; i++)
+            {
+                Input.SetAxis("Mouse ScrollWheel", down ? -0.1f : 0.1f, 1);
+                Step(2);
+            }
         }
 
         static void Wait(string args, TextWriter output)
@@ -347,15 +363,46 @@ namespace Host
                     found.Add(c);
             }
             if (found.Count == 1) return found[0];
+            // NAME#N: the Nth of several same-named objects in the order the screen lists them
+            // (e.g. the five "ItemPlankWood" recipe tiles, one per kind of log).
+            int hash = name.LastIndexOf('#'), nth;
+            if (found.Count == 0 && hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.Integer, Inv, out nth))
+            {
+                var same = FindAll<T>(name.Substring(0, hash));
+                if (same != null && nth >= 1 && nth <= same.Count) return same[nth - 1];
+            }
             if (!report) return null;
             if (found.Count == 0) output.WriteLine("error: no active " + what + " named '" + name + "'");
             else
             {
                 var paths = new List<string>();
                 foreach (var c in found) paths.Add(PathOf(c.transform));
-                output.WriteLine("error: '" + name + "' names " + found.Count + " active objects (" + string.Join(", ", paths) + "); give a path");
+                output.WriteLine("error: '" + name + "' names " + found.Count + " active objects (" + string.Join(", ", paths) + "); give a path or " + name + "#N");
             }
             return null;
+        }
+
+        /// <summary>Every active T named NAME (or whose path ends with it), in the screen's order.</summary>
+        static List<T> FindAll<T>(string name) where T : Component
+        {
+            var found = new List<T>();
+            foreach (var c in UnityEngine.Object.FindObjectsOfType<T>())
+                if (c.name == name || (name.IndexOf('/') >= 0 && ("/" + PathOf(c.transform)).EndsWith("/" + name)))
+                    found.Add(c);
+            found.Sort((a, b) => string.CompareOrdinal(Order(a.transform), Order(b.transform)));
+            return found;
+        }
+
+        static string Order(Transform t)
+        {
+            string key = "";
+            for (; t.parent != null; t = t.parent)
+            {
+                int i = 0;
+                while (t.parent.GetChild(i) != t) i++;
+                key = i.ToString("D5", Inv) + "/" + key;
+            }
+            return key;
         }
 
         // --- parsing ---

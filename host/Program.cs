@@ -14,18 +14,20 @@ namespace Host
         public static int Main(string[] args)
         {
             string data = Environment.GetEnvironmentVariable(DataVariable);
+            string scene = Scenes.MainMenu;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
                 else
                 {
-                    Console.Error.WriteLine("usage: Host [--data DIR]   (commands on stdin; " + DataVariable + " also sets DIR)");
+                    Console.Error.WriteLine("usage: Host [--data DIR] [--scene MainMenu|MainGameCS]   (commands on stdin; " + DataVariable + " also sets DIR)");
                     return 2;
                 }
             }
-            Start(string.IsNullOrEmpty(data) ? "savedata" : data);
+            Start(string.IsNullOrEmpty(data) ? "savedata" : data, scene);
 
-            Console.WriteLine("Commands: click NAME | type NAME TEXT | slide NAME VALUE | toggle NAME on|off | key KEYCODE [FRAMES] | touch X Y [FRAMES] | look DX DY | move H V [FRAMES] | wait FRAMES | screen | quit");
+            Console.WriteLine("Commands: click NAME | type NAME TEXT | slide NAME VALUE | toggle NAME on|off | key KEYCODE [FRAMES] | touch X Y [FRAMES] | look DX DY | move H V [FRAMES] | wheel [-]NOTCHES | wait FRAMES | screen | quit");
             Commands.Screen(Console.Out);
             string line;
             while ((line = Console.In.ReadLine()) != null)
@@ -38,8 +40,9 @@ namespace Host
             return 0;
         }
 
-        /// <summary>Sets the data folders, registers the scenes and shows the main menu.</summary>
-        public static void Start(string dataFolder)
+        /// <summary>Sets the data folders, registers the scenes and loads the build's first scene: the main
+        /// menu, or MainGameCS for the map editor's build (nothing in the code loads it first).</summary>
+        public static void Start(string dataFolder, string firstScene = Scenes.MainMenu)
         {
             Directory.CreateDirectory(dataFolder);
             Application.persistentDataPath = Path.GetFullPath(dataFolder);
@@ -47,7 +50,7 @@ namespace Host
             if (assets != null) Application.dataPath = assets;
             else Debug.LogWarning("No Assets/Resources folder found above " + Directory.GetCurrentDirectory() + " or " + AppContext.BaseDirectory);
             Scenes.Register();
-            SceneManager.LoadScene(Scenes.MainMenu);
+            SceneManager.LoadScene(firstScene);
             Commands.Step(2);
         }
 

@@ -74,7 +74,7 @@ namespace Host
             editorOutline.gameObject.AddComponent<MeshFilter>().sharedMesh = Art.Cube;
             editorOutline.gameObject.AddComponent<MeshRenderer>();
             editorOutline.gameObject.SetActive(false);
-            // The editor's quick-build tool (nothing in the code calls it) and its outline.
+            // The editor's quick-build tool (B, X, C and the mouse wheel) and its outline.
             var fastBuild = Kit.Go<CFastBuild>("FastBuild", null);
             Kit.Set(fastBuild, "editorOutlineBox", editorOutline);
             Kit.Set(game.handPicker, "outlineBox", outline);
@@ -102,7 +102,17 @@ namespace Host
             Kit.Set(game.inGameManager, "menus", menus, "uiRectTransforms", new RectTransform[0]);
 
             if (mapLoader)
+            {
+                // The map editor's scene: its pause menu (EditorMap shows PausaMenu) also holds the editor's save and load.
+                foreach (var m in menus)
+                    if (m.gameObject.name == "PausaMenu")
+                    {
+                        var pause = m.GetComponent<CUIPausaMenu>();
+                        Kit.Button("ButtonSaveEditor", m.transform, "Save", pause.ButtonSaveEditorMenuAction);
+                        Kit.Button("ButtonLoadEditor", m.transform, "Load", pause.ButtonLoadEditorMenuAction);
+                    }
                 Kit.Set(Kit.Go<CMapLoader>("MapLoader", null), "isLoading", true);
+            }
         }
 
         static CPoolManager Pool(Transform holder, params GameObject[] prefabs)

@@ -51,7 +51,7 @@ namespace Host
             Kit.Set(player.manager, "healthText", healthText, "armorText", armorText);
 
             var healthSlider = Kit.Rect("HealthSlider", hudMenu).gameObject.AddComponent<CHealthSlider>();
-            Kit.Set(healthSlider, "text", Kit.Text("Text", healthSlider.transform), "slider", Kit.Slider("Slider", healthSlider.transform, 0, 1, false, null));
+            Kit.Set(healthSlider, "text", Kit.Text("Text", healthSlider.transform), "slider", Kit.Slider("Slider", healthSlider.transform, 0, 100, false, null));
             healthSlider.gameObject.SetActive(false);
 
             var adHealth = Kit.Rect("AdHealth", hudMenu).gameObject.AddComponent<CAdHealthController>();
@@ -160,9 +160,7 @@ namespace Host
         {
             var panel = Kit.Rect("CrossMenu", hud);
             game.crossMenu = panel.gameObject.AddComponent<CCrossMenuManager>();
-            var inventory = panel.gameObject.AddComponent<CInventoryManager>();
             var bookmarks = panel.gameObject.AddComponent<CBookmarks>();
-            game.crossMenu.inventoryManager = inventory;
 
             var tabButtons = new[]
             {
@@ -175,6 +173,10 @@ namespace Host
             var craftTab = Kit.Rect("CraftTab", panel, Vector2.zero, new Vector2(900, 500));
             var crafting = CraftTab(craftTab);
             var blockTab = Kit.Rect("BlockTab", panel, Vector2.zero, new Vector2(900, 500));
+            // On the block tab, so showing the tab again lays its grid out (OnEnable -> ReloadGUI)
+            // after the menu script hid the cells when the tab was left.
+            var inventory = blockTab.gameObject.AddComponent<CInventoryManager>();
+            game.crossMenu.inventoryManager = inventory;
             var table = Kit.Rect("ItemsTable", blockTab, Vector2.zero, new Vector2(800, 450));
             inventory.inventoryMenuScript = InventoryPane<CInventoryMenuScript>("InventoryMenu", table);
             Kit.Button("ButtonCrossBack", panel, "Back", game.crossMenu.ButtonBackToGameAction);

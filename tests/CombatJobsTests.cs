@@ -2,79 +2,520 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using CraftingDead;
 using Host;
 using SolvoTix;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
+	/// <summary>
+	/// NPCs, weapons and arrows, player health, death and respawn, the HUD helpers and the ads
+	/// (jobs J24-J27, J35-J39), played from the host's own scenes and typed commands; plus the
+	/// rules they rest on.
+	/// </summary>
 	[Collection("Engine")]
-	public class CombatJobsTests
+	public class CombatJobsTests : IDisposable
 	{
-		static StringBuilder log = new StringBuilder();
+		readonly string data = Path.Combine(Path.GetTempPath(), "combat-test-" + Guid.NewGuid().ToString("N"));
+		readonly string oldData = Application.persistentDataPath;
+		readonly string oldAssets = Application.dataPath;
+		readonly double oldFrameSeconds = Commands.FrameSeconds;
+		readonly TextWriter oldOut = Console.Out;
+		readonly StringWriter console = new StringWriter();
+		bool started;
 
-		[Fact]
-		public void Explore()
+		public CombatJobsTests()
 		{
 			Engine.Reset();
-			string data = Path.Combine(Path.GetTempPath(), "cmb-test-" + Guid.NewGuid().ToString("N"));
-			Commands.FrameSeconds = 0;
-			try
-			{
-				Program.Start(data);
-				UnityEngine.Random.InitState(7);
-				Run("click ButtonOptions");
-				Run("slide SliderRenderDistance 2");
-				Run("click ButtonBack");
-				Run("click ButtonCreateNewWorld");
-				Run("type InputWorldName T");
-				Run("toggle ToggleSurvival on");
-				Run("click ButtonNewGame");
-				Run("wait 60");
-				Run("click ButtonOK");
-				var game = CInGameController.Instance;
-				var pp = game.playerTransform.position;
-				var top = game.world.GetHighestBlock((int)pp.x, (int)pp.z + 6);
-				log.Append("spawn zombie: " + game.npcManager.GenerateNPC(ENpcType.Zombie, new Vector3(pp.x, top + 1, pp.z + 6), false) + " top " + top + "\n");
-				foreach (var z in game.npcManager.GetNpcsByType(ENpcType.Zombie, true)) z.SetLookingDirection(pp);
-				Run("click Item4");
-				Dump(game);
-				for (int k = 0; k < 6; k++)
-				{
-					Run("touch 640 360");
-					log.Append("arrows " + game.playerManager.GetAmountItem(EBlockType.Arrow) + "\n");
-					for (int j = 0; j < 6; j++) {
-						Run("wait 2");
-						foreach (Transform a in GameObject.Find("Arrows").transform) if (a.gameObject.activeSelf) log.Append("   arrow " + a.name + " " + a.position + " parent " + a.parent.name + "\n");
-					}
-					Dump(game);
-				}
-				log.Append("meat " + game.playerManager.GetAmountItem(EBlockType.Meat) + "\n");
-				Run("screen");
-			}
-			finally
-			{
-				File.WriteAllText("/tmp/cmb-explore.txt", log.ToString());
-				Program.Quit();
-				try { Directory.Delete(data, true); } catch (IOException) { }
-			}
 		}
 
-		static void Dump(CInGameController game)
+		public void Dispose()
 		{
-			log.Append("t=" + Time.time + " player " + game.playerTransform.position + " hp " + game.playerManager.damageHandler.health + "\n");
-			foreach (var npc in game.npcManager.GetNpcsByType<CNpcBase>(false))
-				log.Append("  " + npc.name + " " + npc.typeOfNpc + " active " + npc.gameObject.activeSelf + " st " + npc.movingState + " pos " + npc.transform.position + " fwd " + npc.transform.forward + " hp " + (npc.damageHandler == null ? -1 : npc.damageHandler.health) + "\n");
+			if (started)
+				Program.Quit();
+			Console.SetOut(oldOut);
+			Commands.FrameSeconds = oldFrameSeconds;
+			Application.persistentDataPath = oldData;
+			Application.dataPath = oldAssets;
+			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+		}
+
+		// ------------------------------------------------------------------ the jobs
+
+		/// <summary>J24: an enemy's hit costs health, less with armour; the HUD text, the pain shake and
+		/// the watch-an-ad button follow.</summary>
+		[Fact]
+		public void PlayerHealth_HitsReducedByArmour_WithPainTextAndAdButton()
+		{
+			var game = StartWorld(true, 7);
+			var player = game.playerManager;
+			PlaceNpc(ENpcType.Zombie, 3, true);
+
+			Assert.True(WaitFor(() => player.damageHandler.health < 100, 120), "the zombie never hit");
+			Assert.Equal(95, (int)player.damageHandler.health);
+			Commands.Step(1);
+			Assert.NotEqual(Vector2.zero, Kit.Get<CPainHUD>(player, "painHud").shakeController.shakeOffset);
+			string hud = Run("screen");
+			Assert.Contains("text HealthText \"95\"", hud);
+			Assert.Contains("button ButtonAdHealth", hud);
+
+			// 50 armour: the next 5-damage hit takes 5 * 75 / 125 = 3.
+			player.GainArmor(50);
+			Assert.True(WaitFor(() => player.damageHandler.health < 95, 60), "no second hit");
+			Assert.Equal(92, (int)player.damageHandler.health);
+			Assert.Contains("text ArmorText \"50\"", Run("screen"));
+		}
+
+		/// <summary>J25: the spawn loop puts day-one types at least 8 from the player; an enemy sees,
+		/// follows over the terrain and attacks through its attack animation event; a hurt friendly
+		/// one flees.</summary>
+		[Fact]
+		public void Npcs_SpawnAwayFromPlayer_EnemyAttacks_FriendlyFlees()
+		{
+			// 40 units: 5 x 5 chunks, room for 9 NPCs.
+			var game = StartWorld(true, 7, 4);
+			var manager = game.npcManager;
+			var seen = new HashSet<CNpcBase>(manager.GetNpcsByType<CNpcBase>(false));
+			var spawned = new List<float>();
+			for (int frame = 0; frame < 960; frame++)
+			{
+				Commands.Step(1);
+				foreach (var npc in manager.GetNpcsByType<CNpcBase>(false))
+				{
+					Assert.NotEqual(EMovingState.None, npc.movingState);
+					Assert.True(CConfigGame.NPC.npcGeneratorData[npc.typeOfNpc].minDaysCount <= game.dayController.dayCount, npc.typeOfNpc + " is not unlocked on day 1");
+					if (seen.Add(npc))
+						spawned.Add(Vector3.Distance(npc.transform.position, game.playerTransform.position));
+				}
+			}
+			Assert.NotEmpty(spawned);
+			Assert.All(spawned, d => Assert.True(d >= 8f, "spawned " + d + " from the player"));
+
+			// A hurt horse runs away from the player.
+			var horse = PlaceNpc(ENpcType.Horse, 2.5f, false);
+			float before = Distance(horse, game);
+			Run("click Item3");
+			Run("touch 640 360");
+			Assert.True(WaitFor(() => horse.damageHandler.health < horse.damageHandler.maxHealth, 20), "the axe missed the horse");
+			Assert.True(WaitFor(() => horse.movingState == EMovingState.Running, 30), "the horse did not flee");
+			Commands.Step(30);
+			Assert.True(Distance(horse, game) > before + 1f);
+
+			// A zombie facing the player follows and bites.
+			var zombie = PlaceNpc(ENpcType.Zombie, -5, true);
+			Assert.True(WaitFor(() => zombie.movingState == EMovingState.Following, 30), "the zombie did not see the player");
+			Assert.True(WaitFor(() => zombie.movingState == EMovingState.Attacking, 120), "the zombie did not reach the player");
+			Assert.True(Distance(zombie, game) < 2f, "the zombie stopped " + Distance(zombie, game) + " away");
+			Assert.True(WaitFor(() => game.playerManager.damageHandler.health < 100, 60), "the attack event did no damage");
+		}
+
+		/// <summary>J26 (melee): the knife hits through its animation event for 8 sharp = 12; two taps
+		/// kill a zombie, whose drop lands in the inventory with a toast; it fades and goes back to the
+		/// pool.</summary>
+		[Fact]
+		public void Knife_KillsZombieByTable_DropToInventory_BackToPool()
+		{
+			var game = StartWorld(true, 7);
+			var zombie = PlaceNpc(ENpcType.Zombie, 3, true);
+			Run("click Item2");
+			Run("touch 640 360");
+			Assert.True(WaitFor(() => zombie.damageHandler.health < 20, 10), "no knife hit");
+			Assert.Equal(8, (int)zombie.damageHandler.health);
+			Commands.Step(10);
+			Run("touch 640 360");
+			Assert.True(WaitFor(() => zombie.dead, 10), "no second knife hit");
+			Assert.Equal(EMovingState.Dead, zombie.movingState);
+			Assert.Equal(1, game.playerManager.GetAmountItem(EBlockType.Meat));
+			Assert.Contains("text Text \"+1\"", Run("screen"));
+
+			Assert.True(WaitFor(() => !zombie.gameObject.activeSelf, 180), "the body never went away");
+			Assert.DoesNotContain(zombie, game.npcManager.GetNpcsByType<CNpcBase>(false));
+		}
+
+		/// <summary>J26 (bow): a shot uses an arrow, which flies and sticks; a head hit does 5 x 3, a
+		/// body hit 5; the ten arrows are reused; with none left the tooltip says so.</summary>
+		[Fact]
+		public void Bow_UsesArrows_HeadshotAndBodyHit_ArrowsReused_OutOfArrows()
+		{
+			var game = StartWorld(true, 7);
+			var player = game.playerManager;
+			var zombie = PlaceNpc(ENpcType.Zombie, 4, false);
+			var arrows = Kit.Get<List<GameObject>>(game.handItemController, "arrows");
+			Run("click Item4");
+
+			Run("look 0 5");
+			Run("look 0 5");
+			Run("touch 640 360");
+			Assert.Equal(29, player.GetAmountItem(EBlockType.Arrow));
+			Assert.True(WaitFor(() => zombie.damageHandler.health < 20, 20), "the arrow missed");
+			Assert.Equal(5, (int)zombie.damageHandler.health);
+			Assert.Equal("Head", arrows[0].transform.parent.name);
+
+			Run("look 0 -5");
+			Run("look 0 -5");
+			Run("touch 640 360");
+			Assert.True(WaitFor(() => zombie.dead, 20), "the second arrow missed");
+			Assert.Equal(28, player.GetAmountItem(EBlockType.Arrow));
+			Assert.False(arrows[0].activeSelf);
+
+			// Nine more shots into the sky, then the eleventh takes the first arrow again.
+			for (int i = 0; i < 6; i++) Run("look 0 10");
+			for (int shot = 3; shot <= 11; shot++)
+			{
+				Commands.Step(10);
+				Run("touch 640 360");
+			}
+			Assert.Equal(10, arrows.Count);
+			Commands.Step(5);
+			Assert.True(arrows[0].activeSelf, "the first arrow was not reused");
+			Assert.Equal(19, player.GetAmountItem(EBlockType.Arrow));
+
+			player.RemoveItem(EBlockType.Arrow, 19);
+			Commands.Step(10);
+			Run("touch 640 360");
+			Commands.Step(2);
+			Assert.Equal("Out of arrows", Kit.Get<Text>(game.tooltipController, "tooltipText").text);
+		}
+
+		/// <summary>J27: at zero health the game saves and shows the death menu; Respawn regenerates at
+		/// the bed, keeps the inventory and resumes play.</summary>
+		[Fact]
+		public void Death_SavesAndShowsMenu_RespawnAtBedKeepsInventory()
+		{
+			var game = StartWorld(true, 7);
+			var player = game.playerManager;
+			var bed = PlaceBed(game, 4, 0);
+			var zombie = PlaceNpc(ENpcType.Zombie, 3, true);
+			string playerFile = Path.Combine(data, "Saves", "T", "player");
+			Assert.False(File.Exists(playerFile));
+
+			Assert.True(WaitFor(() => player.dead, 900), "the zombie did not kill the player");
+			Commands.Step(2);
+			Assert.Equal("DeathMenu", game.inGameManager.GetActualMenu());
+			Assert.False(AdMobOf().bannerVisible);
+			Assert.True(Poll(() => File.Exists(playerFile)), "nothing was saved at death");
+			Assert.Contains("button ButtonRespawn", Run("screen"));
+
+			Run("click ButtonRespawn");
+			var loading = Kit.Get<CUILoadingScreen>(game, "loadingScreen");
+			Assert.True(WaitFor(() => !loading.gameObject.activeSelf, 300), "the world was not regenerated");
+			Assert.False(game.paused);
+			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+			var p = game.playerTransform.position;
+			Assert.True(new Vector2(p.x - bed.x, p.z - bed.z).magnitude <= 2.5f, "respawned at " + p + ", the bed is at " + bed);
+			Assert.Equal(100, (int)player.damageHandler.health);
+			Assert.Equal(30, player.GetAmountItem(EBlockType.Arrow));
+			Assert.Equal(EBlockType.StoneBow, game.bottomBar.BackpackItems[3]);
+			Assert.True(AdMobOf().bannerVisible);
+		}
+
+		/// <summary>J35: the compass's bed icon is hidden without a bed and sits at extents x angle / 180
+		/// toward the last bed.</summary>
+		[Fact]
+		public void Compass_PointsAtLastBed()
+		{
+			var game = StartWorld(true, 7);
+			var compass = UnityEngine.Object.FindObjectOfType<CCompass>();
+			var icon = Kit.Get<GameObject>(compass, "bedIcon");
+			Commands.Step(1);
+			Assert.False(icon.activeSelf);
+			Assert.Equal((180f + 14f) / 360f, compass.GetComponent<Renderer>().material.mainTextureOffset.x, 3);
+
+			// A bed to the right (+x, the player looks along +z) is about 90 degrees: x near 0.25.
+			PlaceBed(game, 5, 0);
+			Commands.Step(1);
+			Assert.True(icon.activeSelf);
+			Assert.InRange(icon.transform.localPosition.x, 0.15f, 0.35f);
+
+			PlaceBed(game, -5, 0);
+			Commands.Step(1);
+			Assert.InRange(icon.transform.localPosition.x, -0.35f, -0.15f);
+		}
+
+		/// <summary>J36: tooltips show one at a time, fading in and out.</summary>
+		[Fact]
+		public void Tooltips_QueueFadeInAndOut()
+		{
+			var game = StartWorld(true, 7);
+			var tooltips = game.tooltipController;
+			var text = Kit.Get<Text>(tooltips, "tooltipText");
+			PlaceBed(game, 4, 0);
+			tooltips.AddTooltip("Second", 1f);
+			Assert.Equal(2, tooltips.QueueSize);
+
+			Commands.Step(15);
+			Assert.Equal("Respawn point was set.", text.text);
+			Assert.Equal(1f, text.color.a, 2);
+			Commands.Step(45);
+			Assert.Equal("Respawn point was set.", text.text);
+			Assert.True(WaitFor(() => text.text == "Second", 30), "the first tooltip stayed");
+			Assert.Equal(0f, text.color.a, 2);
+			Commands.Step(15);
+			Assert.Equal(1f, text.color.a, 2);
+			Assert.True(WaitFor(() => tooltips.QueueSize == 0, 60));
+			Assert.Equal(0f, text.color.a, 2);
+		}
+
+		/// <summary>J37: the loading screen counts up while the world generates, the HUD comes back,
+		/// and the FPS counter runs.</summary>
+		[Fact]
+		public void LoadingProgress_HudBack_FpsCounter()
+		{
+			StartHost(7);
+			Run("click ButtonCreateNewWorld");
+			Run("type InputWorldName T");
+			Run("toggle ToggleCreative on");
+			Run("click ButtonNewGame");
+			var game = CInGameController.Instance;
+			var loading = Kit.Get<CUILoadingScreen>(game, "loadingScreen");
+			var progress = new List<string>();
+			while (loading.gameObject.activeSelf && progress.Count < 600)
+			{
+				progress.Add(Kit.Get<Text>(loading, "progressText").text);
+				Assert.DoesNotContain("button ButtonPause", Run("screen"));
+				Run("wait 1");
+			}
+			Assert.False(loading.gameObject.activeSelf);
+			Assert.Contains(progress, s => s != "0 %" && s.EndsWith(" %"));
+			Assert.Contains("button ButtonPause", Run("screen"));
+			Run("wait 31");
+			Assert.Contains("text Fps \"30 FPS\"", Run("screen"));
+		}
+
+		/// <summary>J38: the banner hides under the menus and comes back; after a minute the
+		/// commercial break counts down, pauses, shows the interstitial, logs the impression and
+		/// resumes.</summary>
+		[Fact]
+		public void Ads_BannerFollowsMenus_CommercialBreakResumes()
+		{
+			var game = StartWorld(true, 7);
+			Assert.True(AdMobOf().bannerVisible);
+			Run("click ButtonPause");
+			Assert.False(AdMobOf().bannerVisible);
+			Run("click ButtonBackToGame");
+			Assert.True(AdMobOf().bannerVisible);
+			Run("click ButtonCraft");
+			Assert.False(AdMobOf().bannerVisible);
+			Run("click ButtonCrossBack");
+			Assert.True(AdMobOf().bannerVisible);
+
+			var breakScreen = game.commercialBreakScreen;
+			Assert.True(WaitFor(() => breakScreen.gameObject.activeSelf, 2100), "no commercial break");
+			Assert.True(game.paused);
+			Assert.Contains("text Number \"2\"", Run("screen"));
+			Assert.True(WaitFor(() => !breakScreen.gameObject.activeSelf, 90), "the break never ended");
+			Assert.False(game.paused);
+			Assert.Contains("GA event: AdImpression / AdMob", console.ToString());
+		}
+
+		/// <summary>J39: below max health the button shows; the ad gives 50 health and starts the 20 s
+		/// cooldown; at full health it hides, and the next hit brings it back.</summary>
+		[Fact]
+		public void AdForHealth_Gives50_CooldownAndBackAfterNextHit()
+		{
+			var game = StartWorld(true, 7, 4);
+			var player = game.playerManager;
+			var zombie = PlaceNpc(ENpcType.Zombie, 3, true);
+			Assert.True(WaitFor(() => player.damageHandler.health <= 45, 420), "not hurt enough");
+			Run("click Item2");
+			Run("touch 640 360");
+			Commands.Step(10);
+			Run("touch 640 360");
+			Assert.True(WaitFor(() => zombie.dead, 10), "the zombie survived");
+			Commands.Step(1);
+			int health = player.damageHandler.health;
+
+			Run("click ButtonAdHealth");
+			Assert.Equal(health + 50, (int)player.damageHandler.health);
+			Assert.Contains(AdButton + " (disabled)", Run("screen"));
+			Run("wait 570");
+			Assert.Contains(AdButton + " (disabled)", Run("screen"));
+			Run("wait 45");
+			Assert.Contains(AdButton + "\n", Run("screen").Replace("\r", ""));
+
+			// A second ad fills the health: the button goes; the next hit brings it back, cooling down.
+			Run("click ButtonAdHealth");
+			Assert.Equal(100, (int)player.damageHandler.health);
+			Assert.DoesNotContain(AdButton, Run("screen"));
+			PlaceNpc(ENpcType.Zombie, 3, true);
+			Assert.True(WaitFor(() => player.damageHandler.health < 100, 120), "no hit");
+			Commands.Step(1);
+			Assert.Contains(AdButton + " (disabled)", Run("screen"));
+		}
+
+		const string AdButton = "button ButtonAdHealth \"Watch an ad\"";
+
+		// ------------------------------------------------------------------ the rules under them
+
+		/// <summary>The enemy damage handler (NPCs and the player): weapon factors, armour and its cap,
+		/// immortality, the floor at zero, and the recorded source.</summary>
+		[Fact]
+		public void DamageHandler_WeaponFactorsArmourAndImmortality()
+		{
+			var h = new CDamageEnemyHandler(100, 100, 0);
+			h.Damage(new DamageInfo(3, EWeaponType.Sharp));
+			Assert.Equal(96, (int)h.health);
+			h.Damage(new DamageInfo(1, EWeaponType.Shovel));
+			Assert.Equal(95, (int)h.health);
+			h.Damage(new DamageInfo(8, EWeaponType.Shovel));
+			Assert.Equal(91, (int)h.health);
+			h.GainArmor(150);
+			Assert.Equal(100, (int)h.armor);
+			h.Damage(new DamageInfo(10, EWeaponType.Hand));
+			Assert.Equal(89, (int)h.health);
+			h.LoseArmor(50);
+			h.Damage(10);
+			Assert.Equal(83, (int)h.health);
+			h.Damage(500);
+			Assert.Equal(0, (int)h.health);
+			Assert.True(h.dead);
+
+			var immortal = new CDamageEnemyHandler(100, 100, 0, true);
+			immortal.Damage(new DamageInfo(50, EWeaponType.Axe));
+			Assert.Equal(100, (int)immortal.health);
+		}
+
+		/// <summary>Spawn weights: enemies rise per day with the cyclic bonus and are surer at night;
+		/// animals stay flat.</summary>
+		[Fact]
+		public void SpawnWeights_ByDayAndNight()
+		{
+			var zombie = CConfigGame.NPC.npcGeneratorData[ENpcType.Zombie];
+			Assert.Equal(0.31f, zombie.GetProbability(true, 1), 3);
+			Assert.Equal(1.01f, zombie.GetProbability(false, 1), 3);
+			Assert.Equal(0.37f, zombie.GetProbability(true, 2), 3);
+			Assert.Equal(0.36f, zombie.GetProbability(true, 6), 3);
+			var sheep = CConfigGame.NPC.npcGeneratorData[ENpcType.Sheep];
+			Assert.Equal(0.5f, sheep.GetProbability(true, 9), 3);
+			Assert.Equal(0.5f, sheep.GetProbability(false, 9), 3);
+		}
+
+		/// <summary>Creative spawns animals only; refused spawns (no type, air below, overlap, the cap)
+		/// leave no entry behind.</summary>
+		[Fact]
+		public void CreativeSpawnsFriendly_RefusedSpawnsLeaveNoEntry()
+		{
+			var game = StartWorld(false, 7);
+			var manager = game.npcManager;
+			var p = game.playerTransform.position;
+			int x = (int)p.x + 3, z = (int)p.z + 3, top = game.world.GetHighestBlock(x, z);
+			// A column whose top is ground, not a plant.
+			while (game.world.GetBlock(new CPosition3(x, top, z), false).type != EBlockType.Grass)
+				top = game.world.GetHighestBlock(++x, z);
+
+			// Inside the ground: the overlap check destroys it at once.
+			int before = manager.GetNpcsByType<CNpcBase>(false).Count();
+			Assert.True(manager.GenerateNPC(ENpcType.Cow, new Vector3(x, top, z), false));
+			Assert.Equal(before, manager.GetNpcsByType<CNpcBase>(false).Count());
+			Assert.False(manager.GenerateNPC(ENpcType.None, new Vector3(x, top + 1, z)));
+			Assert.False(manager.GenerateNPC(ENpcType.Cow, new Vector3(x, top + 5, z)));
+
+			int cap = (int)Math.Round(0.35f * game.levelGenerator.totalChunksCount);
+			for (int i = 0; i < 20; i++)
+				manager.GenerateRandomNPC(new Vector3(x + i % 5, game.world.GetHighestBlock(x + i % 5, z + i / 5) + 1, z + i / 5));
+			var all = manager.GetNpcsByType<CNpcBase>(false).ToList();
+			Assert.Equal(cap, all.Count);
+			Assert.All(all, n => Assert.Contains(n.typeOfNpc, new[] { ENpcType.Sheep, ENpcType.Horse, ENpcType.Cow }));
+			Assert.False(manager.GenerateRandomNPC(new Vector3(x, top + 1, z)));
+		}
+
+		// ------------------------------------------------------------------ helpers
+
+		/// <summary>The host with a small render distance (the options slider), at a fixed random seed.</summary>
+		void StartHost(int seed, int renderDistance = 2)
+		{
+			Console.SetOut(console);
+			Commands.FrameSeconds = 0;
+			UnityEngine.Random.InitState(seed);
+			started = true;
+			Program.Start(data);
+			Run("click ButtonOptions");
+			Run("slide SliderRenderDistance " + renderDistance);
+			Run("click ButtonBack");
+		}
+
+		/// <summary>A new world named T, played until the HUD is up (survival: past the help).</summary>
+		CInGameController StartWorld(bool survival, int seed, int renderDistance = 2)
+		{
+			StartHost(seed, renderDistance);
+			Run("click ButtonCreateNewWorld");
+			Run("type InputWorldName T");
+			Run(survival ? "toggle ToggleSurvival on" : "toggle ToggleCreative on");
+			Run("click ButtonNewGame");
+			var game = CInGameController.Instance;
+			Assert.True(WaitFor(() => !Kit.Get<CUILoadingScreen>(game, "loadingScreen").gameObject.activeSelf, 900), "the world was not generated");
+			Commands.Step(2);
+			if (survival)
+				Run("click ButtonOK");
+			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+			Assert.False(game.paused);
+			return game;
+		}
+
+		/// <summary>An NPC on the surface dz ahead of the player (who looks along +z), facing the player
+		/// or away.</summary>
+		static CNpcBase PlaceNpc(ENpcType type, float dz, bool facePlayer)
+		{
+			var game = CInGameController.Instance;
+			var p = game.playerTransform.position;
+			int x = Mathf.RoundToInt(p.x), z = Mathf.RoundToInt(p.z + dz);
+			var before = new HashSet<CNpcBase>(game.npcManager.GetNpcsByType(type, true));
+			Assert.True(game.npcManager.GenerateNPC(type, new Vector3(x, game.world.GetHighestBlock(x, z) + 1, z), false));
+			var npc = game.npcManager.GetNpcsByType(type, true).Single(n => !before.Contains(n));
+			npc.SetLookingDirection(facePlayer ? p : p + new Vector3(0, 0, 100));
+			return npc;
+		}
+
+		/// <summary>A bed put on the surface at (dx, dz) from the player, as building one does.</summary>
+		static CPosition3 PlaceBed(CInGameController game, int dx, int dz)
+		{
+			var p = game.playerTransform.position;
+			for (int i = 0; i < 5; i++)
+			{
+				int x = Mathf.RoundToInt(p.x) + dx, z = Mathf.RoundToInt(p.z) + dz + (i % 2 == 0 ? i / 2 : -(i + 1) / 2);
+				var pos = new CPosition3(x, game.world.GetHighestBlock(x, z) + 1, z);
+				if (game.world.CreateBlock(EBlockType.Bed, pos, new SDirectionInfo(EDirection.Front, EDirection.Front, ERotation.R0, ERotation.R0), ESource.PlayerOrNPC) != null)
+					return pos;
+			}
+			throw new InvalidOperationException("no room for a bed near " + dx + ", " + dz);
+		}
+
+		static float Distance(CNpcBase npc, CInGameController game)
+		{
+			return Vector3.Distance(npc.transform.position, game.playerTransform.position);
+		}
+
+		static AdMob AdMobOf()
+		{
+			return Kit.Get<AdMob>(CCraftingDead.Instance.adController, "adMob");
+		}
+
+		static bool WaitFor(Func<bool> condition, int frames)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				if (condition()) return true;
+				Commands.Step(1);
+			}
+			return condition();
+		}
+
+		/// <summary>Real-time polling for what the save writer thread does.</summary>
+		static bool Poll(Func<bool> condition)
+		{
+			for (int i = 0; i < 100 && !condition(); i++)
+				System.Threading.Thread.Sleep(50);
+			return condition();
 		}
 
 		static string Run(string command)
 		{
 			var output = new StringWriter();
-			Commands.Run(command, output);
-			log.Append("> " + command + "\n" + output);
+			Assert.True(Commands.Run(command, output));
+			Assert.DoesNotContain("error:", output.ToString());
 			return output.ToString();
 		}
 	}

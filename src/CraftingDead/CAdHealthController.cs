@@ -62,6 +62,8 @@ namespace CraftingDead {
         /// <returns></returns>
         private IEnumerator CheckCoroutine() {
             healthButton.interactable = false;
+            // One frame first, so ShowButton has stored the handle before it is cleared below.
+            yield return null;
             // Waits one frame at a time until the ad controller reports an ad ready.
             while (!CCraftingDead.Instance.adController.adForHealthReady) {
                 yield return null;

@@ -505,6 +505,8 @@ namespace CraftingDead {
 			switch (this.type) {
 				case EBlockType.Door01:
 				case EBlockType.Door02:
+				case EBlockType.DoorGold:
+				case EBlockType.DoorDia:
                     open = CSingleton<CInGameController>.Instance.world.IsDoorOpen( this.localPosition + (CPosition3)this.chunk.transform.position ); //GlobalPosと構造上似ている
 					break;
 			}
@@ -552,6 +554,8 @@ namespace CraftingDead {
 						break;
 					case EBlockType.Door01:
 					case EBlockType.Door02:
+					case EBlockType.DoorGold:
+					case EBlockType.DoorDia:
 						CGameObjectDoor gameObject = (CGameObjectDoor)this.gameObjectComponent;
 						if (gameObject != null && open) {
 							switch (this.directions.textureDirection) {

@@ -115,7 +115,7 @@ public class CCraftingItemWaiting : CMonoBehaviour
     {
         if (coroutine != null)
         {
-            CInGameController.Instance.StopCoroutine(coroutine);
+            CInGameController.Instance.playerManager.liveCoroutines.StopCoroutine(coroutine);
         }
 
         time = Time.time;
@@ -192,7 +192,7 @@ public class CCraftingItemWaiting : CMonoBehaviour
     {
         if (coroutine != null && pResetTimer)
         {
-            CInGameController.Instance.StopCoroutine(coroutine);
+            CInGameController.Instance.playerManager.liveCoroutines.StopCoroutine(coroutine);
         }
 
         craftingCombo = ECraftingCombo.None;

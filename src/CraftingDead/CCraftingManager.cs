@@ -1073,8 +1073,8 @@ namespace CraftingDead
         /// </summary>
         public void ResetCraftingItems()
         {
-            // Every queue slot is refunded and cleared, and this method does not stop running
-            // crafting coroutines itself.
+            // Every queue slot is refunded and cleared; clearing a slot also stops its crafting
+            // coroutine.
             for (int i = 0; i < productList.Length; i++)
             {
                 CCraftingItemWaiting waitingCraftItem = productList[i].GetComponent<CCraftingItemWaiting>();

@@ -17,6 +17,11 @@ namespace CraftingDead {
     private bool isXAxis;
     private bool isDeleteMode;
 
+    private void Update()
+    {
+      HandleFastBuild();
+    }
+
     public void HandleFastBuild()
     {
       if (Input.GetKeyDown(KeyCode.B))

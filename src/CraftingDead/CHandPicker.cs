@@ -289,6 +289,8 @@ namespace CraftingDead
                             return;
                         case EBlockType.Door01:
                         case EBlockType.Door02:
+                        case EBlockType.DoorGold:
+                        case EBlockType.DoorDia:
                             world.InverseDoorOpen((CPosition3)currentBlockPos); // za "normalizovany" blok, schovat key(objekt), zavrit/otevrit model bloku
                             // The door's chunk is rebuilt so the changed model shows.
                             world.GetChunkByWorldPosition((CPosition3)currentBlockPos).UpdateNext();

@@ -109,11 +109,11 @@ namespace CraftingDead {
         }
 
         /// <summary>
-        /// Despite the name, this returns true when the position is more than 8 units from the
-        /// player. The spawning loop keeps re-rolling while it returns true.
+        /// True when the position is less than 8 units from the player. The spawning loop keeps
+        /// re-rolling while it returns true.
         /// </summary>
         bool PositionTooCloseToPlayer(CPosition3 pos) {
-            return CVector3.Distance3D(CSingleton<CInGameController>.Instance.playerTransform.position, pos.ToVector3()) > 8;
+            return CVector3.Distance3D(CSingleton<CInGameController>.Instance.playerTransform.position, pos.ToVector3()) < 8;
         }
 
         /// <summary>
@@ -240,6 +240,9 @@ namespace CraftingDead {
             spawnTransform.rotation = pRotation;
             var npc = poolId.GetComponent<CNpcBase>();
             npc.Spawn(pMovingState, pVelocity, pHealth, pArmor, pClimbing);
+            // The NPC is counted even while inactive or queued, so it still counts against
+            // maxNpcCount; listed before the overlap check, so a Destroy there removes it again.
+            npcList.Add(npc);
             // Flyers activate only if their column chunk is being processed. Otherwise they stay
             // disabled without being queued in npcToActivate.
             if (npc.typeOfMove == EMovingType.Flying) {
@@ -263,9 +266,6 @@ namespace CraftingDead {
                     poolId.gameObject.SetActive(false);
                 }
             }
-            // The NPC is counted even while inactive or queued, so it still counts against
-            // maxNpcCount.
-            npcList.Add(npc);
             return true;
         }
 

@@ -92,8 +92,9 @@ namespace CraftingDead
             CInGameController inGameController = CSingleton<CInGameController>.Instance;
             foreach(KeyValuePair<CPosition3, CChunk> chunkPair in inGameController.world.currentChunks)
             {
-                //Disable chunk prefab, but dont remove it
+                //Empty chunk prefab, but dont remove it: it stays active to show the map's blocks
                 chunkPair.Value.Disable();
+                chunkPair.Value.gameObject.SetActive(true);
             }
 
             //Load map dimensions

@@ -229,10 +229,11 @@ namespace CraftingDead
 
         public void SetNewWorldName(string pWorldName)
         {
-            worldRenamed = true;
             // The old folder must be read before SetWorldName overwrites actualWorldFolderName.
             string oldFolderName = actualWorldFolderName;
             SetWorldName(pWorldName);
+            // Set after SetWorldName, which clears it.
+            worldRenamed = true;
             // Renaming to the same name moves nothing and queues nothing.
             if (oldFolderName == actualWorldFolderName)
             {
@@ -590,9 +591,9 @@ namespace CraftingDead
             string chunkFile;
             if (isSave)
             {
-                // In save mode, the path comes from the chunk itself and is moved to the current
-                // folder by the save job during a rename.
-                chunkFile = pChunk.saveFileName;
+                // In save mode, the file name comes from the chunk itself, placed in the current
+                // world folder, so chunks made before a rename save under the new name.
+                chunkFile = GetNewSaveFile(pChunk.saveFileName);
             }
             else
             {

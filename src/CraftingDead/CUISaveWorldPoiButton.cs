@@ -52,22 +52,22 @@ namespace CraftingDead {
                 var poi = CreatePOI();
                 storage.SavePoi(poi, saveName);
             } else {
-                // An existing world of the same name is deleted first, so saving overwrites it.
-                if(CStorage.WorldExistOnDisk(saveName)) {
+                // An existing map of the same name is deleted first, so saving overwrites it.
+                if(CStorage.WorldExistOnDisk(saveName, false)) {
                     // delete world
-                    CStorage.DeleteSave(saveName);
+                    CStorage.DeleteSave(saveName, false);
                 }
 
                 // Creates new world
-                storage.CreateWorldFolder(saveName);
+                storage.CreateWorldFolder(saveName, false);
                 // Update world data
                 inGameController.world.SetName(saveName, CCraftingDead.EGameMode.EditorMap);
                 // Save world with new name
-                storage.SaveWorld(inGameController.world);
+                storage.SaveWorld(inGameController.world, false);
                 // Save player position
-                storage.SavePlayer(saveName);
+                storage.SavePlayer(saveName, false);
                 // Update ACList
-                storage.OnWorldGenerated(saveName);
+                storage.OnWorldGenerated(saveName, false);
                 // Save chunk data
                 inGameController.world.SaveAllChunks();
             }

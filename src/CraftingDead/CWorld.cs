@@ -704,6 +704,8 @@ namespace CraftingDead
             {
                 case EBlockType.Door01:
                 case EBlockType.Door02:
+                case EBlockType.DoorGold:
+                case EBlockType.DoorDia:
                     if (pSource == ESource.PlayerOrNPC)
                     {
                         this.doorStateMap[pParentBlock.globalPosition] = false;
@@ -861,6 +863,8 @@ namespace CraftingDead
                     break;
                 case EBlockType.Door01:
                 case EBlockType.Door02:
+                case EBlockType.DoorGold:
+                case EBlockType.DoorDia:
                     this.doorStateMap.Remove(pPosition);
                     break;
                 case EBlockType.Chest:

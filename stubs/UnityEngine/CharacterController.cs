@@ -41,6 +41,19 @@ namespace UnityEngine
                 return CollisionFlags.None;
             Obb box;
             GetBox(out box);
+            // Like Unity's overlap recovery: a controller sunk into the ground under it (e.g. put with its
+            // centre one block above the top block) is first lifted out, by at most half its height.
+            Obb raised = box;
+            raised.c.y += box.e.y;
+            Vector3 down = Vector3.down * box.e.y;
+            float t = float.MaxValue;
+            Vector3 n = Vector3.zero;
+            if (Physics.Sweep(PhysicsMotion.Candidates(new[] { raised }, transform, down), ref raised, down, false, ref t, ref n) != null
+                && n.y > 0.5f && (1f - t) * box.e.y > 0.01f)
+            {
+                transform.position += Vector3.up * ((1f - t) * box.e.y);
+                GetBox(out box);
+            }
             List<PhysicsMotion.MoveHit> hits = new List<PhysicsMotion.MoveHit>();
             CollisionFlags flags;
             Obb[] boxes = { box };

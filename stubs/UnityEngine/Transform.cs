@@ -18,7 +18,7 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = Unit(value); } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
         public Vector3 position
@@ -30,7 +30,14 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get { return ReferenceEquals(m_Parent, null) ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-            set { m_LocalRotation = ReferenceEquals(m_Parent, null) ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+            set { m_LocalRotation = Unit(ReferenceEquals(m_Parent, null) ? value : Quaternion.Inverse(m_Parent.rotation) * value); }
+        }
+
+        // Like Unity, a rotation handed in is normalized (e.g. a look clamp that sets w = 1).
+        static Quaternion Unit(Quaternion q)
+        {
+            float m = (float)Math.Sqrt(Quaternion.Dot(q, q));
+            return m < 1e-6f ? Quaternion.identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
 
         public Vector3 lossyScale

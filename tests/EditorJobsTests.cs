@@ -1,0 +1,273 @@
+using System;
+using System.IO;
+using System.Threading;
+using CraftingDead;
+using Host;
+using SolvoTix;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The POI and map editors (J32) and the map loader scene (J33), played from the host's own scenes
+	/// and typed commands. The editor modes are reached as a studio tester reaches them: a world file
+	/// saved in the POI editor mode put in the saves folder, and the MainGameCS scene started first
+	/// with a map in the maps folder. POIs are written under Application.dataPath, here a temporary
+	/// copy of Assets/.
+	/// </summary>
+	[Collection("Engine")]
+	public class EditorJobsTests : IDisposable
+	{
+		readonly string data = Path.Combine(Path.GetTempPath(), "editor-test-" + Guid.NewGuid().ToString("N"));
+		readonly string oldData = Application.persistentDataPath;
+		readonly string oldAssets = Application.dataPath;
+		readonly double oldFrameSeconds = Commands.FrameSeconds;
+		readonly TextWriter oldOut = Console.Out;
+		readonly StringWriter console = new StringWriter();
+		bool started;
+
+		public EditorJobsTests()
+		{
+			Engine.Reset();
+		}
+
+		public void Dispose()
+		{
+			if (started)
+				Program.Quit();
+			Console.SetOut(oldOut);
+			Commands.FrameSeconds = oldFrameSeconds;
+			Application.persistentDataPath = oldData;
+			Application.dataPath = oldAssets;
+			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+		}
+
+		// ------------------------------------------------------------------ the jobs
+
+		/// <summary>J32, POI editor: a world saved in the POI editor mode, loaded from the main menu; the
+		/// editor menu stamps a shipped POI, saves the blocks above the ground as a new POI file and
+		/// loads that one back. The save dialog's create-new needs a name, a listed POI fills it in,
+		/// and No closes the dialog.</summary>
+		[Fact]
+		public void PoiEditor_StampsAPoi_SavesTheBlocksAsAPoi_AndLoadsItBack()
+		{
+			string assets = CopyAssets();
+			PlaceWorld(Path.Combine(data, "Saves", "P"), CCraftingDead.EGameMode.EditorPoi, new CPosition3(30, 1, 30));
+			StartHost(Scenes.MainMenu);
+			Application.dataPath = assets;
+			Run("click ButtonOptions");
+			Run("slide SliderRenderDistance 2");
+			Run("click ButtonBack");
+			Run("click ButtonLoadWorld_P");
+			var game = WaitForGame();
+			Assert.Equal(CCraftingDead.EGameMode.EditorPoi, game.gameMode);
+
+			Run("click ButtonPause");
+			Assert.Equal("EditorMenu", game.inGameManager.GetActualMenu());
+			Run("click ButtonLoadEditor");
+			Run("click ButtonLoadWorldPoi_MiniWood");
+			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+			var top = new CPosition3(0, 1, 0);
+			Assert.Equal(EBlockType.PlankWood, game.world.GetBlock(top).type);
+			Assert.Null(game.world.GetBlock(new CPosition3(0, 2, 0)));
+			Assert.Equal(0, game.world.GetHighestBlock(5, 5));
+
+			Run("click ButtonPause");
+			Run("click ButtonSaveEditor");
+			Run("click ButtonCreateNew");
+			Assert.Equal("SaveEditorMenu", game.inGameManager.GetActualMenu());
+			Run("click ButtonSavePOI_MiniWood");
+			Assert.Equal("ConfirmationDialogMenu", game.inGameManager.GetActualMenu());
+			Run("click ButtonDeny");
+			Assert.Equal("SaveEditorMenu", game.inGameManager.GetActualMenu());
+			Assert.Contains("input InputPoiName \"MiniWood\"", Run("screen"));
+			Run("type InputPoiName WoodCopy");
+			Run("click ButtonCreateNew");
+			Run("click ButtonConfirm");
+			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+			Drain();
+			string file = Path.Combine(assets, "Resources", "POIData", "WoodCopy.txt");
+			Assert.True(File.Exists(file));
+			// The ground layer (world y = 0) is left out: the stamped plank above it is the POI.
+			var poi = JsonUtility.FromJson<CSerializedPoi>(File.ReadAllText(file));
+			Assert.Equal(new[] { top, top, top }, poi._k);
+			Assert.Equal(EBlockType.PlankWood, poi._v[2].t);
+
+			game.world.RemoveBlock(top, ESource.PlayerOrNPC);
+			Assert.Null(game.world.GetBlock(top));
+			Run("click ButtonPause");
+			Run("click ButtonLoadEditor");
+			Run("click ButtonLoadWorldPoi_WoodCopy");
+			Assert.Equal(EBlockType.PlankWood, game.world.GetBlock(top).type);
+		}
+
+		/// <summary>J32, map editor (the MainGameCS scene): the pause menu saves the map, world, player and
+		/// chunks together under Maps/&lt;name&gt;/, replacing an older map of that name but not a saved
+		/// world of that name; loading it from the list brings its blocks back, shown and solid.</summary>
+		[Fact]
+		public void MapEditor_SavesTheMapUnderTheMapsFolder_AndLoadsItBack()
+		{
+			PlacePlayer(Path.Combine(data, "Maps"));
+			string save = Path.Combine(data, "Saves", "M1"), map = Path.Combine(data, "Maps", "M1");
+			Directory.CreateDirectory(save);
+			File.WriteAllText(Path.Combine(save, "keep"), "");
+			Directory.CreateDirectory(map);
+			File.WriteAllText(Path.Combine(map, "stale"), "");
+			StartHost(Scenes.MainGameCS);
+			var game = WaitForGame();
+			var brick = new CPosition3(3, 1, 4);
+			Assert.NotNull(game.world.CreateBlock(EBlockType.GreyBrick, brick, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
+
+			Run("click ButtonPause");
+			Assert.Equal("PausaMenu", game.inGameManager.GetActualMenu());
+			Run("click ButtonSaveEditor");
+			Run("type InputPoiName M1");
+			Run("click ButtonCreateNew");
+			Run("click ButtonConfirm");
+			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+			Drain();
+			foreach (var f in new[] { "world", "player", "ok", "chunk_0,0,0" })
+				Assert.True(File.Exists(Path.Combine(map, f)), f);
+			Assert.False(File.Exists(Path.Combine(map, "stale")));
+			Assert.True(File.Exists(Path.Combine(save, "keep")));
+			Assert.False(File.Exists(Path.Combine(save, "world")));
+
+			// Built after the save (the map editor keeps new blocks only when the map is saved): gone on load.
+			var later = new CPosition3(6, 1, 6);
+			Assert.NotNull(game.world.CreateBlock(EBlockType.RedBrick, later, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
+			Run("click ButtonPause");
+			Run("click ButtonLoadEditor");
+			Run("click ButtonLoadWorldPoi_M1");
+			Assert.Equal("M1", game.world.worldName);
+			Assert.Null(game.world.GetBlock(later));
+			Assert.Equal(EBlockType.GreyBrick, game.world.GetBlock(brick).type);
+			Assert.True(game.world.GetChunkByWorldPosition(brick).gameObject.activeInHierarchy);
+			Commands.Step(30);
+			Assert.InRange(game.playerTransform.position.y, 1f, 2f);
+		}
+
+		/// <summary>J33: starting the MainGameCS scene, the map loader sets the map editor mode, reloads the
+		/// scene, gives the generator its size and blocks, and the map in the maps folder loads: its
+		/// player and its chunks, read from Maps/.</summary>
+		[Fact]
+		public void MapLoader_SetsTheEditorMapMode_AndLoadsTheMapFromTheMapsFolder()
+		{
+			string maps = Path.Combine(data, "Maps");
+			PlaceWorld(maps, CCraftingDead.EGameMode.EditorMap, new CPosition3(128, 128, 128), new CPosition2(0, 0));
+			PlacePlayer(maps);
+			var chunk = new CSerializedChunk(new System.Collections.Generic.List<CPosition3> { new CPosition3(2, 0, 3) },
+				new System.Collections.Generic.List<SBlockInfo> { new SBlockInfo(EBlockType.RedBrick, EDirection.Front, EDirection.Front, ERotation.R0, ERotation.R0, 0) }, true);
+			File.WriteAllText(Path.Combine(maps, "chunk_0,0,0"), JsonUtility.ToJson(chunk));
+			StartHost(Scenes.MainGameCS);
+			var game = WaitForGame();
+
+			Assert.True(CCraftingDead.Instance.wasLoadingMapSet);
+			Assert.Equal(CCraftingDead.EGameMode.EditorMap, CCraftingDead.Instance.gameMode);
+			Assert.Equal(CCraftingDead.EGameMode.EditorMap, game.gameMode);
+			Assert.True(game.world.EditorLoadMap);
+			Assert.Equal(new CPosition3(128, 128, 128), game.world.EditorMapSize);
+			Assert.Equal(EBlockType.Sand, game.world.EditorInsideBlock);
+			Assert.Equal(EBlockType.Sand, game.world.EditorTopBlock);
+			Assert.Equal("", game.world.worldName);
+			Assert.Equal(EBlockType.RedBrick, game.world.GetBlock(new CPosition3(2, 0, 3)).type);
+			// A column the map does not hold is new plain terrain.
+			Assert.Equal(0, game.world.GetHighestBlock(25, 25));
+			Assert.Equal(2f, game.playerTransform.position.z);
+		}
+
+		// ------------------------------------------------------------------ helpers
+
+		void StartHost(string scene)
+		{
+			Console.SetOut(console);
+			Commands.FrameSeconds = 0;
+			started = true;
+			Program.Start(data, scene);
+		}
+
+		/// <summary>The game scene played until its loading screen is gone.</summary>
+		static CInGameController WaitForGame()
+		{
+			Assert.True(WaitFor(() => !CInGameController.IsNull && CInGameController.Instance.levelGenerator != null &&
+				!Kit.Get<CUILoadingScreen>(CInGameController.Instance, "loadingScreen").gameObject.activeSelf, 600), "the world was not loaded");
+			Commands.Step(2);
+			var game = CInGameController.Instance;
+			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+			return game;
+		}
+
+		/// <summary>A copy of Assets/ for the POI files the editor writes.</summary>
+		string CopyAssets()
+		{
+			string source = Program.FindAssets(), target = Path.Combine(data, "Assets");
+			foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(target, Path.GetRelativePath(source, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			return target;
+		}
+
+		/// <summary>A world file in the given mode (with its ok marker), as the game writes it.</summary>
+		static void PlaceWorld(string folder, CCraftingDead.EGameMode mode, CPosition3 size, params CPosition2[] columns)
+		{
+			Directory.CreateDirectory(folder);
+			var world = new CSerializedWorld().Init();
+			world.gameMode = mode;
+			world.seed = 512;
+			world.mapSize = size;
+			world.isDay = true;
+			world.dayCount = 1;
+			foreach (var column in columns)
+			{
+				world.map2D.Add(column);
+				world.map2D_chunkBitArray.Add(1UL);
+			}
+			File.WriteAllText(Path.Combine(folder, "world"), JsonUtility.ToJson(world));
+			File.WriteAllText(Path.Combine(folder, "ok"), "");
+			PlacePlayer(folder);
+		}
+
+		/// <summary>A player file as the game writes it: above the origin, full health, empty hands.</summary>
+		static void PlacePlayer(string folder)
+		{
+			Directory.CreateDirectory(folder);
+			var player = new CSerializedPlayer().Init();
+			player.position = new Vector3(0, 3, 2);
+			player.rotation = Quaternion.identity;
+			player.cameraRotation = Quaternion.identity;
+			player.health = 100;
+			File.WriteAllText(Path.Combine(folder, "player"), JsonUtility.ToJson(player));
+		}
+
+		/// <summary>Waits until the save writer has run every job queued so far.</summary>
+		static void Drain()
+		{
+			using (var done = new ManualResetEventSlim())
+			{
+				CCraftingDead.Instance.threadManager.InvokeAsync(_ => done.Set(), null);
+				Assert.True(done.Wait(10000), "the save writer did not finish");
+			}
+		}
+
+		static bool WaitFor(Func<bool> condition, int frames)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				if (condition()) return true;
+				Commands.Step(1);
+			}
+			return condition();
+		}
+
+		static string Run(string command)
+		{
+			var output = new StringWriter();
+			Assert.True(Commands.Run(command, output));
+			Assert.DoesNotContain("error:", output.ToString());
+			return output.ToString();
+		}
+	}
+}
