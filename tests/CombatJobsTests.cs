@@ -144,25 +144,31 @@ namespace Tests
 			var player = game.playerManager;
 			var zombie = PlaceNpc(ENpcType.Zombie, 4, false);
 			var arrows = Kit.Get<List<GameObject>>(game.handItemController, "arrows");
+			var camera = Kit.Get<Transform>(game.handItemController, "cameraPos");
 			Run("click Item4");
 
-			Run("look 0 5");
-			Run("look 0 5");
+			// Aimed as a player would, with look drags: the crosshair on the middle of the head, once
+			// the zombie has landed (it is put a little above the ground).
+			var last = new Vector3(float.NaN, 0, 0);
+			Assert.True(WaitFor(() => { var now = zombie.transform.position; bool still = now == last; last = now; return still; }, 60), "the zombie did not land");
+			AimAt(camera, () => HitCollider(zombie, "Head").bounds.center);
+			Assert.Equal("Head", ColliderOnCrosshair(game));
 			Run("touch 640 360");
 			Assert.Equal(29, player.GetAmountItem(EBlockType.Arrow));
 			Assert.True(WaitFor(() => zombie.damageHandler.health < 20, 20), "the arrow missed");
 			Assert.Equal(5, (int)zombie.damageHandler.health);
 			Assert.Equal("Head", arrows[0].transform.parent.name);
 
-			Run("look 0 -5");
-			Run("look 0 -5");
+			AimAt(camera, () => HitCollider(zombie, "Body").bounds.center);
+			Assert.Equal("Body", ColliderOnCrosshair(game));
 			Run("touch 640 360");
 			Assert.True(WaitFor(() => zombie.dead, 20), "the second arrow missed");
 			Assert.Equal(28, player.GetAmountItem(EBlockType.Arrow));
 			Assert.False(arrows[0].activeSelf);
 
 			// Nine more shots into the sky, then the eleventh takes the first arrow again.
-			for (int i = 0; i < 6; i++) Run("look 0 10");
+			AimAt(camera, () => camera.position + game.playerTransform.forward + new Vector3(0, 1.5f, 0));
+			Assert.Null(ColliderOnCrosshair(game));
 			for (int shot = 3; shot <= 11; shot++)
 			{
 				Commands.Step(10);
@@ -481,6 +487,72 @@ namespace Tests
 					return pos;
 			}
 			throw new InvalidOperationException("no room for a bed near " + dx + ", " + dz);
+		}
+
+		/// <summary>Turns the view with look drags until the crosshair (the camera's forward) points at
+		/// target (read anew after each drag). The turn a drag gives (the sensitivity option, the
+		/// screen size) is felt from a first drag, as a player does; the rest is aimed from there.</summary>
+		static void AimAt(Transform camera, Func<Vector3> target)
+		{
+			const float probe = 20f;
+			Vector2 before = YawPitch(camera.forward);
+			Run("look " + F(probe) + " " + F(probe));
+			Vector2 after = YawPitch(camera.forward);
+			float yawPerPixel = DeltaAngle(before.x, after.x) / probe, pitchPerPixel = (after.y - before.y) / probe;
+			Assert.True(Mathf.Abs(yawPerPixel) > 0.001f && Mathf.Abs(pitchPerPixel) > 0.001f, "a look drag did not turn the view");
+			for (int i = 0; i < 4; i++)
+			{
+				Vector2 now = YawPitch(camera.forward), want = YawPitch(target() - camera.position);
+				float yaw = DeltaAngle(now.x, want.x), pitch = want.y - now.y;
+				if (Mathf.Abs(yaw) < 0.05f && Mathf.Abs(pitch) < 0.05f)
+					return;
+				var drag = new Vector2(yaw / yawPerPixel, pitch / pitchPerPixel);
+				// A drag too short to count as one is a tap, which would shoot: a small correction
+				// goes as two drags, past the point and back.
+				if (drag.magnitude < probe)
+				{
+					var past = drag.magnitude > 0.001f ? drag.normalized * probe : new Vector2(0, probe);
+					Run("look " + F(drag.x + past.x) + " " + F(drag.y + past.y));
+					drag = -past;
+				}
+				Run("look " + F(drag.x) + " " + F(drag.y));
+			}
+		}
+
+		/// <summary>Yaw (about y, from +z toward +x) and pitch (up positive) of a direction, in degrees.</summary>
+		static Vector2 YawPitch(Vector3 direction)
+		{
+			direction.Normalize();
+			return new Vector2(Mathf.Atan2(direction.x, direction.z) * Mathf.Rad2Deg, (float)Math.Asin(Mathf.Clamp(direction.y, -1f, 1f)) * Mathf.Rad2Deg);
+		}
+
+		/// <summary>b - a in degrees, wrapped to -180..180.</summary>
+		static float DeltaAngle(float a, float b)
+		{
+			float d = (b - a) % 360f;
+			return d > 180f ? d - 360f : d < -180f ? d + 360f : d;
+		}
+
+		static string F(float f)
+		{
+			return f.ToString("0.####", System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>The hit collider (Head or Body) of an NPC.</summary>
+		static Collider HitCollider(CNpcBase npc, string name)
+		{
+			return npc.GetComponentsInChildren<CNpcCollider>().Single(c => c.name == name).GetComponent<Collider>();
+		}
+
+		/// <summary>The name of what an arrow would meet first along the crosshair from where the bow
+		/// lets it go (null: nothing within 30 units).</summary>
+		static string ColliderOnCrosshair(CInGameController game)
+		{
+			var from = Kit.Get<Transform>(game.handItemController, "arrowPos");
+			var camera = Kit.Get<Transform>(game.handItemController, "cameraPos");
+			RaycastHit hit;
+			return Physics.Raycast(new Ray(from.position + from.forward, camera.forward), out hit, 30f, LayerMasks.ProjectileCollision, QueryTriggerInteraction.Ignore)
+				? hit.collider.name : null;
 		}
 
 		static float Distance(CNpcBase npc, CInGameController game)

@@ -63,9 +63,12 @@ namespace Tests
 				Assert.True(File.Exists(Path.Combine(world, "player")));
 				Assert.True(File.Exists(Path.Combine(world, "ok")));
 
-				string menu = Run("screen");
-				Assert.Contains("scene MainMenu", menu);
-				Assert.Contains("button ButtonLoadWorld_HostTest \"HostTest\"", menu);
+				Assert.Contains("scene MainMenu", Run("screen"));
+				// The main menu listed the saves as it opened, maybe before the writer thread had
+				// written the world file: the next start lists it.
+				Program.Quit();
+				Program.Start(data);
+				Assert.Contains("button ButtonLoadWorld_HostTest \"HostTest\"", Run("screen"));
 			}
 			finally
 			{

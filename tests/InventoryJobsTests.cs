@@ -217,6 +217,10 @@ namespace Tests
 			Run("click ButtonPause");
 			Run("click ButtonMainMenu");
 			Assert.True(Poll(() => File.Exists(worldFile) && File.ReadAllText(worldFile).Contains("\"amount\":55") && File.Exists(Path.Combine(data, "Saves", "T", "player"))), "the chest was not saved");
+			// The main menu listed the saves as it opened, maybe before the writer thread had written
+			// the world file: the next start lists it.
+			Program.Quit();
+			Program.Start(data);
 			Run("click ButtonLoadWorld_T");
 			game = CInGameController.Instance;
 			Assert.True(WaitFor(() => !Kit.Get<CUILoadingScreen>(game, "loadingScreen").gameObject.activeSelf, 900), "the world was not loaded");

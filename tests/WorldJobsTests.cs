@@ -396,7 +396,8 @@ namespace Tests
 		public void Autosave_WritesWorldPlayerNpcsOnTimer_PauseHaltsIt()
 		{
 			var game = StartWorld("Auto", false);
-			float timer = Kit.Get<float>(Kit.Get<CAutosaveController>(game, "autosaveController"), "autoSaveTimer");
+			var autosave = Kit.Get<CAutosaveController>(game, "autosaveController");
+			float timer = Kit.Get<float>(autosave, "autoSaveTimer");
 			int frames = Mathf.CeilToInt(timer * 30);
 
 			Run("click ButtonPause");
@@ -404,9 +405,11 @@ namespace Tests
 			Run("click ButtonBackToGame");
 			Commands.Step(frames - 30);
 			Assert.False(File.Exists(Saves("Auto", "world")), "saved before the timer ran down");
-			// The ad break that comes every 60 s pauses the game for a few seconds too.
-			Assert.True(WaitFor(() => File.Exists(Saves("Auto", "world")), 200), "no autosave");
-			Commands.Step(2);
+			// The ad break that comes every 60 s pauses the game for a few seconds too. The save starts
+			// in game time; the files are written on the save writer thread, in real time.
+			Assert.True(WaitFor(() => Kit.Get<object>(autosave, "savingState").ToString() != "Waiting", 200), "no autosave");
+			Commands.Step(3);
+			Assert.True(Poll(() => File.Exists(Saves("Auto", "world"))), "no world autosave");
 			Assert.True(Poll(() => File.Exists(Saves("Auto", "player")) && File.Exists(Saves("Auto", "NPC"))), "no player or NPC autosave");
 		}
 
