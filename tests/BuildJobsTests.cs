@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using CraftingDead;
 using Host;
 using SolvoTix;
@@ -16,31 +15,17 @@ namespace Tests
 	/// the air above it cleared, so the cells a tap aims at are known.
 	/// </summary>
 	[Collection("Engine")]
-	public class BuildJobsTests : IDisposable
+	public class BuildJobsTests : GameDriver
 	{
-		readonly string data = Path.Combine(Path.GetTempPath(), "build-test-" + Guid.NewGuid().ToString("N"));
-		readonly string oldData = Application.persistentDataPath;
-		readonly string oldAssets = Application.dataPath;
-		readonly double oldFrameSeconds = Commands.FrameSeconds;
-		readonly TextWriter oldOut = Console.Out;
-		readonly StringWriter console = new StringWriter();
-		bool started;
-
 		public BuildJobsTests()
+			: base("build")
 		{
-			Engine.Reset();
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
-			if (started)
-				Program.Quit();
 			CConfigDebug.Instance.flyMode = false;
-			Console.SetOut(oldOut);
-			Commands.FrameSeconds = oldFrameSeconds;
-			Application.persistentDataPath = oldData;
-			Application.dataPath = oldAssets;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+			base.Dispose();
 		}
 
 		// ------------------------------------------------------------------ the jobs
@@ -51,7 +36,7 @@ namespace Tests
 		[Fact]
 		public void Walk_Look_Jump_Wall_AutoJump()
 		{
-			var game = StartWorld(true);
+			var game = StartWorld(true, 5);
 			var player = game.playerTransform;
 			var camera = Camera.main.transform;
 			CPosition3 c = Arena(game, 6);
@@ -101,7 +86,7 @@ namespace Tests
 		[Fact]
 		public void Ladder_ClimbsByPitch_AndHolds()
 		{
-			var game = StartWorld(true);
+			var game = StartWorld(true, 5);
 			var player = game.playerTransform;
 			CPosition3 c = Arena(game, 2);
 			for (int y = c.y; y < c.y + 6; y++)
@@ -127,7 +112,7 @@ namespace Tests
 		public void FlyMode_NoGravity_RisesByPitch()
 		{
 			CConfigDebug.Instance.flyMode = true;
-			var game = StartWorld(false);
+			var game = StartWorld(false, 5);
 			var player = game.playerTransform;
 			Pitch(-30f);
 			float start = player.position.y;
@@ -147,7 +132,7 @@ namespace Tests
 		[Fact]
 		public void Underwater_Tint_And_BelowWorld_Rescue()
 		{
-			var game = StartWorld(true);
+			var game = StartWorld(true, 5);
 			var player = game.playerTransform;
 			var filter = Kit.Get<Image>(Kit.Get<CFilterController>(game.playerManager, "hudFilterController"), "filter");
 			CPosition3 c = Arena(game, 3);
@@ -174,7 +159,7 @@ namespace Tests
 		[Fact]
 		public void Dig_ByHold_HandAndAxe_ToInventory()
 		{
-			var game = StartWorld(true);
+			var game = StartWorld(true, 5);
 			var player = game.playerManager;
 			CPosition3 c = Arena(game, 3);
 			Place(game, EBlockType.Grass, c.x, c.y - 1, c.z + 2);
@@ -220,7 +205,7 @@ namespace Tests
 		[Fact]
 		public void DamageRules_ByBlockTypeAndTool()
 		{
-			StartWorld(true);
+			StartWorld(true, 5);
 			EWeaponType[] tools = { EWeaponType.Hand, EWeaponType.Pickaxe, EWeaponType.Axe, EWeaponType.Shovel, EWeaponType.Hammer, EWeaponType.Sharp, EWeaponType.Arrow };
 			// Damage taken from a 16-damage tool of each type, and from a 3-damage one.
 			int[] wood = { 1, 4, 16, 2, 8, 8, 0 }, woodWeak = { 1, 1, 3, 1, 1, 1, 0 };
@@ -261,7 +246,7 @@ namespace Tests
 		[Fact]
 		public void Build_OnAimedFace_Rotations_Fences_Doors_Beds_Torches_Chests()
 		{
-			var game = StartWorld(false);
+			var game = StartWorld(false, 5);
 			var world = game.world;
 			CPosition3 c = Arena(game, 4);
 			Func<int, int, CBlock> at = (dx, dz) => world.GetBlock(new CPosition3(c.x + dx, c.y, c.z + dz));
@@ -349,7 +334,7 @@ namespace Tests
 		[Fact]
 		public void Build_TakesFromInventory_RefusedIntoCreature()
 		{
-			var game = StartWorld(true);
+			var game = StartWorld(true, 5);
 			CPosition3 c = Arena(game, 3);
 			TapTop(c.x - 1, c.y - 1, c.z + 2);
 			Assert.Equal(EBlockType.PlankBirch, game.world.GetBlock(new CPosition3(c.x - 1, c.y, c.z + 2)).type);
@@ -369,7 +354,7 @@ namespace Tests
 		[Fact]
 		public void Use_Doors_CraftingTable_Furnace()
 		{
-			var game = StartWorld(false);
+			var game = StartWorld(false, 5);
 			var world = game.world;
 			CPosition3 c = Arena(game, 3);
 			EBlockType[] doors = { EBlockType.Door01, EBlockType.Door02, EBlockType.DoorGold, EBlockType.DoorDia };
@@ -413,7 +398,7 @@ namespace Tests
 		[Fact]
 		public void FastBuild_Keys_And_Wheel()
 		{
-			var game = StartWorld(false);
+			var game = StartWorld(false, 5);
 			var world = game.world;
 			CPosition3 c = Arena(game, 4);
 			Place(game, EBlockType.GreyBrick, c.x, c.y, c.z + 1);
@@ -453,31 +438,6 @@ namespace Tests
 		{
 			handler.Damage(new DamageInfo(damage, tool));
 			Assert.True(30 - expected == handler.health, handler.GetType().Name + " took " + (30 - handler.health) + " from " + damage + " " + tool + ", not " + expected);
-		}
-
-		/// <summary>A new world named T (survival or creative) with a small render distance, played
-		/// until the HUD is up.</summary>
-		CInGameController StartWorld(bool survival)
-		{
-			Console.SetOut(console);
-			Commands.FrameSeconds = 0;
-			UnityEngine.Random.InitState(5);
-			started = true;
-			Program.Start(data);
-			Run("click ButtonOptions");
-			Run("slide SliderRenderDistance 2");
-			Run("click ButtonBack");
-			Run("click ButtonCreateNewWorld");
-			Run("type InputWorldName T");
-			Run(survival ? "toggle ToggleSurvival on" : "toggle ToggleCreative on");
-			Run("click ButtonNewGame");
-			var game = CInGameController.Instance;
-			Assert.True(WaitFor(() => !Kit.Get<CUILoadingScreen>(game, "loadingScreen").gameObject.activeSelf, 900), "the world was not generated");
-			Commands.Step(2);
-			if (survival)
-				Run("click ButtonOK");
-			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
-			return game;
 		}
 
 		/// <summary>The arena: stone floor (tops at y - 0.5) from 2 cells left to 2 right and from the
@@ -551,24 +511,6 @@ namespace Tests
 			float tanHalf = Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float x = local.x / local.z / (tanHalf * camera.aspect), y = local.y / local.z / tanHalf;
 			return new Vector2(Mathf.Round((x + 1f) * UnityEngine.Screen.width / 2f), Mathf.Round((y + 1f) * UnityEngine.Screen.height / 2f));
-		}
-
-		static bool WaitFor(Func<bool> condition, int frames)
-		{
-			for (int i = 0; i < frames; i++)
-			{
-				if (condition()) return true;
-				Commands.Step(1);
-			}
-			return condition();
-		}
-
-		static string Run(string command)
-		{
-			var output = new StringWriter();
-			Assert.True(Commands.Run(command, output));
-			Assert.DoesNotContain("error:", output.ToString());
-			return output.ToString();
 		}
 	}
 }

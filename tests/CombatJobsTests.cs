@@ -17,30 +17,11 @@ namespace Tests
 	/// rules they rest on.
 	/// </summary>
 	[Collection("Engine")]
-	public class CombatJobsTests : IDisposable
+	public class CombatJobsTests : GameDriver
 	{
-		readonly string data = Path.Combine(Path.GetTempPath(), "combat-test-" + Guid.NewGuid().ToString("N"));
-		readonly string oldData = Application.persistentDataPath;
-		readonly string oldAssets = Application.dataPath;
-		readonly double oldFrameSeconds = Commands.FrameSeconds;
-		readonly TextWriter oldOut = Console.Out;
-		readonly StringWriter console = new StringWriter();
-		bool started;
-
 		public CombatJobsTests()
+			: base("combat")
 		{
-			Engine.Reset();
-		}
-
-		public void Dispose()
-		{
-			if (started)
-				Program.Quit();
-			Console.SetOut(oldOut);
-			Commands.FrameSeconds = oldFrameSeconds;
-			Application.persistentDataPath = oldData;
-			Application.dataPath = oldAssets;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
 		}
 
 		// ------------------------------------------------------------------ the jobs
@@ -430,37 +411,6 @@ namespace Tests
 
 		// ------------------------------------------------------------------ helpers
 
-		/// <summary>The host with a small render distance (the options slider), at a fixed random seed.</summary>
-		void StartHost(int seed, int renderDistance = 2)
-		{
-			Console.SetOut(console);
-			Commands.FrameSeconds = 0;
-			UnityEngine.Random.InitState(seed);
-			started = true;
-			Program.Start(data);
-			Run("click ButtonOptions");
-			Run("slide SliderRenderDistance " + renderDistance);
-			Run("click ButtonBack");
-		}
-
-		/// <summary>A new world named T, played until the HUD is up (survival: past the help).</summary>
-		CInGameController StartWorld(bool survival, int seed, int renderDistance = 2)
-		{
-			StartHost(seed, renderDistance);
-			Run("click ButtonCreateNewWorld");
-			Run("type InputWorldName T");
-			Run(survival ? "toggle ToggleSurvival on" : "toggle ToggleCreative on");
-			Run("click ButtonNewGame");
-			var game = CInGameController.Instance;
-			Assert.True(WaitFor(() => !Kit.Get<CUILoadingScreen>(game, "loadingScreen").gameObject.activeSelf, 900), "the world was not generated");
-			Commands.Step(2);
-			if (survival)
-				Run("click ButtonOK");
-			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
-			Assert.False(game.paused);
-			return game;
-		}
-
 		/// <summary>An NPC on the surface dz ahead of the player (who looks along +z), facing the player
 		/// or away.</summary>
 		static CNpcBase PlaceNpc(ENpcType type, float dz, bool facePlayer)
@@ -563,32 +513,6 @@ namespace Tests
 		static AdMob AdMobOf()
 		{
 			return Kit.Get<AdMob>(CCraftingDead.Instance.adController, "adMob");
-		}
-
-		static bool WaitFor(Func<bool> condition, int frames)
-		{
-			for (int i = 0; i < frames; i++)
-			{
-				if (condition()) return true;
-				Commands.Step(1);
-			}
-			return condition();
-		}
-
-		/// <summary>Real-time polling for what the save writer thread does.</summary>
-		static bool Poll(Func<bool> condition)
-		{
-			for (int i = 0; i < 100 && !condition(); i++)
-				System.Threading.Thread.Sleep(50);
-			return condition();
-		}
-
-		static string Run(string command)
-		{
-			var output = new StringWriter();
-			Assert.True(Commands.Run(command, output));
-			Assert.DoesNotContain("error:", output.ToString());
-			return output.ToString();
 		}
 	}
 }

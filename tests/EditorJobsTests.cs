@@ -17,30 +17,11 @@ namespace Tests
 	/// copy of Assets/.
 	/// </summary>
 	[Collection("Engine")]
-	public class EditorJobsTests : IDisposable
+	public class EditorJobsTests : GameDriver
 	{
-		readonly string data = Path.Combine(Path.GetTempPath(), "editor-test-" + Guid.NewGuid().ToString("N"));
-		readonly string oldData = Application.persistentDataPath;
-		readonly string oldAssets = Application.dataPath;
-		readonly double oldFrameSeconds = Commands.FrameSeconds;
-		readonly TextWriter oldOut = Console.Out;
-		readonly StringWriter console = new StringWriter();
-		bool started;
-
 		public EditorJobsTests()
+			: base("editor")
 		{
-			Engine.Reset();
-		}
-
-		public void Dispose()
-		{
-			if (started)
-				Program.Quit();
-			Console.SetOut(oldOut);
-			Commands.FrameSeconds = oldFrameSeconds;
-			Application.persistentDataPath = oldData;
-			Application.dataPath = oldAssets;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
 		}
 
 		// ------------------------------------------------------------------ the jobs
@@ -178,14 +159,6 @@ namespace Tests
 
 		// ------------------------------------------------------------------ helpers
 
-		void StartHost(string scene)
-		{
-			Console.SetOut(console);
-			Commands.FrameSeconds = 0;
-			started = true;
-			Program.Start(data, scene);
-		}
-
 		/// <summary>The game scene played until its loading screen is gone.</summary>
 		static CInGameController WaitForGame()
 		{
@@ -250,24 +223,6 @@ namespace Tests
 				CCraftingDead.Instance.threadManager.InvokeAsync(_ => done.Set(), null);
 				Assert.True(done.Wait(10000), "the save writer did not finish");
 			}
-		}
-
-		static bool WaitFor(Func<bool> condition, int frames)
-		{
-			for (int i = 0; i < frames; i++)
-			{
-				if (condition()) return true;
-				Commands.Step(1);
-			}
-			return condition();
-		}
-
-		static string Run(string command)
-		{
-			var output = new StringWriter();
-			Assert.True(Commands.Run(command, output));
-			Assert.DoesNotContain("error:", output.ToString());
-			return output.ToString();
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using CraftingDead;
@@ -17,30 +16,11 @@ namespace Tests
 	/// game's own AddItem and GetDamage.
 	/// </summary>
 	[Collection("Engine")]
-	public class InventoryJobsTests : IDisposable
+	public class InventoryJobsTests : GameDriver
 	{
-		readonly string data = Path.Combine(Path.GetTempPath(), "inventory-test-" + Guid.NewGuid().ToString("N"));
-		readonly string oldData = Application.persistentDataPath;
-		readonly string oldAssets = Application.dataPath;
-		readonly double oldFrameSeconds = Commands.FrameSeconds;
-		readonly TextWriter oldOut = Console.Out;
-		readonly StringWriter console = new StringWriter();
-		bool started;
-
 		public InventoryJobsTests()
+			: base("inventory")
 		{
-			Engine.Reset();
-		}
-
-		public void Dispose()
-		{
-			if (started)
-				Program.Quit();
-			Console.SetOut(oldOut);
-			Commands.FrameSeconds = oldFrameSeconds;
-			Application.persistentDataPath = oldData;
-			Application.dataPath = oldAssets;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
 		}
 
 		// ------------------------------------------------------------------ the jobs
@@ -51,7 +31,7 @@ namespace Tests
 		[Fact]
 		public void Hotbar_SelectsHand_SixthOpensCrossMenuTabs_SlotBackToGrid()
 		{
-			var game = StartWorld();
+			var game = StartWorld(true, 7);
 			Run("click Item2");
 			Assert.Equal(EBlockType.StoneKnife, game.handPicker.getHandedBlock);
 			Run("click Item5");
@@ -85,7 +65,7 @@ namespace Tests
 		[Fact]
 		public void Inventory_CellSwapsWithSelectedSlot()
 		{
-			var game = StartWorld();
+			var game = StartWorld(true, 7);
 			var grid = game.crossMenu.inventoryManager.inventoryMenuScript;
 			Run("click Item2");
 			Run("click ButtonCraft");
@@ -114,7 +94,7 @@ namespace Tests
 		[Fact]
 		public void Crafting_QueueCancelRefund_StationNeeded_MissingSourcesRefused()
 		{
-			var game = StartWorld();
+			var game = StartWorld(true, 7);
 			var inv = game.crossMenu.inventoryManager;
 			game.playerManager.AddItem(EBlockType.PlankWood, 6);
 			Run("click ButtonCraft");
@@ -177,7 +157,7 @@ namespace Tests
 		[Fact]
 		public void Chest_MoveStacksBothWays_SavedAndLoadedWithWorld()
 		{
-			var game = StartWorld();
+			var game = StartWorld(true, 7);
 			var inv = game.crossMenu.inventoryManager;
 			game.playerManager.AddItem(EBlockType.Chest, 1);
 			PutInHotbar(EBlockType.Chest, 3);
@@ -219,8 +199,7 @@ namespace Tests
 			Assert.True(Poll(() => File.Exists(worldFile) && File.ReadAllText(worldFile).Contains("\"amount\":55") && File.Exists(Path.Combine(data, "Saves", "T", "player"))), "the chest was not saved");
 			// The main menu listed the saves as it opened, maybe before the writer thread had written
 			// the world file: the next start lists it.
-			Program.Quit();
-			Program.Start(data);
+			Restart();
 			Run("click ButtonLoadWorld_T");
 			game = CInGameController.Instance;
 			Assert.True(WaitFor(() => !Kit.Get<CUILoadingScreen>(game, "loadingScreen").gameObject.activeSelf, 900), "the world was not loaded");
@@ -239,7 +218,7 @@ namespace Tests
 		[Fact]
 		public void EatFood_HealsByTable_UpToMax_LastPieceEmptiesSlot()
 		{
-			var game = StartWorld();
+			var game = StartWorld(true, 7);
 			var player = game.playerManager;
 			player.AddItem(EBlockType.Meat, 2);
 			player.AddItem(EBlockType.BowlMushroom, 1);
@@ -277,7 +256,7 @@ namespace Tests
 		[Fact]
 		public void Crafting_MultiplierCappedByStock_SameProductStacks_DeathRefundsQueue()
 		{
-			var game = StartWorld();
+			var game = StartWorld(true, 7);
 			var inv = game.crossMenu.inventoryManager;
 			game.playerManager.AddItem(EBlockType.PlankWood, 6);
 			Run("click ButtonCraft");
@@ -319,30 +298,6 @@ namespace Tests
 
 		// ------------------------------------------------------------------ helpers
 
-		/// <summary>A new survival world named T with a small render distance (the options slider), at
-		/// a fixed random seed, played until the HUD is up.</summary>
-		CInGameController StartWorld()
-		{
-			Console.SetOut(console);
-			Commands.FrameSeconds = 0;
-			UnityEngine.Random.InitState(7);
-			started = true;
-			Program.Start(data);
-			Run("click ButtonOptions");
-			Run("slide SliderRenderDistance 2");
-			Run("click ButtonBack");
-			Run("click ButtonCreateNewWorld");
-			Run("type InputWorldName T");
-			Run("toggle ToggleSurvival on");
-			Run("click ButtonNewGame");
-			var game = CInGameController.Instance;
-			Assert.True(WaitFor(() => !Kit.Get<CUILoadingScreen>(game, "loadingScreen").gameObject.activeSelf, 900), "the world was not generated");
-			Commands.Step(2);
-			Run("click ButtonOK");
-			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
-			return game;
-		}
-
 		/// <summary>Through the grid: the slot's item goes back, the item's cell goes into the slot.</summary>
 		static void PutInHotbar(EBlockType type, int slot)
 		{
@@ -379,32 +334,6 @@ namespace Tests
 			float x = (local.x / local.z / (tanHalf * cam.aspect) + 1f) * Screen.width / 2f;
 			float y = (local.y / local.z / tanHalf + 1f) * Screen.height / 2f;
 			Run("touch " + Mathf.RoundToInt(x) + " " + Mathf.RoundToInt(y) + " " + frames);
-		}
-
-		/// <summary>Real-time polling for what the save writer thread does.</summary>
-		static bool Poll(Func<bool> condition)
-		{
-			for (int i = 0; i < 100 && !condition(); i++)
-				System.Threading.Thread.Sleep(50);
-			return condition();
-		}
-
-		static bool WaitFor(Func<bool> condition, int frames)
-		{
-			for (int i = 0; i < frames; i++)
-			{
-				if (condition()) return true;
-				Commands.Step(1);
-			}
-			return condition();
-		}
-
-		static string Run(string command)
-		{
-			var output = new StringWriter();
-			Assert.True(Commands.Run(command, output));
-			Assert.DoesNotContain("error:", output.ToString());
-			return output.ToString();
 		}
 	}
 }

@@ -17,22 +17,18 @@ namespace Tests
 	/// JsonUtility.FromJson, for the world, the player and a chunk.
 	/// </summary>
 	[Collection("Engine")]
-	public class SaveRecordTests : IDisposable
+	public class SaveRecordTests : GameDriver
 	{
 		private const string C_WORLD_NAME = "RoundTrip";
 
-		private readonly string savedDataPath;
-		private readonly string tempFolder;
 		private readonly CThreadController threadController;
 		private readonly CStorage storage;
 
 		public SaveRecordTests()
+			: base("save-record")
 		{
-			Engine.Reset();
-			savedDataPath = Application.persistentDataPath;
-			tempFolder = Path.Combine(Path.GetTempPath(), "SaveRecordTests_" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(tempFolder);
-			Application.persistentDataPath = tempFolder;
+			Directory.CreateDirectory(data);
+			Application.persistentDataPath = data;
 
 			// As CCraftingDead.Init builds them.
 			threadController = new GameObject("Threads").AddComponent<CThreadController>().StartAsyncThread();
@@ -41,18 +37,11 @@ namespace Tests
 			storage.CreateWorldFolder(C_WORLD_NAME);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			// Destroying the controller finishes the queued writes and stops its thread.
 			Engine.Reset();
-			Application.persistentDataPath = savedDataPath;
-			try
-			{
-				Directory.Delete(tempFolder, true);
-			}
-			catch (IOException)
-			{
-			}
+			base.Dispose();
 		}
 
 		[Fact]

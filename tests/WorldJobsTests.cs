@@ -17,30 +17,11 @@ namespace Tests
 	/// own scenes and typed commands; plus the rules they rest on.
 	/// </summary>
 	[Collection("Engine")]
-	public class WorldJobsTests : IDisposable
+	public class WorldJobsTests : GameDriver
 	{
-		readonly string data = Path.Combine(Path.GetTempPath(), "world-test-" + Guid.NewGuid().ToString("N"));
-		readonly string oldData = Application.persistentDataPath;
-		readonly string oldAssets = Application.dataPath;
-		readonly double oldFrameSeconds = Commands.FrameSeconds;
-		readonly TextWriter oldOut = Console.Out;
-		readonly StringWriter console = new StringWriter();
-		bool started;
-
 		public WorldJobsTests()
+			: base("world")
 		{
-			Engine.Reset();
-		}
-
-		public void Dispose()
-		{
-			if (started)
-				Program.Quit();
-			Console.SetOut(oldOut);
-			Commands.FrameSeconds = oldFrameSeconds;
-			Application.persistentDataPath = oldData;
-			Application.dataPath = oldAssets;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
 		}
 
 		string Saves(string world, string file = "")
@@ -56,7 +37,7 @@ namespace Tests
 		[Fact]
 		public void Start_InitialisesGame_ModeTestStoredOnceAndPreselected_EscapeClosesMenu()
 		{
-			StartHost();
+			StartHost(3);
 			var game = CCraftingDead.Instance;
 			Assert.NotNull(game.settings);
 			Assert.NotNull(game.storage);
@@ -96,7 +77,7 @@ namespace Tests
 		[Fact]
 		public void NewWorld_DefaultName_TerrainAroundOrigin_Meshed_HudShown_ChunksStream()
 		{
-			StartHost();
+			StartHost(3);
 			Directory.CreateDirectory(Saves("Default World"));
 			File.WriteAllText(Saves("Default World", "player"), "{}");
 			Run("click ButtonCreateNewWorld");
@@ -181,7 +162,7 @@ namespace Tests
 		[Fact]
 		public void SaveAndQuit_WritesFiles_ListNewestFirstThenMaps_DropsUnfinished()
 		{
-			var game = StartWorld("Fresh", false);
+			var game = StartWorld(false, 3, name: "Fresh");
 			OldWorld(Saves("Old"), DateTime.Now.AddDays(-1));
 			OldWorld(Path.Combine(data, "Maps", "Map"), DateTime.Now.AddDays(1));
 			Directory.CreateDirectory(Saves("Unfinished"));
@@ -215,7 +196,7 @@ namespace Tests
 		[Fact]
 		public void Load_RestoresChangedBlocksPlayerAndTime()
 		{
-			var game = StartWorld("Load", false);
+			var game = StartWorld(false, 3, name: "Load");
 			Run("move 0 -1 15");
 			Run("look 0 -20");
 			var before = Blocks(game);
@@ -246,7 +227,7 @@ namespace Tests
 		[Fact]
 		public void Rename_MovesFolder_SavingGoesOnUnderNewName()
 		{
-			var game = StartWorld("Before", false);
+			var game = StartWorld(false, 3, name: "Before");
 			Run("click ButtonPause");
 			Run("click ButtonRename");
 			Assert.Contains("input InputWorldName \"Before\"", Run("screen"));
@@ -283,7 +264,7 @@ namespace Tests
 		[Fact]
 		public void Options_StoredInPrefs_SurviveRestart_AppliedInGame()
 		{
-			StartHost(3);
+			StartHost(3, 3);
 			Run("click ButtonOptions");
 			Run("slide SliderSensitivity 70");
 			Run("click ButtonBack");
@@ -296,7 +277,7 @@ namespace Tests
 			Assert.Contains("slider SliderRenderDistance 3 ", options);
 			Assert.Contains("slider SliderSensitivity 70 ", options);
 			Run("click ButtonBack");
-			var game = StartWorld("Options", false, false);
+			var game = NewWorld(false, "Options");
 			var camera = Kit.Get<Camera>(game, "playeraCamera3D");
 			var look = game.firstPersonController.m_MouseLook;
 			Assert.Equal(30f, camera.farClipPlane);
@@ -323,7 +304,7 @@ namespace Tests
 		[Fact]
 		public void PauseMenuAndFirstStartHelp_PauseAndResume_HelpOnce()
 		{
-			StartHost();
+			StartHost(3);
 			Run("click ButtonCreateNewWorld");
 			Run("type InputWorldName Help");
 			Run("toggle ToggleSurvival on");
@@ -360,7 +341,7 @@ namespace Tests
 		[Fact]
 		public void DayAndNight_TimeText_NightBanner_NewDayAfterWrap()
 		{
-			var game = StartWorld("Days", false);
+			var game = StartWorld(false, 3, name: "Days");
 			var day = game.dayController;
 			var text = Kit.Get<Text>(day, "uiText");
 			Assert.True(WaitFor(() => text.text.EndsWith("Day 1"), 30), "no time shown: " + text.text);
@@ -395,7 +376,7 @@ namespace Tests
 		[Fact]
 		public void Autosave_WritesWorldPlayerNpcsOnTimer_PauseHaltsIt()
 		{
-			var game = StartWorld("Auto", false);
+			var game = StartWorld(false, 3, name: "Auto");
 			var autosave = Kit.Get<CAutosaveController>(game, "autosaveController");
 			float timer = Kit.Get<float>(autosave, "autoSaveTimer");
 			int frames = Mathf.CeilToInt(timer * 30);
@@ -414,12 +395,6 @@ namespace Tests
 		}
 
 		// ------------------------------------------------------------------ helpers
-
-		void Restart()
-		{
-			Program.Quit();
-			Program.Start(data);
-		}
 
 		/// <summary>A world folder an earlier session left, finished (ok) and last saved at a time.</summary>
 		static void OldWorld(string folder, DateTime saved)
@@ -466,71 +441,6 @@ namespace Tests
 			Commands.Step(30);
 			Assert.Equal(time + 1f, game.gameTime, 2);
 			Assert.Equal(seconds + 1f, game.dayController.seconds, 2);
-		}
-
-		/// <summary>The host with a small render distance (the options slider), at a fixed random seed.</summary>
-		void StartHost(int renderDistance = 2, int seed = 3)
-		{
-			Console.SetOut(console);
-			Commands.FrameSeconds = 0;
-			UnityEngine.Random.InitState(seed);
-			started = true;
-			Program.Start(data);
-			Run("click ButtonOptions");
-			Run("slide SliderRenderDistance " + renderDistance);
-			Run("click ButtonBack");
-		}
-
-		/// <summary>A new world from the main menu, played until the HUD is up (survival: past the help).</summary>
-		CInGameController StartWorld(string name, bool survival, bool startHost = true)
-		{
-			if (startHost)
-				StartHost();
-			Run("click ButtonCreateNewWorld");
-			Run("type InputWorldName " + name);
-			Run(survival ? "toggle ToggleSurvival on" : "toggle ToggleCreative on");
-			Run("click ButtonNewGame");
-			var game = WaitForWorld();
-			if (survival)
-				Run("click ButtonOK");
-			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
-			Assert.False(game.paused);
-			return game;
-		}
-
-		static CInGameController WaitForWorld()
-		{
-			Commands.Step(1);
-			var game = CInGameController.Instance;
-			Assert.True(WaitFor(() => !Kit.Get<CUILoadingScreen>(game, "loadingScreen").gameObject.activeSelf, 900), "the world was not generated");
-			Commands.Step(2);
-			return game;
-		}
-
-		static bool WaitFor(Func<bool> condition, int frames)
-		{
-			for (int i = 0; i < frames; i++)
-			{
-				if (condition()) return true;
-				Commands.Step(1);
-			}
-			return condition();
-		}
-
-		/// <summary>Real-time polling for what the save writer thread does.</summary>
-		static bool Poll(Func<bool> condition)
-		{
-			for (int i = 0; i < 100 && !condition(); i++)
-				System.Threading.Thread.Sleep(50);
-			return condition();
-		}
-
-		static string Run(string command)
-		{
-			var output = new StringWriter();
-			Assert.True(Commands.Run(command, output));
-			Assert.DoesNotContain("error:", output.ToString());
-			return output.ToString();
 		}
 	}
 }
