@@ -12,34 +12,20 @@ namespace CraftingDead
 	{
 		public override void FaceDataUp(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders)
 		{
-			pMeshData.AddVerticesAndTriangles(
-				pos + CUtility.Rotate(0.5f, 0.5f, 0.5f, ref pDirections),
-				pos + CUtility.Rotate(0.5f, 0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(-0.5f, 0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(-0.5f, 0.5f, 0.5f, ref pDirections),
-				pGenerateColliders,
-				containsAlpha,
-				true);
-
-			Vector2 botLeftPos, topLeftPos, topRightPos, botRightPos;
-			FaceUVs(pDirections.textureDirection, out botLeftPos, out topLeftPos, out topRightPos, out botRightPos);
-			pMeshData.Add4Uvs(botLeftPos, topLeftPos, topRightPos, botRightPos, containsAlpha);
+			AddFace(pos, pMeshData, ref pDirections, pGenerateColliders,
+				new Vector3(0.5f, 0.5f, 0.5f),
+				new Vector3(0.5f, 0.5f, -0.5f),
+				new Vector3(-0.5f, 0.5f, -0.5f),
+				new Vector3(-0.5f, 0.5f, 0.5f));
 		}
 
 		public override void FaceDataDown(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders)
 		{
-			pMeshData.AddVerticesAndTriangles(
-				pos + CUtility.Rotate(-0.5f, -0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(0.5f, -0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(0.5f, -0.5f, 0.5f, ref pDirections),
-				pos + CUtility.Rotate(-0.5f, -0.5f, 0.5f, ref pDirections),
-				pGenerateColliders,
-				containsAlpha,
-				true);
-
-			Vector2 botLeftPos, topLeftPos, topRightPos, botRightPos;
-			FaceUVs(pDirections.textureDirection, out botLeftPos, out topLeftPos, out topRightPos, out botRightPos);
-			pMeshData.Add4Uvs(botLeftPos, topLeftPos, topRightPos, botRightPos, containsAlpha);
+			AddFace(pos, pMeshData, ref pDirections, pGenerateColliders,
+				new Vector3(-0.5f, -0.5f, -0.5f),
+				new Vector3(0.5f, -0.5f, -0.5f),
+				new Vector3(0.5f, -0.5f, 0.5f),
+				new Vector3(-0.5f, -0.5f, 0.5f));
 		}
 
 		/// <summary>
@@ -47,18 +33,11 @@ namespace CraftingDead
 		/// </summary>
 		public override void FaceDataNorth(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders)
 		{
-			pMeshData.AddVerticesAndTriangles(
-				pos + CUtility.Rotate(-0.5f, -0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(-0.5f, 0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(0.5f, 0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(0.5f, -0.5f, -0.5f, ref pDirections),
-				pGenerateColliders,
-				containsAlpha,
-				true);
-
-			Vector2 botLeftPos, topLeftPos, topRightPos, botRightPos;
-			FaceUVs(pDirections.textureDirection, out botLeftPos, out topLeftPos, out topRightPos, out botRightPos);
-			pMeshData.Add4Uvs(botLeftPos, topLeftPos, topRightPos, botRightPos, containsAlpha);
+			AddFace(pos, pMeshData, ref pDirections, pGenerateColliders,
+				new Vector3(-0.5f, -0.5f, -0.5f),
+				new Vector3(-0.5f, 0.5f, -0.5f),
+				new Vector3(0.5f, 0.5f, -0.5f),
+				new Vector3(0.5f, -0.5f, -0.5f));
 		}
 
 		/// <summary>
@@ -66,43 +45,42 @@ namespace CraftingDead
 		/// </summary>
 		public override void FaceDataSouth(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders)
 		{
-			pMeshData.AddVerticesAndTriangles(
-				pos + CUtility.Rotate(0.5f, -0.5f, 0.5f, ref pDirections),
-				pos + CUtility.Rotate(0.5f, 0.5f, 0.5f, ref pDirections),
-				pos + CUtility.Rotate(-0.5f, 0.5f, 0.5f, ref pDirections),
-				pos + CUtility.Rotate(-0.5f, -0.5f, 0.5f, ref pDirections),
-				pGenerateColliders,
-				containsAlpha,
-				true);
-
-			Vector2 botLeftPos, topLeftPos, topRightPos, botRightPos;
-			FaceUVs(pDirections.textureDirection, out botLeftPos, out topLeftPos, out topRightPos, out botRightPos);
-			pMeshData.Add4Uvs(botLeftPos, topLeftPos, topRightPos, botRightPos, containsAlpha);
+			AddFace(pos, pMeshData, ref pDirections, pGenerateColliders,
+				new Vector3(0.5f, -0.5f, 0.5f),
+				new Vector3(0.5f, 0.5f, 0.5f),
+				new Vector3(-0.5f, 0.5f, 0.5f),
+				new Vector3(-0.5f, -0.5f, 0.5f));
 		}
 
 		public override void FaceDataEast(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders)
 		{
-			pMeshData.AddVerticesAndTriangles(
-				pos + CUtility.Rotate(0.5f, -0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(0.5f, 0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(0.5f, 0.5f, 0.5f, ref pDirections),
-				pos + CUtility.Rotate(0.5f, -0.5f, 0.5f, ref pDirections),
-				pGenerateColliders,
-				containsAlpha,
-				true);
-
-			Vector2 botLeftPos, topLeftPos, topRightPos, botRightPos;
-			FaceUVs(pDirections.textureDirection, out botLeftPos, out topLeftPos, out topRightPos, out botRightPos);
-			pMeshData.Add4Uvs(botLeftPos, topLeftPos, topRightPos, botRightPos, containsAlpha);
+			AddFace(pos, pMeshData, ref pDirections, pGenerateColliders,
+				new Vector3(0.5f, -0.5f, -0.5f),
+				new Vector3(0.5f, 0.5f, -0.5f),
+				new Vector3(0.5f, 0.5f, 0.5f),
+				new Vector3(0.5f, -0.5f, 0.5f));
 		}
 
 		public override void FaceDataWest(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders)
 		{
+			AddFace(pos, pMeshData, ref pDirections, pGenerateColliders,
+				new Vector3(-0.5f, -0.5f, 0.5f),
+				new Vector3(-0.5f, 0.5f, 0.5f),
+				new Vector3(-0.5f, 0.5f, -0.5f),
+				new Vector3(-0.5f, -0.5f, -0.5f));
+		}
+
+		/// <summary>
+		/// One quad from four cube-local corners, turned with the block, mapped to the tile of the
+		/// texture direction the mesher set.
+		/// </summary>
+		private void AddFace(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders, Vector3 a, Vector3 b, Vector3 c, Vector3 d)
+		{
 			pMeshData.AddVerticesAndTriangles(
-				pos + CUtility.Rotate(-0.5f, -0.5f, 0.5f, ref pDirections),
-				pos + CUtility.Rotate(-0.5f, 0.5f, 0.5f, ref pDirections),
-				pos + CUtility.Rotate(-0.5f, 0.5f, -0.5f, ref pDirections),
-				pos + CUtility.Rotate(-0.5f, -0.5f, -0.5f, ref pDirections),
+				pos + CUtility.Rotate(a.x, a.y, a.z, ref pDirections),
+				pos + CUtility.Rotate(b.x, b.y, b.z, ref pDirections),
+				pos + CUtility.Rotate(c.x, c.y, c.z, ref pDirections),
+				pos + CUtility.Rotate(d.x, d.y, d.z, ref pDirections),
 				pGenerateColliders,
 				containsAlpha,
 				true);
