@@ -48,36 +48,27 @@ public static class LeanTween
 
     public static LTDescr moveLocalX(GameObject gameObject, float to, float time)
     {
-        Transform transform = gameObject.transform;
-        float from = transform.localPosition.x;
-        return Add(gameObject, time, t =>
-        {
-            Vector3 p = transform.localPosition;
-            p.x = Lerp(from, to, t);
-            transform.localPosition = p;
-        });
+        return MoveLocal(gameObject, 0, to, time);
     }
 
     public static LTDescr moveLocalY(GameObject gameObject, float to, float time)
     {
-        Transform transform = gameObject.transform;
-        float from = transform.localPosition.y;
-        return Add(gameObject, time, t =>
-        {
-            Vector3 p = transform.localPosition;
-            p.y = Lerp(from, to, t);
-            transform.localPosition = p;
-        });
+        return MoveLocal(gameObject, 1, to, time);
     }
 
     public static LTDescr moveLocalZ(GameObject gameObject, float to, float time)
     {
+        return MoveLocal(gameObject, 2, to, time);
+    }
+
+    static LTDescr MoveLocal(GameObject gameObject, int axis, float to, float time)
+    {
         Transform transform = gameObject.transform;
-        float from = transform.localPosition.z;
+        float from = transform.localPosition[axis];
         return Add(gameObject, time, t =>
         {
             Vector3 p = transform.localPosition;
-            p.z = Lerp(from, to, t);
+            p[axis] = Lerp(from, to, t);
             transform.localPosition = p;
         });
     }
