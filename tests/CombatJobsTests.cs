@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using CraftingDead;
 using Host;
 using SolvoTix;
@@ -91,6 +92,30 @@ namespace Tests
 			Assert.True(WaitFor(() => zombie.movingState == EMovingState.Attacking, 120), "the zombie did not reach the player");
 			Assert.True(Distance(zombie, game) < 2f, "the zombie stopped " + Distance(zombie, game) + " away");
 			Assert.True(WaitFor(() => game.playerManager.damageHandler.health < 100, 60), "the attack event did no damage");
+		}
+
+		/// <summary>J25 (grazing): a grazing animal turns the grass under it into ground, which grows
+		/// back after 10 s.</summary>
+		[Fact]
+		public void Grazing_TurnsGrassUnderTheAnimalToGround_ThenBack()
+		{
+			var game = StartWorld(false, 7);
+			var p = game.playerTransform.position;
+			int x = Mathf.RoundToInt(p.x), z = Mathf.RoundToInt(p.z) + 3;
+			while (game.world.GetBlock(new CPosition3(x, game.world.GetHighestBlock(x, z), z), true).type != EBlockType.Grass)
+				z++;
+			var cow = (CFriendlyNpc)PlaceNpc(ENpcType.Cow, z - p.z, false);
+			Commands.Step(60);
+			var f = cow.transform.position;
+			var grass = game.world.GetBlock(new CPosition3((int)Math.Ceiling(f.x), game.world.GetHighestBlock((int)Math.Ceiling(f.x), (int)Math.Ceiling(f.z)), (int)Math.Ceiling(f.z)), true);
+			Assert.Equal(EBlockType.Grass, grass.type);
+
+			typeof(CFriendlyNpc).GetMethod("Eat", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cow, null);
+			Assert.Equal(EMovingState.Eating, cow.movingState);
+			typeof(CFriendlyNpc).GetMethod("CompleteEat", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cow, null);
+			Assert.Equal(EBlockType.Ground, grass.type);
+			Commands.Step(310);
+			Assert.Equal(EBlockType.Grass, grass.type);
 		}
 
 		/// <summary>J26 (melee): the knife hits through its animation event for 8 sharp = 12; two taps

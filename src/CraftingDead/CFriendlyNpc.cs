@@ -72,8 +72,9 @@ namespace CraftingDead {
         protected void Eat() {
             if (this.eatsGrass && this.eatingBlock == null) {
                 Vector3 position = transform.position;
-                // Coordinates are rounded up to pick the block cell under the creature's position.
-                this.eatingBlock = this.gameController.world.GetBlock(new CPosition3((int)Math.Ceiling(position.x), (int)Math.Ceiling(position.y), (int)Math.Ceiling(position.z)), true);
+                // Coordinates are rounded up to the cell the creature's feet are in; the block it
+                // grazes is the one below that cell.
+                this.eatingBlock = this.gameController.world.GetBlock(new CPosition3((int)Math.Ceiling(position.x), (int)Math.Ceiling(position.y) - 1, (int)Math.Ceiling(position.z)), true);
                 if (this.eatingBlock == null || this.eatingBlock.type != EBlockType.Grass) {
                     this.eatingBlock = null;
                     return;
