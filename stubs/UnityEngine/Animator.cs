@@ -23,7 +23,6 @@ namespace UnityEngine
         List<TriggerEvent> events = new List<TriggerEvent>();
 
         [NonSerialized] Dictionary<int, bool> bools;
-        [NonSerialized] Dictionary<int, float> floats;
         [NonSerialized] HashSet<int> triggers;
         [NonSerialized] string state;        // trigger whose clip is playing (one with events)
         [NonSerialized] bool stateStarted;
@@ -51,9 +50,6 @@ namespace UnityEngine
             events.Add(new TriggerEvent { trigger = trigger, eventName = eventName, time = time, loopLength = loopLength });
         }
 
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-
         public void SetTrigger(int id)
         {
             Triggers.Add(id);
@@ -75,26 +71,9 @@ namespace UnityEngine
                 queued = null;
         }
 
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { Bools[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id)
-        {
-            bool value;
-            return Bools.TryGetValue(id, out value) && value;
-        }
-
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { Floats[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id)
-        {
-            float value;
-            return Floats.TryGetValue(id, out value) ? value : 0f;
-        }
 
         Dictionary<int, bool> Bools { get { if (bools == null) bools = new Dictionary<int, bool>(); return bools; } }
-        Dictionary<int, float> Floats { get { if (floats == null) floats = new Dictionary<int, float>(); return floats; } }
         HashSet<int> Triggers { get { if (triggers == null) triggers = new HashSet<int>(); return triggers; } }
 
         // The trigger's name if some event is registered for it, else null.

@@ -8,7 +8,6 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } = Path.GetFullPath("savedata");
         public static string dataPath { get; set; } = Path.GetFullPath("Assets");
         public static string bundleIdentifier { get { return "com.example.craftingdead"; } }
-        public static string identifier { get { return bundleIdentifier; } }
 
         // Not Unity: set by Quit; the host ends when it sees it.
         public static bool quitRequested { get; set; }

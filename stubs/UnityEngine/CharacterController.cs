@@ -11,14 +11,11 @@ namespace UnityEngine
         private Vector3 m_Center = Vector3.zero;
 
         [NonSerialized] private bool m_IsGrounded;
-        [NonSerialized] private CollisionFlags m_CollisionFlags;
         [NonSerialized] private Vector3 m_Velocity;
 
         public float radius { get { return m_Radius; } set { m_Radius = value; ShapeChanged(); } }
         public float height { get { return m_Height; } set { m_Height = value; ShapeChanged(); } }
-        public Vector3 center { get { return m_Center; } set { m_Center = value; ShapeChanged(); } }
         public bool isGrounded { get { return m_IsGrounded; } }
-        public CollisionFlags collisionFlags { get { return m_CollisionFlags; } }
         public Vector3 velocity { get { return m_Velocity; } }
 
         // The capsule's bounding box: radius*2 wide, height tall (at least the radius*2), world-aligned.
@@ -59,7 +56,6 @@ namespace UnityEngine
             Obb[] boxes = { box };
             Vector3 offset = PhysicsMotion.Move(boxes, PhysicsMotion.Candidates(boxes, transform, motion), motion, hits, out flags);
             transform.position += offset;
-            m_CollisionFlags = flags;
             m_IsGrounded = (flags & CollisionFlags.Below) != 0;
             float dt = Time.deltaTime;
             m_Velocity = dt > 0f ? offset / dt : Vector3.zero;
@@ -68,7 +64,6 @@ namespace UnityEngine
                 PhysicsMotion.MoveHit h = hits[i];
                 ControllerColliderHit message = new ControllerColliderHit();
                 message.m_Collider = h.collider;
-                message.m_Point = h.point;
                 message.m_Normal = h.normal;
                 message.m_MoveDirection = h.direction;
                 gameObject.SendMessage("OnControllerColliderHit", message);

@@ -79,13 +79,9 @@ namespace UnityEngine
         static Touch touch;
         static bool touching;
 
-        public static Vector3 mousePosition { get; private set; }
-
         public static bool GetKey(KeyCode key) { return keys.Get((int)key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Down((int)key); }
-        public static bool GetKeyUp(KeyCode key) { return keys.Up((int)key); }
         public static bool GetMouseButton(int button) { return buttons.Get(button); }
-        public static bool GetMouseButtonDown(int button) { return buttons.Down(button); }
         public static bool GetMouseButtonUp(int button) { return buttons.Up(button); }
 
         public static float GetAxis(string axisName)
@@ -131,13 +127,6 @@ namespace UnityEngine
             touchFrames = touchLeft = moveFrames + 2;
         }
 
-        // Not Unity: also moves the mouse to position.
-        public static void HoldMouseButton(int button, Vector2 position, int frames)
-        {
-            mousePosition = position;
-            buttons.Hold(button, frames);
-        }
-
         internal static void NextFrame()
         {
             keys.Next();
@@ -167,7 +156,6 @@ namespace UnityEngine
             axes.Clear();
             touchLeft = 0;
             touching = false;
-            mousePosition = Vector3.zero;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.LayerMask: layer bit masks and the project's layer names (TagManager).
+// Stands in for UnityEngine.LayerMask: the project's layer names (TagManager).
 namespace UnityEngine
 {
     public struct LayerMask
@@ -9,19 +9,6 @@ namespace UnityEngine
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
             "Chunk", "NPC", "NPCDead", "ShootCollider", "Player"
         };
-
-        private int m_Mask;
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask mask;
-            mask.m_Mask = intVal;
-            return mask;
-        }
 
         public static int NameToLayer(string layerName)
         {

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Mesh and MeshFilter: geometry kept in arrays, normals and bounds computed.
+// Stands in for UnityEngine.Mesh and MeshFilter: geometry kept in arrays, bounds computed.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,14 +10,9 @@ namespace UnityEngine
         static readonly int[] NoTriangles = new int[0];
 
         Vector3[] verts = NoVertices;
-        Vector3[] norms = NoVertices;
         Vector2[] uvs = NoUvs;
         int[] tris = NoTriangles;
         Bounds meshBounds;
-
-        // Not Unity API: the arrays themselves, for the physics stand-in (no copy per call).
-        public Vector3[] vertexArray { get { return verts; } }
-        public int[] triangleArray { get { return tris; } }
 
         public Vector3[] vertices
         {
@@ -37,12 +32,6 @@ namespace UnityEngine
             set { uvs = value == null ? NoUvs : (Vector2[])value.Clone(); }
         }
 
-        public Vector3[] normals
-        {
-            get { return (Vector3[])norms.Clone(); }
-            set { norms = value == null ? NoVertices : (Vector3[])value.Clone(); }
-        }
-
         public int vertexCount { get { return verts.Length; } }
 
         public Bounds bounds { get { return meshBounds; } set { meshBounds = value; } }
@@ -50,7 +39,6 @@ namespace UnityEngine
         public void Clear()
         {
             verts = NoVertices;
-            norms = NoVertices;
             uvs = NoUvs;
             tris = NoTriangles;
             meshBounds = new Bounds(Vector3.zero, Vector3.zero);
@@ -107,21 +95,9 @@ namespace UnityEngine
             uvs = inUvs.ToArray();
         }
 
-        // Per-vertex normal: the sum of the (area-weighted) normals of the triangles that use it.
+        // Normals are not kept: nothing reads them.
         public void RecalculateNormals()
         {
-            Vector3[] result = new Vector3[verts.Length];
-            for (int i = 0; i + 2 < tris.Length; i += 3)
-            {
-                int a = tris[i], b = tris[i + 1], c = tris[i + 2];
-                Vector3 n = Vector3.Cross(verts[b] - verts[a], verts[c] - verts[a]);
-                result[a] += n;
-                result[b] += n;
-                result[c] += n;
-            }
-            for (int i = 0; i < result.Length; i++)
-                result[i] = result[i].normalized;
-            norms = result;
         }
 
         public void RecalculateBounds()

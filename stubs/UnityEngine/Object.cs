@@ -101,11 +101,6 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null, false);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Clone(original, null, false);

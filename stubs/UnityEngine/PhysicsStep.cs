@@ -23,7 +23,7 @@ namespace UnityEngine
         internal struct MoveHit
         {
             public Collider collider;
-            public Vector3 normal, point, direction;
+            public Vector3 normal, direction;
         }
 
         // An unordered pair of colliders, compared by reference.
@@ -87,17 +87,13 @@ namespace UnityEngine
                 float t = float.MaxValue;
                 Vector3 n = Vector3.zero;
                 Collider hit = null;
-                int hitBox = 0;
                 for (int i = 0; i < boxes.Length; i++)
                 {
                     Obb box = boxes[i];
                     box.c += offset;
                     Collider c = Physics.Sweep(candidates, ref box, disp, true, ref t, ref n);
                     if (c != null)
-                    {
                         hit = c;
-                        hitBox = i;
-                    }
                 }
                 if (hit == null)
                 {
@@ -107,11 +103,9 @@ namespace UnityEngine
                 float moved = Math.Max(0f, t * len - Skin);
                 offset += disp * (moved / len);
                 flags |= flag;
-                Obb b = boxes[hitBox];
                 MoveHit h = new MoveHit();
                 h.collider = hit;
                 h.normal = n;
-                h.point = b.c + offset - n * b.Radius(n);
                 h.direction = direction;
                 hits.Add(h);
                 if (!slide)
@@ -160,9 +154,8 @@ namespace UnityEngine
                 if (p.a == null || p.b == null)
                     continue;
                 Rigidbody ba = p.a.Body(), bb = p.b.Body();
-                Vector3 relative = (ba != null ? ba.impactVelocity : Vector3.zero) - (bb != null ? bb.impactVelocity : Vector3.zero);
-                SendCollision(p.a, ba, p.b, bb, relative);
-                SendCollision(p.b, bb, p.a, ba, -relative);
+                SendCollision(p.a, ba, p.b, bb);
+                SendCollision(p.b, bb, p.a, ba);
             }
             for (int i = 0; i < triggered.Count; i++)
             {
@@ -190,7 +183,6 @@ namespace UnityEngine
 
             Transform t = body.transform;
             List<Obb> list = body.Boxes();
-            body.impactVelocity = v;
             if (list.Count == 0)
             {
                 t.position += v * dt;
@@ -277,12 +269,11 @@ namespace UnityEngine
         }
 
         // OnCollisionEnter to the body's object (or the collider's when it has none), about the other side.
-        static void SendCollision(Collider self, Rigidbody selfBody, Collider other, Rigidbody otherBody, Vector3 relative)
+        static void SendCollision(Collider self, Rigidbody selfBody, Collider other, Rigidbody otherBody)
         {
             Collision collision = new Collision();
             collision.m_Collider = other;
             collision.m_Body = otherBody;
-            collision.m_RelativeVelocity = relative;
             GameObject target = selfBody != null ? selfBody.gameObject : self.gameObject;
             target.SendMessage("OnCollisionEnter", collision);
         }

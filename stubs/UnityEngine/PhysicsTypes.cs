@@ -15,9 +15,7 @@ namespace UnityEngine
         Sides = 1,
         Above = 2,
         Below = 4,
-        CollidedSides = 1,
-        CollidedAbove = 2,
-        CollidedBelow = 4
+        CollidedSides = 1
     }
 
     public enum ForceMode
@@ -58,11 +56,8 @@ namespace UnityEngine
     {
         internal Collider m_Collider;
         internal Rigidbody m_Body;
-        internal Vector3 m_RelativeVelocity;
 
         public Collider collider { get { return m_Collider; } }
-        public Rigidbody rigidbody { get { return m_Body; } }
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
         public Transform transform { get { return m_Body != null ? m_Body.transform : m_Collider.transform; } }
         public GameObject gameObject { get { return m_Body != null ? m_Body.gameObject : m_Collider.gameObject; } }
     }
@@ -70,14 +65,10 @@ namespace UnityEngine
     public class ControllerColliderHit
     {
         internal Collider m_Collider;
-        internal Vector3 m_Point;
         internal Vector3 m_Normal;
         internal Vector3 m_MoveDirection;
 
-        public Collider collider { get { return m_Collider; } }
         public GameObject gameObject { get { return m_Collider.gameObject; } }
-        public Transform transform { get { return m_Collider.transform; } }
-        public Vector3 point { get { return m_Point; } }
         public Vector3 normal { get { return m_Normal; } }
         public Vector3 moveDirection { get { return m_MoveDirection; } }
     }

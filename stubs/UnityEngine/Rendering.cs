@@ -1,4 +1,4 @@
-// Stands in for Unity's renderers, materials, textures, sprites, lights, RenderSettings and ParticleSystem: they draw nothing but keep their values.
+// Stands in for Unity's renderers, materials, textures, sprites, lights, RenderSettings and ParticleSystem: they draw nothing but keep the values the game reads back.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,11 +8,8 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        bool isEnabled = true;
         Material assigned;
         [NonSerialized] Material instance;
-
-        public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 
         // Reading material gives this renderer its own copy of the shared material, as Unity does.
         public Material material
@@ -94,43 +91,25 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        Shader materialShader;
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         Vector2 textureOffset = Vector2.zero;
-        Vector2 textureScale = Vector2.one;
 
         public Material(Shader shader)
         {
-            materialShader = shader;
             colors["_Color"] = Color.white;
         }
 
         public Material(Material source)
         {
             name = source.name;
-            materialShader = source.materialShader;
-            floats = new Dictionary<string, float>(source.floats);
             colors = new Dictionary<string, Color>(source.colors);
-            textures = new Dictionary<string, Texture>(source.textures);
             textureOffset = source.textureOffset;
-            textureScale = source.textureScale;
         }
-
-        public Shader shader { get { return materialShader; } set { materialShader = value; } }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return textureOffset; } set { textureOffset = value; } }
-        public Vector2 mainTextureScale { get { return textureScale; } set { textureScale = value; } }
 
-        public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public float GetFloat(string propertyName)
-        {
-            float value;
-            return floats.TryGetValue(propertyName, out value) ? value : 0f;
-        }
+        public void SetFloat(string propertyName, float value) { }
 
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
         public Color GetColor(string propertyName)
@@ -139,12 +118,7 @@ namespace UnityEngine
             return colors.TryGetValue(propertyName, out value) ? value : new Color(0f, 0f, 0f, 0f);
         }
 
-        public void SetTexture(string propertyName, Texture value) { textures[propertyName] = value; }
-        public Texture GetTexture(string propertyName)
-        {
-            Texture value;
-            return textures.TryGetValue(propertyName, out value) ? value : null;
-        }
+        public void SetTexture(string propertyName, Texture value) { }
     }
 
     public class Texture : Object
@@ -158,16 +132,12 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
         RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGBA32 = 4
     }
 
     public sealed class Texture2D : Texture
     {
-        TextureFormat textureFormat;
         byte[] imageBytes;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
@@ -178,10 +148,7 @@ namespace UnityEngine
         {
             texWidth = width;
             texHeight = height;
-            textureFormat = format;
         }
-
-        public TextureFormat format { get { return textureFormat; } }
 
         // No pixels are kept: a read gives blank pixels, a write and Apply change nothing.
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) { return new Color[blockWidth * blockHeight]; }
@@ -290,14 +257,6 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        Texture2D spriteTexture;
-        Rect spriteRect;
-        float spritePixelsPerUnit;
-
-        public Texture2D texture { get { return spriteTexture; } }
-        public Rect rect { get { return spriteRect; } }
-        public float pixelsPerUnit { get { return spritePixelsPerUnit; } }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return Create(texture, rect, pivot, 100f);
@@ -305,20 +264,14 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            Sprite sprite = new Sprite();
-            sprite.spriteTexture = texture;
-            sprite.spriteRect = rect;
-            sprite.spritePixelsPerUnit = pixelsPerUnit;
-            return sprite;
+            return new Sprite();
         }
     }
 
     public enum LightType
     {
-        Spot = 0,
         Directional = 1,
-        Point = 2,
-        Area = 3
+        Point = 2
     }
 
     public sealed class Light : Behaviour
@@ -326,28 +279,21 @@ namespace UnityEngine
         public LightType type = LightType.Point;
         public float intensity = 1f;
         public float range = 10f;
-        public Color color = Color.white;
     }
 
     public static class RenderSettings
     {
-        public static bool fog;
         public static float fogStartDistance = 0f;
         public static float fogEndDistance = 300f;
         public static Color fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
         public static Color ambientSkyColor = new Color(0.212f, 0.227f, 0.259f, 1f);
-        public static Material skybox;
     }
 
-    // Emits nothing; only remembers whether it was told to play.
+    // Emits nothing.
     public sealed class ParticleSystem : Component
     {
-        bool playing;
-
-        public bool isPlaying { get { return playing; } }
-
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
         public void Clear() { }
     }
 }

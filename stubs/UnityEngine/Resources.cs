@@ -30,17 +30,10 @@ namespace UnityEngine
     {
         readonly byte[] data;
 
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text);
-        }
-
         internal TextAsset(byte[] bytes)
         {
             data = bytes;
         }
-
-        public byte[] bytes { get { return data; } }
 
         public string text
         {

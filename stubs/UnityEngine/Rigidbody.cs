@@ -19,8 +19,6 @@ namespace UnityEngine
         [NonSerialized] internal Vector3 pendingMove;
         // Acceleration from Force/Acceleration forces, applied at the next step.
         [NonSerialized] internal Vector3 pendingAcceleration;
-        // Velocity in the last step before contacts stopped it, for Collision.relativeVelocity.
-        [NonSerialized] internal Vector3 impactVelocity;
 
         public Rigidbody()
         {
@@ -41,7 +39,6 @@ namespace UnityEngine
 
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         public float drag { get { return m_Drag; } set { m_Drag = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = value; } }
         public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
         public bool freezeRotation { get { return m_FreezeRotation; } set { m_FreezeRotation = value; } }

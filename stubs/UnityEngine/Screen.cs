@@ -25,14 +25,12 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public enum CursorMode
     {
-        Auto,
-        ForceSoftware
+        Auto
     }
 
     public static class Cursor
@@ -47,7 +45,6 @@ namespace UnityEngine
 
     public enum Space
     {
-        World,
-        Self
+        Self = 1
     }
 }

@@ -66,11 +66,6 @@ namespace UnityEngine
             get { return !done; }
         }
 
-        public bool isDone
-        {
-            get { return done; }
-        }
-
         public string error
         {
             get { return done ? errorText : null; }

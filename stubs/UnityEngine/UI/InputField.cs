@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.UI.InputField: text, onValueChanged when it changes and onEndEdit (raised by the host).
+// Stands in for UnityEngine.UI.InputField: text, and onValueChanged when it changes.
 using System;
 using UnityEngine.Events;
 
@@ -7,18 +7,12 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
         public class OnChangeEvent : UnityEvent<string>
         {
         }
 
         string fieldText = "";
 
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
         public string text

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.UI.Scrollbar: value and size kept in 0..1, changes reported through onValueChanged.
+// Stands in for UnityEngine.UI.Scrollbar: value kept in 0..1, changes reported through onValueChanged.
 using System;
 using UnityEngine.Events;
 
@@ -12,11 +12,8 @@ namespace UnityEngine.UI
         }
 
         float scrollValue;
-        float scrollSize = 0.2f;
 
         public ScrollEvent onValueChanged = new ScrollEvent();
-
-        public float size { get { return scrollSize; } set { scrollSize = Mathf.Clamp01(value); } }
 
         public float value
         {

@@ -54,11 +54,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool AnyTogglesOn()
-        {
-            return AnyOtherOn(null);
-        }
-
         internal bool AnyOtherOn(Toggle toggle)
         {
             foreach (Toggle other in Object.FindObjectsOfType<Toggle>())
