@@ -198,6 +198,33 @@ namespace Tests
 			Run("wait 15");
 			Assert.Null(game.world.GetBlock(plank));
 			Assert.Equal(21, player.GetAmountItem(EBlockType.PlankBirch));
+
+			// An empty slot (its torches put back into the inventory) holds nothing: the bare hand
+			// takes 1 a tap from the grass until it breaks.
+			Run("click ButtonCraft");
+			Run("click Item5");
+			Run("click ButtonCrossBack");
+			Assert.Equal(EBlockType.None, game.handPicker.getHandedBlock);
+			Place(game, EBlockType.Grass, plank.x, plank.y, plank.z);
+			for (int health = 9; health >= 0; health--)
+			{
+				Run("touch " + at.x + " " + at.y);
+				Run("wait 15");
+				Assert.Equal(health, (int)(game.world.GetBlock(plank)?.DamageHandler.health ?? 0));
+			}
+			Assert.Null(game.world.GetBlock(plank));
+			Assert.Equal(2, player.GetAmountItem(EBlockType.Grass));
+
+			// The iron axe and knife swing too: 16 axe and 16 sharp (half on wood) off a plank's 20.
+			foreach (var tool in new[] { EBlockType.IronAxe, EBlockType.IronKnife })
+			{
+				player.AddItem(tool, 1, false);
+				Select(tool.ToString());
+				Place(game, EBlockType.PlankBirch, plank.x, plank.y, plank.z);
+				Run("touch " + at.x + " " + at.y);
+				Run("wait 15");
+				Assert.Equal(tool == EBlockType.IronAxe ? 4 : 12, (int)game.world.GetBlock(plank).DamageHandler.health);
+			}
 		}
 
 		/// <summary>The damage rules digging rests on: each handler's full, reduced (at least 1) and
@@ -481,18 +508,6 @@ namespace Tests
 				now -= 360f;
 			float perPixel = 0.1f * CInGameController.Instance.firstPersonController.m_MouseLook.YSensitivity / 7f;
 			Run("look 0 " + ((now - degrees) / perPixel).ToString(System.Globalization.CultureInfo.InvariantCulture));
-		}
-
-		/// <summary>Picks an item from the inventory tab of the cross menu into the selected hotbar slot.</summary>
-		static void Select(string item)
-		{
-			Run("click ButtonCraft");
-			Run("click ButtonTabBlocks");
-			Run("wait 2");
-			Run("click Item" + item);
-			Run("click ButtonCrossBack");
-			Run("wait 2");
-			Assert.Equal(item, CInGameController.Instance.handPicker.getHandedBlock.ToString());
 		}
 
 		/// <summary>A tap on the top face of the block in a cell, then the frames the hand needs.</summary>

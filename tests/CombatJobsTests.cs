@@ -139,6 +139,17 @@ namespace Tests
 
 			Assert.True(WaitFor(() => !zombie.gameObject.activeSelf, 180), "the body never went away");
 			Assert.DoesNotContain(zombie, game.npcManager.GetNpcsByType<CNpcBase>(false));
+
+			// The iron knife (16 sharp = 24) and the iron axe (16) strike through their events too.
+			foreach (var tool in new[] { EBlockType.IronKnife, EBlockType.IronAxe })
+			{
+				zombie = PlaceNpc(ENpcType.Zombie, 3, true);
+				game.playerManager.AddItem(tool, 1, false);
+				Select(tool.ToString());
+				Run("touch 640 360");
+				Assert.True(WaitFor(() => zombie.damageHandler.health < 20, 10), "no hit with " + tool);
+				Assert.Equal(tool == EBlockType.IronAxe ? 4 : 0, (int)zombie.damageHandler.health);
+			}
 		}
 
 		/// <summary>J26 (bow): a shot uses an arrow, which flies and sticks; a head hit does 5 x 3, a

@@ -109,6 +109,18 @@ namespace Tests
 			Program.Start(data);
 		}
 
+		/// <summary>Picks an item from the inventory tab of the cross menu into the selected hotbar slot.</summary>
+		protected static void Select(string item)
+		{
+			Run("click ButtonCraft");
+			Run("click ButtonTabBlocks");
+			Run("wait 2");
+			Run("click Item" + item);
+			Run("click ButtonCrossBack");
+			Run("wait 2");
+			Assert.Equal(item, CInGameController.Instance.handPicker.getHandedBlock.ToString());
+		}
+
 		/// <summary>Steps frames until the condition holds, at most the given number; whether it holds.</summary>
 		protected static bool WaitFor(Func<bool> condition, int frames)
 		{

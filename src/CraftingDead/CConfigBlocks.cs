@@ -20,13 +20,14 @@ namespace CraftingDead {
 		const short C_ARMOR_HAT = 10;
 
 		/// <summary>
-		/// Indexed by the type's byte value; filled on first request.
+		/// Indexed by the type's byte value; filled on first request. None has no data, as an
+		/// emptied block and an empty hand hold none.
 		/// </summary>
 		static readonly CBlockDataBase[] blocksData = new CBlockDataBase[256];
 
 		public static CBlockDataBase GetBlockData(EBlockType pType) {
 			CBlockDataBase data = blocksData[(byte)pType];
-			if (data == null) {
+			if (data == null && pType != EBlockType.None) {
 				data = CreateBlockData(pType);
 				data.SetType(pType);
 				blocksData[(byte)pType] = data;
@@ -256,7 +257,6 @@ namespace CraftingDead {
 				return (new CGameObjectBlockData(tile, tile, pType.ToString(), new CBlockDataBase.SBlockInfo(health, false).HasBoxCollider(true).Transparent(true)));
 			}
 			switch (pType) {
-				case EBlockType.None:
 				case EBlockType.Placeholder:
 					return (new CEmptyBlockData());
 				case EBlockType.Glass:

@@ -690,6 +690,7 @@ namespace CraftingDead
                         case EBlockType.GoldShovel:
                         case EBlockType.DiaShovel:
                         case EBlockType.StoneShovel:
+                        case EBlockType.IronShovel:
 
                                         // Shovels dig blocks but swing at NPCs.
                                         if (!pIsAimingNpc)
@@ -711,6 +712,9 @@ namespace CraftingDead
                         case EBlockType.StoneHammer:
                         case EBlockType.StonePickAxe:
                         case EBlockType.StoneAxe:
+                        case EBlockType.IronHammer:
+                        case EBlockType.IronPickAxe:
+                        case EBlockType.IronAxe:
                             handWeapon.SetAnimation(Animations.Swing);
                             break;
                         // Specialni zbrane - bodak
@@ -720,6 +724,8 @@ namespace CraftingDead
                         case EBlockType.DiaSpear:
                         case EBlockType.StoneKnife:
                         case EBlockType.StoneSpear:
+                        case EBlockType.IronKnife:
+                        case EBlockType.IronSpear:
                             handWeapon.SetAnimation(Animations.Attack);
                             break;
                     }
