@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using CraftingDead;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -41,7 +42,8 @@ namespace Host
         }
 
         /// <summary>Sets the data folders, registers the scenes and loads the build's first scene: the main
-        /// menu, or MainGameCS for the map editor's build (nothing in the code loads it first).</summary>
+        /// menu, or MainGameCS for the map editor's build (nothing in the code loads it first), with that
+        /// build's assets (see MapBuild).</summary>
         public static void Start(string dataFolder, string firstScene = Scenes.MainMenu)
         {
             Directory.CreateDirectory(dataFolder);
@@ -50,8 +52,26 @@ namespace Host
             if (assets != null) Application.dataPath = assets;
             else Debug.LogWarning("No Assets/Resources folder found above " + Directory.GetCurrentDirectory() + " or " + AppContext.BaseDirectory);
             Scenes.Register();
+            Resources.Register("CConfigDebug", firstScene == Scenes.MainGameCS ? MapBuild(assets) : null);
             SceneManager.LoadScene(firstScene);
             Commands.Step(2);
+        }
+
+        /// <summary>What the map editor's build brings: its bundled map (Assets/StreamingAssets/Maps), put into
+        /// the data folder's Maps/ when that holds none, and its debug settings asset, returned: gameMode
+        /// EditorMap, every other field at the code's default. The main menu's build has no such asset.</summary>
+        static CConfigDebug MapBuild(string assets)
+        {
+            string maps = Path.Combine(Application.persistentDataPath, "Maps");
+            if (assets != null && !File.Exists(Path.Combine(maps, "world")))
+            {
+                Directory.CreateDirectory(maps);
+                foreach (var file in Directory.GetFiles(Path.Combine(assets, "StreamingAssets", "Maps")))
+                    File.Copy(file, Path.Combine(maps, Path.GetFileName(file)), true);
+            }
+            var settings = ScriptableObject.CreateInstance<CConfigDebug>();
+            settings.gameMode = CCraftingDead.EGameMode.EditorMap;
+            return settings;
         }
 
         /// <summary>Closing the app: OnApplicationQuit, then every object is destroyed (OnDestroy: the save

@@ -22,12 +22,6 @@ namespace Tests
 		{
 		}
 
-		public override void Dispose()
-		{
-			CConfigDebug.Instance.flyMode = false;
-			base.Dispose();
-		}
-
 		// ------------------------------------------------------------------ the jobs
 
 		/// <summary>J12: the player stands on the terrain, walks, turns and pitches the view by a drag

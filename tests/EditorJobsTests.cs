@@ -12,9 +12,9 @@ namespace Tests
 	/// <summary>
 	/// The POI and map editors (J32) and the map loader scene (J33), played from the host's own scenes
 	/// and typed commands. The editor modes are reached as a studio tester reaches them: a world file
-	/// saved in the POI editor mode put in the saves folder, and the MainGameCS scene started first
-	/// with a map in the maps folder. POIs are written under Application.dataPath, here a temporary
-	/// copy of Assets/.
+	/// saved in the POI editor mode put in the saves folder, and the map build (the MainGameCS scene
+	/// started first), whose start installs the shipped map. POIs are written under
+	/// Application.dataPath, here a temporary copy of Assets/.
 	/// </summary>
 	[Collection("Engine")]
 	public class EditorJobsTests : GameDriver
@@ -89,7 +89,6 @@ namespace Tests
 		[Fact]
 		public void MapEditor_SavesTheMapUnderTheMapsFolder_AndLoadsItBack()
 		{
-			PlacePlayer(Path.Combine(data, "Maps"));
 			string save = Path.Combine(data, "Saves", "M1"), map = Path.Combine(data, "Maps", "M1");
 			Directory.CreateDirectory(save);
 			File.WriteAllText(Path.Combine(save, "keep"), "");
@@ -97,8 +96,10 @@ namespace Tests
 			File.WriteAllText(Path.Combine(map, "stale"), "");
 			StartHost(Scenes.MainGameCS);
 			var game = WaitForGame();
-			var brick = new CPosition3(3, 1, 4);
+			var brick = new CPosition3(3, 2, 4);
+			var second = new CPosition3(4, 2, 4);
 			Assert.NotNull(game.world.CreateBlock(EBlockType.GreyBrick, brick, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
+			Assert.NotNull(game.world.CreateBlock(EBlockType.GreyBrick, second, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
 
 			Run("click ButtonPause");
 			Assert.Equal("PausaMenu", game.inGameManager.GetActualMenu());
@@ -115,7 +116,7 @@ namespace Tests
 			Assert.False(File.Exists(Path.Combine(save, "world")));
 
 			// Built after the save (the map editor keeps new blocks only when the map is saved): gone on load.
-			var later = new CPosition3(6, 1, 6);
+			var later = new CPosition3(6, 2, 6);
 			Assert.NotNull(game.world.CreateBlock(EBlockType.RedBrick, later, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
 			Run("click ButtonPause");
 			Run("click ButtonLoadEditor");
@@ -123,38 +124,41 @@ namespace Tests
 			Assert.Equal("M1", game.world.worldName);
 			Assert.Null(game.world.GetBlock(later));
 			Assert.Equal(EBlockType.GreyBrick, game.world.GetBlock(brick).type);
+			Assert.Equal(EBlockType.GreyBrick, game.world.GetBlock(second).type);
 			Assert.True(game.world.GetChunkByWorldPosition(brick).gameObject.activeInHierarchy);
 			Commands.Step(30);
-			Assert.InRange(game.playerTransform.position.y, 1f, 2f);
+			Assert.InRange(game.playerTransform.position.y, 2f, 3f);
 		}
 
-		/// <summary>J33: starting the MainGameCS scene, the map loader sets the map editor mode, reloads the
-		/// scene, gives the generator its size and blocks, and the map in the maps folder loads: its
-		/// player and its chunks, read from Maps/.</summary>
+		/// <summary>J33: the map build on a fresh data folder. Its start puts the shipped map into Maps/; the
+		/// map loader sets the map editor mode and reloads the scene, and that map loads with the editor's
+		/// hotbar. The build's settings make the plain: sand of the map's size, with the editor helpers and
+		/// the borders. The editors never autosave: 90 s of play write nothing under Saves/.</summary>
 		[Fact]
-		public void MapLoader_SetsTheEditorMapMode_AndLoadsTheMapFromTheMapsFolder()
+		public void MapLoader_LoadsTheShippedMap_AsASandPlainWithHelpers_AndNeverAutosaves()
 		{
-			string maps = Path.Combine(data, "Maps");
-			PlaceWorld(maps, CCraftingDead.EGameMode.EditorMap, new CPosition3(128, 128, 128), new CPosition2(0, 0));
-			PlacePlayer(maps);
-			var chunk = new CSerializedChunk(new System.Collections.Generic.List<CPosition3> { new CPosition3(2, 0, 3) },
-				new System.Collections.Generic.List<SBlockInfo> { new SBlockInfo(EBlockType.RedBrick, EDirection.Front, EDirection.Front, ERotation.R0, ERotation.R0, 0) }, true);
-			File.WriteAllText(Path.Combine(maps, "chunk_0,0,0"), JsonUtility.ToJson(chunk));
 			StartHost(Scenes.MainGameCS);
 			var game = WaitForGame();
-
+			Assert.True(File.Exists(Path.Combine(data, "Maps", "player")));
 			Assert.True(CCraftingDead.Instance.wasLoadingMapSet);
-			Assert.Equal(CCraftingDead.EGameMode.EditorMap, CCraftingDead.Instance.gameMode);
 			Assert.Equal(CCraftingDead.EGameMode.EditorMap, game.gameMode);
 			Assert.True(game.world.EditorLoadMap);
-			Assert.Equal(new CPosition3(128, 128, 128), game.world.EditorMapSize);
-			Assert.Equal(EBlockType.Sand, game.world.EditorInsideBlock);
-			Assert.Equal(EBlockType.Sand, game.world.EditorTopBlock);
 			Assert.Equal("", game.world.worldName);
-			Assert.Equal(EBlockType.RedBrick, game.world.GetBlock(new CPosition3(2, 0, 3)).type);
-			// A column the map does not hold is new plain terrain.
-			Assert.Equal(0, game.world.GetHighestBlock(25, 25));
-			Assert.Equal(2f, game.playerTransform.position.z);
+			Assert.Equal(new CPosition3(20, 2, 20), game.world.EditorMapSize);
+			Assert.Equal(EBlockType.Sand, game.world.EditorInsideBlock);
+			Assert.Equal(EBlockType.Sand, game.world.GetBlock(new CPosition3(-20, 1, 20)).type);
+			Assert.Equal(EBlockType.Sand, game.world.GetBlock(new CPosition3(20, 0, -20)).type);
+			Assert.Equal(-1, game.world.GetHighestBlock(21, 0));
+			var helpers = Kit.Get<GameObject>(game.levelGenerator, "editorHelpers");
+			Assert.True(helpers.activeSelf);
+			Assert.Equal(new Vector3(0, 1, 0), helpers.transform.position);
+			Assert.Equal(new Vector3(4.1f, 1, 4.1f), Kit.Get<GameObject>(game.levelGenerator, "worldBorders").transform.localScale);
+			Assert.Contains("hotbar: 1:[StonePickAxe] 2:GreyBrick 3:PlankBigOak 4:RedBrick 5:Stones", Run("screen"));
+
+			Run("wait 2700");
+			Assert.False(game.paused);
+			Assert.False(Directory.Exists(Path.Combine(data, "Saves")));
+			Assert.DoesNotContain("Exception", console.ToString());
 		}
 
 		// ------------------------------------------------------------------ helpers
@@ -184,7 +188,7 @@ namespace Tests
 		}
 
 		/// <summary>A world file in the given mode (with its ok marker), as the game writes it.</summary>
-		static void PlaceWorld(string folder, CCraftingDead.EGameMode mode, CPosition3 size, params CPosition2[] columns)
+		static void PlaceWorld(string folder, CCraftingDead.EGameMode mode, CPosition3 size)
 		{
 			Directory.CreateDirectory(folder);
 			var world = new CSerializedWorld().Init();
@@ -193,11 +197,6 @@ namespace Tests
 			world.mapSize = size;
 			world.isDay = true;
 			world.dayCount = 1;
-			foreach (var column in columns)
-			{
-				world.map2D.Add(column);
-				world.map2D_chunkBitArray.Add(1UL);
-			}
 			File.WriteAllText(Path.Combine(folder, "world"), JsonUtility.ToJson(world));
 			File.WriteAllText(Path.Combine(folder, "ok"), "");
 			PlacePlayer(folder);

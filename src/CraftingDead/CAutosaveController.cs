@@ -26,13 +26,13 @@ namespace CraftingDead
         private void Start()
         {
             world = CInGameController.Instance.world;
-            // Decided once at start; in the map and POI editors Update returns at once and nothing
-            // is ever autosaved.
-            canSave = world.gameMode != CCraftingDead.EGameMode.EditorMap && world.gameMode != CCraftingDead.EGameMode.EditorPoi;
         }
 
         public void StartTimer()
         {
+            // Decided when the timer starts, once the world has its mode; in the map and POI
+            // editors Update returns at once and nothing is ever autosaved.
+            canSave = world.gameMode != CCraftingDead.EGameMode.EditorMap && world.gameMode != CCraftingDead.EGameMode.EditorPoi;
             // Starting over resets the countdown to the full interval and drops any save sequence
             // in progress.
             timer = autoSaveTimer;

@@ -76,6 +76,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             Serialization.FillNulls(so);
+            Engine.scriptables.Add(so);
             Engine.Send(so, "Awake");
             Engine.Send(so, "OnEnable");
             return so;

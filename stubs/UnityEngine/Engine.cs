@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static readonly List<ScriptableObject> scriptables = new List<ScriptableObject>();
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly List<MonoBehaviour> deferred = new List<MonoBehaviour>();
         static int deferDepth;
@@ -66,10 +67,13 @@ namespace UnityEngine
             Cleanup();
         }
 
-        // Destroys every scene object (DontDestroyOnLoad ones too) and resets time and input; prefabs, resources and scene builders stay.
+        // Destroys every scene object (DontDestroyOnLoad ones too) and every ScriptableObject made since, as quitting the app does,
+        // and resets time and input; prefabs, resource paths and scene builders stay.
         public static void Reset()
         {
             DestroyScene(true);
+            foreach (var so in scriptables) so.m_Destroyed = true;
+            scriptables.Clear();
             toDestroy.Clear();
             deferred.Clear();
             deferDepth = 0;
