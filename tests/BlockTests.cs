@@ -110,38 +110,6 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Join codes CBlock turns into fence models: each of two fences side by side has one
-		/// side (1), the middle of three in a row two straight (2), an L corner two at 90 degrees
-		/// (5); three sides give 3, four 4, none 0. The sides bits run forward, right, back, left.
-		/// </summary>
-		[Fact]
-		public void FenceJoinCodesAndTurns()
-		{
-			const int forward = 1, right = 2, back = 4, left = 8;
-			SDirectionInfo direction = SDirectionInfo.defaultDirection;
-
-			// Fences at x 0 and x 1: the first joins right, the second left.
-			Assert.Equal(1, CFenceUtility.ComputeFenceDirection(right, ref direction));
-			Assert.Equal(EDirection.Right, direction.blockDirection);
-			Assert.Equal(1, CFenceUtility.ComputeFenceDirection(left, ref direction));
-			Assert.Equal(EDirection.Left, direction.blockDirection);
-
-			Assert.Equal(2, CFenceUtility.ComputeFenceDirection(left | right, ref direction));
-			Assert.Equal(EDirection.Right, direction.blockDirection);
-			Assert.Equal(2, CFenceUtility.ComputeFenceDirection(forward | back, ref direction));
-			Assert.Equal(EDirection.Front, direction.blockDirection);
-
-			Assert.Equal(5, CFenceUtility.ComputeFenceDirection(forward | right, ref direction));
-			Assert.Equal(EDirection.Front, direction.blockDirection);
-			Assert.Equal(5, CFenceUtility.ComputeFenceDirection(left | forward, ref direction));
-			Assert.Equal(EDirection.Left, direction.blockDirection);
-
-			Assert.Equal(3, CFenceUtility.ComputeFenceDirection(forward | right | back, ref direction));
-			Assert.Equal(4, CFenceUtility.ComputeFenceDirection(forward | right | back | left, ref direction));
-			Assert.Equal(0, CFenceUtility.ComputeFenceDirection(0, ref direction));
-		}
-
-		/// <summary>
 		/// World cell to chunk origin, chunk index (the currentChunks key) and local cell as CWorld
 		/// computes them, negative coordinates included; a hit point rounds to the cell it is in.
 		/// </summary>

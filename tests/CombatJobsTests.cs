@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CraftingDead;
 using Host;
 using SolvoTix;
@@ -94,8 +93,8 @@ namespace Tests
 			Assert.True(WaitFor(() => game.playerManager.damageHandler.health < 100, 60), "the attack event did no damage");
 		}
 
-		/// <summary>J25 (grazing): a grazing animal turns the grass under it into ground, which grows
-		/// back after 10 s.</summary>
+		/// <summary>J25 (grazing): an animal standing on grass grazes by itself, in time: the grass under
+		/// it becomes ground, which grows back after 10 s.</summary>
 		[Fact]
 		public void Grazing_TurnsGrassUnderTheAnimalToGround_ThenBack()
 		{
@@ -105,16 +104,16 @@ namespace Tests
 			while (game.world.GetBlock(new CPosition3(x, game.world.GetHighestBlock(x, z), z), true).type != EBlockType.Grass)
 				z++;
 			var cow = (CFriendlyNpc)PlaceNpc(ENpcType.Cow, z - p.z, false);
-			Commands.Step(60);
+			Assert.True(WaitFor(() => cow.movingState == EMovingState.Eating, 30000), "the cow never grazed");
+			// The cell the cow's feet are in, rounded up, and the block below it.
 			var f = cow.transform.position;
-			var grass = game.world.GetBlock(new CPosition3((int)Math.Ceiling(f.x), game.world.GetHighestBlock((int)Math.Ceiling(f.x), (int)Math.Ceiling(f.z)), (int)Math.Ceiling(f.z)), true);
+			var grass = game.world.GetBlock(new CPosition3((int)Math.Ceiling(f.x), (int)Math.Ceiling(f.y) - 1, (int)Math.Ceiling(f.z)), true);
 			Assert.Equal(EBlockType.Grass, grass.type);
-
-			typeof(CFriendlyNpc).GetMethod("Eat", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cow, null);
-			Assert.Equal(EMovingState.Eating, cow.movingState);
-			typeof(CFriendlyNpc).GetMethod("CompleteEat", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cow, null);
+			Assert.True(WaitFor(() => grass.type == EBlockType.Ground, 30000), "the cow never finished grazing");
+			Assert.NotEqual(EMovingState.Eating, cow.movingState);
+			Commands.Step(295);
 			Assert.Equal(EBlockType.Ground, grass.type);
-			Commands.Step(310);
+			Commands.Step(10);
 			Assert.Equal(EBlockType.Grass, grass.type);
 		}
 

@@ -85,7 +85,8 @@ namespace Tests
 
 		/// <summary>J32, map editor (the MainGameCS scene): the pause menu saves the map, world, player and
 		/// chunks together under Maps/&lt;name&gt;/, replacing an older map of that name but not a saved
-		/// world of that name; loading it from the list brings its blocks back, shown and solid.</summary>
+		/// world of that name; loading it from the list brings its blocks back, shown and solid, with
+		/// their turn, and an open door.</summary>
 		[Fact]
 		public void MapEditor_SavesTheMapUnderTheMapsFolder_AndLoadsItBack()
 		{
@@ -97,9 +98,12 @@ namespace Tests
 			StartHost(Scenes.MainGameCS);
 			var game = WaitForGame();
 			var brick = new CPosition3(3, 2, 4);
-			var second = new CPosition3(4, 2, 4);
+			var stair = new CPosition3(4, 2, 4);
+			var door = new CPosition3(-3, 2, 4);
 			Assert.NotNull(game.world.CreateBlock(EBlockType.GreyBrick, brick, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
-			Assert.NotNull(game.world.CreateBlock(EBlockType.GreyBrick, second, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
+			Assert.NotNull(game.world.CreateBlock(EBlockType.StairStone, stair, new SDirectionInfo(EDirection.Left, EDirection.Back, ERotation.R90, ERotation.R180), ESource.PlayerOrNPC));
+			Assert.NotNull(game.world.CreateBlock(EBlockType.Door01, door, SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
+			game.world.InverseDoorOpen(door);
 
 			Run("click ButtonPause");
 			Assert.Equal("PausaMenu", game.inGameManager.GetActualMenu());
@@ -124,7 +128,11 @@ namespace Tests
 			Assert.Equal("M1", game.world.worldName);
 			Assert.Null(game.world.GetBlock(later));
 			Assert.Equal(EBlockType.GreyBrick, game.world.GetBlock(brick).type);
-			Assert.Equal(EBlockType.GreyBrick, game.world.GetBlock(second).type);
+			Assert.Equal(EBlockType.StairStone, game.world.GetBlock(stair).type);
+			// The texture direction is the drawing's scratch (the last face drawn); the turn is kept.
+			var directions = game.world.GetBlock(stair).directions;
+			Assert.Equal(new[] { "Left", "R90", "R180" }, new[] { directions.blockDirection.ToString(), directions.blockRotationX.ToString(), directions.blockRotationZ.ToString() });
+			Assert.True(game.world.IsDoorOpen(door));
 			Assert.True(game.world.GetChunkByWorldPosition(brick).gameObject.activeInHierarchy);
 			Commands.Step(30);
 			Assert.InRange(game.playerTransform.position.y, 2f, 3f);

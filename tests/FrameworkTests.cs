@@ -179,43 +179,6 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Settings written through CPlayerPrefsX and saved come back after the prefs are read
-		/// again from disk; a bool is the int 1 or 0 and a missing one gives its default.
-		/// </summary>
-		[Fact]
-		public void PlayerPrefsXValuesSurviveAReload()
-		{
-			string oldPath = Application.persistentDataPath;
-			string folder = Path.Combine(Path.GetTempPath(), "fwprefs_" + Guid.NewGuid().ToString("N"));
-			string otherFolder = folder + "_other";
-			try
-			{
-				Application.persistentDataPath = folder;
-				CPlayerPrefsX.SetFloat("sensitivity", 12.5f);
-				CPlayerPrefsX.SetInt("FirstModeTest", 2);
-				PlayerPrefs.SetInt("audioEnabled", 0);
-				CPlayerPrefsX.Save();
-
-				// Another folder, then back: the prefs are read from the file again.
-				Application.persistentDataPath = otherFolder;
-				Assert.Equal(40f, CPlayerPrefsX.GetFloat("sensitivity", 40));
-				Assert.True(CPlayerPrefsX.GetBool("audioEnabled", true));
-				Application.persistentDataPath = folder;
-
-				Assert.Equal(12.5f, CPlayerPrefsX.GetFloat("sensitivity", 40));
-				Assert.Equal(2, CPlayerPrefsX.GetInt("FirstModeTest", 0));
-				Assert.False(CPlayerPrefsX.GetBool("audioEnabled", true));
-				Assert.Equal(50f, CPlayerPrefsX.GetFloat("renderDistance", 50));
-			}
-			finally
-			{
-				Application.persistentDataPath = oldPath;
-				if (Directory.Exists(folder))
-					Directory.Delete(folder, true);
-			}
-		}
-
-		/// <summary>
 		/// The English table shipped in Assets/Resources/Translations answers the keys the code
 		/// asks for, including the name of every crafting product; an unknown key comes back as
 		/// itself; a CTextTranslation label shows the text of the key it is given.

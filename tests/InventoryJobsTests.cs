@@ -153,7 +153,8 @@ namespace Tests
 		}
 
 		/// <summary>J22: a placed chest opens on a tap; whole stacks move both ways, a stack of a type
-		/// already inside joins it; the content is saved with the world and is there after loading.</summary>
+		/// already inside joins it; the content is saved with the world and is there after loading, as
+		/// are the chest's damage and the player's health and armour.</summary>
 		[Fact]
 		public void Chest_MoveStacksBothWays_SavedAndLoadedWithWorld()
 		{
@@ -193,6 +194,11 @@ namespace Tests
 			Assert.Single(chest.items);
 			Run("click ButtonChestBack");
 
+			game.playerManager.damageHandler.Damage(20);
+			game.playerManager.GainArmor(10);
+			game.world.GetBlock(pos).GetDamage(new DamageInfo(4, EWeaponType.Axe));
+			short chestHealth = game.world.GetBlock(pos).DamageHandler.health;
+			Assert.True(chestHealth < game.world.GetBlock(pos).DamageHandler.maxHealth);
 			string worldFile = Path.Combine(data, "Saves", "T", "world");
 			Run("click ButtonPause");
 			Run("click ButtonMainMenu");
@@ -204,6 +210,8 @@ namespace Tests
 			game = CInGameController.Instance;
 			Assert.True(WaitFor(() => !Kit.Get<CUILoadingScreen>(game, "loadingScreen").gameObject.activeSelf, 900), "the world was not loaded");
 			Run("wait 2");
+			Assert.Contains("health 80/100, armor 10", Run("screen"));
+			Assert.Equal(chestHealth, game.world.GetBlock(pos).DamageHandler.health);
 			TouchAt(new Vector3(pos.x, pos.y, pos.z - 0.5f), 2);
 			Run("wait 2");
 			Assert.Equal("ChestMenu", game.inGameManager.GetActualMenu());

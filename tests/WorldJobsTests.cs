@@ -191,8 +191,9 @@ namespace Tests
 			Assert.False(Directory.Exists(Saves("Unfinished")));
 		}
 
-		/// <summary>J5: loading a saved world puts back the blocks changed before saving, the player
-		/// where they stood and the time of day.</summary>
+		/// <summary>J5: loading a saved world puts back its mode and seed, the blocks changed before
+		/// saving, the player where they stood, turned and looking as they were, the hotbar and its
+		/// selected slot, and the time of day.</summary>
 		[Fact]
 		public void Load_RestoresChangedBlocksPlayerAndTime()
 		{
@@ -209,7 +210,10 @@ namespace Tests
 			var after = Blocks(game);
 			Assert.True(Changed(before, after) >= 2, "no block was dug and placed");
 			var position = game.playerTransform.position;
+			Quaternion turn = game.playerTransform.rotation, look = game.handPicker.transform.rotation;
 			float seconds = game.dayController.seconds;
+			int seed = game.world.Seed, dayCount = game.dayController.dayCount;
+			string hotbar = Hotbar();
 			Run("click ButtonPause");
 			Run("click ButtonMainMenu");
 			Restart();
@@ -217,9 +221,16 @@ namespace Tests
 			Run("click ButtonLoadWorld_Load");
 			game = WaitForWorld();
 			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+			Assert.Equal(CCraftingDead.EGameMode.CreativeMode, game.gameMode);
+			Assert.Equal(6, game.world.version);
+			Assert.Equal(seed, game.world.Seed);
 			Assert.True(Vector3.Distance(position, game.playerTransform.position) < 0.1f, "player at " + game.playerTransform.position + ", saved " + position);
+			Assert.True(Vector3.Angle(turn * Vector3.forward, game.playerTransform.forward) < 0.1f && Vector3.Angle(look * Vector3.forward, game.handPicker.transform.forward) < 0.1f);
+			Assert.Equal(hotbar, Hotbar());
 			Assert.Equal(0, Changed(after, Blocks(game)));
 			Assert.InRange(game.dayController.seconds, seconds, seconds + 1);
+			Assert.True(game.dayController.isDay);
+			Assert.Equal(dayCount, game.dayController.dayCount);
 		}
 
 		/// <summary>J6: renaming from the pause menu moves the folder; chunks made before the rename
@@ -419,6 +430,12 @@ namespace Tests
 						result[at] = block == null ? EBlockType.None : block.type;
 					}
 			return result;
+		}
+
+		/// <summary>The hotbar as the screen shows it: each slot's item and count, the selected one in brackets.</summary>
+		static string Hotbar()
+		{
+			return Run("screen").Split('\n').Single(line => line.StartsWith("hotbar:"));
 		}
 
 		static int Changed(Dictionary<CPosition3, EBlockType> a, Dictionary<CPosition3, EBlockType> b)

@@ -51,7 +51,7 @@ namespace CraftingDead {
 		/// setting the block direction that turns the model onto them and a Front texture
 		/// direction, so the model's turn is the block direction alone. No joins keep pDirection.
 		/// </summary>
-		public static int ComputeFenceDirection(int pSides, ref SDirectionInfo pDirection) {
+		static int ComputeFenceDirection(int pSides, ref SDirectionInfo pDirection) {
 			for (int code = 1; code < codeSides.Length; code++) {
 				for (int turn = 0; turn < 4; turn++) {
 					// The unturned sides moved "turn" quarter turns clockwise (forward to right).
