@@ -58,6 +58,10 @@ namespace Tests
 			Run("click ButtonSaveEditor");
 			Run("click ButtonCreateNew");
 			Assert.Equal("SaveEditorMenu", game.inGameManager.GetActualMenu());
+			Run("slide SaveEditorMenu/Scrollbar 1");
+			var saves = UnityEngine.Object.FindObjectOfType<CUISaveWorldPoiMenu>().containerTransform;
+			foreach (Transform button in saves)
+				Assert.InRange(button.localPosition.y + saves.anchoredPosition.y, -240f, 240f);
 			Run("click ButtonSavePOI_MiniWood");
 			Assert.Equal("ConfirmationDialogMenu", game.inGameManager.GetActualMenu());
 			Run("click ButtonDeny");
@@ -79,6 +83,11 @@ namespace Tests
 			Assert.Null(game.world.GetBlock(top));
 			Run("click ButtonPause");
 			Run("click ButtonLoadEditor");
+			// Scrolled to the end, the third row of the five POIs lies inside the 480-high list.
+			Run("slide LoadEditorMenu/Scrollbar 1");
+			var list = UnityEngine.Object.FindObjectOfType<CUILoadWorldPoiMenu>().containerTransform;
+			foreach (Transform button in list)
+				Assert.InRange(button.localPosition.y + list.anchoredPosition.y, -240f, 240f);
 			Run("click ButtonLoadWorldPoi_WoodCopy");
 			Assert.Equal(EBlockType.PlankWood, game.world.GetBlock(top).type);
 		}

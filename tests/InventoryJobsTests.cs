@@ -150,6 +150,28 @@ namespace Tests
 			string refused = Run("screen");
 			Assert.Contains("text Text \"Not enough resources\"", refused);
 			Assert.Contains("button ButtonCraftItem \"Craft\" (disabled)", refused);
+
+			// A knife at the table; a plank is left, so the arrow stays craftable there.
+			game.playerManager.AddItem(EBlockType.Stones, 1);
+			game.playerManager.AddItem(EBlockType.PlankWood, 5);
+			int knives = inv.GetItemAmount(EBlockType.StoneKnife);
+			Run("click ButtonCraftTabWeapon");
+			Run("click ItemStoneKnife");
+			Run("click ButtonCraftItem");
+			Run("wait 301");
+			Assert.Equal(knives + 1, inv.GetItemAmount(EBlockType.StoneKnife));
+
+			// Away from the table, a cancelled craft's refund leaves the arrow refused.
+			Run("click ButtonCraftTabBlock");
+			Run("click ButtonCrossBack");
+			Run("move 0 -1 60");
+			Run("click ButtonCraft");
+			Run("click ButtonTabCraft");
+			Run("click ItemStairBirch");
+			Run("click ButtonCraftItem");
+			Run("click Waiting0");
+			Run("click ItemArrow");
+			Assert.Contains("button ButtonCraftItem \"Craft\" (disabled)", Run("screen"));
 		}
 
 		/// <summary>J22: a placed chest opens on a tap; whole stacks move both ways, a stack of a type

@@ -53,7 +53,7 @@ namespace Tests
 			string create = Run("screen");
 			Assert.Contains(drawn == 1 ? "toggle ToggleCreative on" : "toggle ToggleSurvival on", create);
 			Assert.Contains("(placeholder \"My World\")", create);
-			Run("key Escape");
+			Run("key Escape 3");
 			Assert.Equal("", CMainGameController.Instance.menuManager.GetActualMenu());
 			Assert.False(Application.quitRequested);
 
@@ -66,6 +66,7 @@ namespace Tests
 			Run("click ButtonCreateNewWorld");
 			Assert.Contains(drawn == 1 ? "toggle ToggleSurvival on" : "toggle ToggleCreative on", Run("screen"));
 			Run("key Escape");
+			Run("wait 1");
 			Run("key Escape");
 			Assert.True(Application.quitRequested);
 		}
@@ -231,6 +232,15 @@ namespace Tests
 			Assert.InRange(game.dayController.seconds, seconds, seconds + 1);
 			Assert.True(game.dayController.isDay);
 			Assert.Equal(dayCount, game.dayController.dayCount);
+
+			// The pause menu's list of saves is as high the second time it opens.
+			Run("click ButtonPause");
+			Run("click ButtonLoadGame");
+			var list = UnityEngine.Object.FindObjectOfType<CUILoadingBlockMenu>().containerTransform;
+			float height = list.sizeDelta.y;
+			Run("click ButtonBack");
+			Run("click ButtonLoadGame");
+			Assert.Equal(height, list.sizeDelta.y);
 		}
 
 		/// <summary>J6: renaming from the pause menu moves the folder; chunks made before the rename
@@ -368,6 +378,11 @@ namespace Tests
 			Assert.True(Kit.Get<CFadeImageComponent>(day, "nightBeginsFadeComponent").gameObject.activeInHierarchy);
 			Assert.Contains("Night started", console.ToString());
 			Assert.True(WaitFor(() => text.text.EndsWith("Night 1"), 30), text.text);
+			// A night beginning again while the banner fades out shows it for its 3 s again.
+			Commands.Step(100);
+			day.Init(total * 21 / 24 - 0.5f, true, 1);
+			Commands.Step(90);
+			Assert.True(Kit.Get<CFadeImageComponent>(day, "nightBeginsFadeComponent").gameObject.activeSelf);
 
 			day.Init(total - 0.5f, false, 1);
 			Commands.Step(30);

@@ -392,7 +392,7 @@ namespace CraftingDead {
 		public void RemoveAllItems() {
 			//zresetuje všechny sloty
 			for ( int i = 0; i < 5; i++ ) {
-				// Only the pictures and counts are cleared; barItems still holds the types.
+				barItems[i] = EBlockType.None;
 				barItemImages[i].sprite = null;
 				barItemCounters[i].text = String.Empty;
 			}

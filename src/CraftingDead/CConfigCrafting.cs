@@ -456,6 +456,18 @@ namespace CraftingDead
 			temp2.Add(ECraftingCombo.GoldShovel, new SCraftingProduct(new SCraftingResource(EBlockType.GoldShovel, 1), 20));
 			temp2.Add(ECraftingCombo.DiaShovel, new SCraftingProduct(new SCraftingResource(EBlockType.DiaShovel, 1), 40));
 			#endregion
+			#region Knife
+			temp2.Add(ECraftingCombo.StoneKnife, new SCraftingProduct(new SCraftingResource(EBlockType.StoneKnife, 1), 10));
+			temp2.Add(ECraftingCombo.IronKnife, new SCraftingProduct(new SCraftingResource(EBlockType.IronKnife, 1), 15));
+			temp2.Add(ECraftingCombo.GoldKnife, new SCraftingProduct(new SCraftingResource(EBlockType.GoldKnife, 1), 20));
+			temp2.Add(ECraftingCombo.DiaKnife, new SCraftingProduct(new SCraftingResource(EBlockType.DiaKnife, 1), 40));
+			#endregion
+			#region Spear
+			temp2.Add(ECraftingCombo.StoneSpear, new SCraftingProduct(new SCraftingResource(EBlockType.StoneSpear, 1), 15));
+			temp2.Add(ECraftingCombo.IronSpear, new SCraftingProduct(new SCraftingResource(EBlockType.IronSpear, 1), 20));
+			temp2.Add(ECraftingCombo.GoldSpear, new SCraftingProduct(new SCraftingResource(EBlockType.GoldSpear, 1), 30));
+			temp2.Add(ECraftingCombo.DiaSpear, new SCraftingProduct(new SCraftingResource(EBlockType.DiaSpear, 1), 60));
+			#endregion
 			#region Axe
 			temp2.Add(ECraftingCombo.StoneAxe01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneAxe, 1), 15));
 			temp2.Add(ECraftingCombo.IronAxe, new SCraftingProduct(new SCraftingResource(EBlockType.IronAxe, 1), 20));

@@ -458,11 +458,11 @@ namespace CraftingDead
             {
                 CCraftingItemComponent item = craftingItemList[i];
 
-                // Only tiles already shown in the current tab are recoloured here, and the station
-                // check is skipped, unlike in ReloadCraftItems.
+                // Only tiles already shown in the current tab are recoloured here; as in
+                // ReloadCraftItems, a recipe needs its station near as well as its resources.
                 if (item.IsActive)
                 {
-                    if (CheckCraftItem(item.CraftCombo))
+                    if (CheckCraftItem(item.CraftCombo) && CheckCraftComboSource(item.CraftCombo))
                     {
                         item.transform.GetComponent<Image>().sprite = itemActive;
                         item.SetActive(true, true, 1f);

@@ -16,6 +16,8 @@ namespace CraftingDead
 
 		private static readonly Color whiteColor = new Color(1, 1, 1, 1);
 
+		private LTDescr hideTween;
+
 		public void Show()
 		{
 			SetImageAlpha( 1 );
@@ -29,10 +31,13 @@ namespace CraftingDead
 
 		public void ShowFade( float pSeconds )
 		{
+			// A hide still fading would otherwise deactivate the image after it is shown.
+			if ( hideTween != null )
+				hideTween.cancel();
 			SetImageAlpha( 0 );
 			gameObject.SetActive( true );
-			// Tweens to opaque white, so any tint on the image is replaced, not only its alpha.
-			LeanTween.color( image.rectTransform, whiteColor, pSeconds );
+			// Only the alpha is tweened, so the image keeps its tint.
+			LeanTween.alpha( image.rectTransform, 1, pSeconds );
 		}
 
 		public void HideFade()
@@ -43,8 +48,8 @@ namespace CraftingDead
 		public void HideFade( float pSeconds )
 		{
 			// The object is deactivated only once the fade finishes.
-			LeanTween.color( image.rectTransform, new Color( 1, 1, 1, 0 ), pSeconds )
-				.onComplete = Hide;
+			hideTween = LeanTween.alpha( image.rectTransform, 0, pSeconds );
+			hideTween.onComplete = Hide;
 		}
 
 		public void Hide()

@@ -28,8 +28,8 @@ namespace CraftingDead
 		{
 			SetTextAlpha( 0 );
 			gameObject.SetActive( true );
-			// The target colour is white, so the text colour ends up white whatever it was set to.
-			LeanTween.textColor( text.rectTransform, new Color( 1, 1, 1, 1 ), pSeconds );
+			// Only the alpha is tweened, so the text keeps its colour.
+			LeanTween.textAlpha( text.rectTransform, 1, pSeconds );
 		}
 
 
@@ -40,7 +40,7 @@ namespace CraftingDead
 
 		public void HideFade( float pSeconds )
 		{
-			LeanTween.textColor( text.rectTransform, new Color( 1, 1, 1, 0 ), pSeconds )
+			LeanTween.textAlpha( text.rectTransform, 0, pSeconds )
 				.onComplete = Hide;
 		}
 

@@ -210,7 +210,7 @@ namespace CraftingDead {
 
             // pocet polozek v jednom radku
             int columns = (int) ( maxSizeX / prefabSize ) - 1;
-            // Starts at -1 because the first visible cell, with column 0, raises it to row 0.
+            // Starts at -1 because the first cell, with column 0, raises it to row 0.
             int row = -1;
 
             // prochazeni jednotlivych inventarnich polozek
@@ -231,18 +231,17 @@ namespace CraftingDead {
                     break;
                 }
 
-                if ( !item.isInInventory ) {
-                    continue;
-                }
-
                 // The column comes from the list index, so hidden cells still use up grid slots
                 // and leave gaps.
                 int c = i % columns;
 
-                // The row only goes up when column 0 is reached; if the cell in column 0 is hidden
-                // and skipped, the next row shares the one above.
+                // The row goes up at every column 0, hidden cell or not, so rows never overlap.
                 if ( c == 0 ) {
                     row++;
+                }
+
+                if ( !item.isInInventory ) {
+                    continue;
                 }
 
                 GameObject itemGo = item.gameObject;

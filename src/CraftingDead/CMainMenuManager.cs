@@ -34,11 +34,11 @@ namespace CraftingDead {
         }
 
         /// <summary>
-        /// GetKey fires every frame while held, so one long press can close several menus.
+        /// GetKeyDown fires once per press, so one long press closes only one menu.
         /// </summary>
         void Update() {
             // Escape is for android back button 
-            if(Input.GetKey(KeyCode.Escape)) {
+            if(Input.GetKeyDown(KeyCode.Escape)) {
                 // Exit in main menu, else return to previous menu or ingame
                 if(GetActualMenu() == string.Empty) {
                     Application.Quit();

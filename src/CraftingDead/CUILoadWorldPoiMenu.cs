@@ -87,9 +87,9 @@ namespace CraftingDead
 
 			// Set container size
 			var containerSizeDelta = containerTransform.sizeDelta;
-			// Height grows by 90 per row, recalculated for every button, so the last button sets
-			// the final size.
-			containerSizeDelta.y = (pPoiIndex/2 + 1)*90f + ((RectTransform)(Transform)containerTransform.parent).rect.y - 30;
+			// Height grows by BUTTON_HEIGHT per row, as the buttons are spaced, recalculated for
+			// every button, so the last button sets the final size.
+			containerSizeDelta.y = (pPoiIndex/2 + 1)*BUTTON_HEIGHT + ((RectTransform)(Transform)containerTransform.parent).rect.y - 30;
 			containerTransform.sizeDelta = containerSizeDelta;
 
 			// Add button to reference

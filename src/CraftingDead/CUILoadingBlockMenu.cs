@@ -72,6 +72,10 @@ namespace CraftingDead {
                 foreach(var b in buttons) {
                     Destroy(b);
                 }
+                // Take off the rows CreateButton added, so the next open starts from the same height
+                Vector2 sizeD = containerTransform.sizeDelta;
+                sizeD.y -= (buttons.Length + 1) / 2 * BUTTON_HEIGHT;
+                containerTransform.sizeDelta = sizeD;
                 buttons = null;
             }
         }

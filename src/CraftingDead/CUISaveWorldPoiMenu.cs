@@ -92,10 +92,11 @@ namespace CraftingDead {
             CUISaveWorldPoiButton saveWorldButton = button.GetComponent<CUISaveWorldPoiButton>();
             saveWorldButton.SetPoi(pPoiName, poiNameInputField);
 
-            // Resize container, show 2 buttons on a row, +90 to fill the area 
+            // Resize container, show 2 buttons on a row
             Vector2 sizeD = containerTransform.sizeDelta;
-            // Height grows by 90 per row, so index 3 gives two rows, 180 plus the parent rect's y.
-            sizeD.y = ((pPoiIndex / 2) + 1) * 90 + ((RectTransform) containerTransform.parent).rect.y;
+            // Height grows by BUTTON_HEIGHT per row, as the buttons are spaced, so index 3 gives two
+            // rows, 240 plus the parent rect's y.
+            sizeD.y = ((pPoiIndex / 2) + 1) * BUTTON_HEIGHT + ((RectTransform) containerTransform.parent).rect.y;
             containerTransform.sizeDelta = sizeD;
 
             // Set button
