@@ -73,8 +73,8 @@ namespace Tests
 
 		/// <summary>
 		/// A stair placed facing Right (the player looked along +x): its low front face lies on the
-		/// side where CBlock looks for the front neighbour, Euler(0, 90, 0) * (0, 0, -1) = -x, and
-		/// its ramp collider climbs toward +x.
+		/// side where CBlock looks for the front neighbour, Euler(0, 90, 0) * (0, 0, -1) = -x, its
+		/// ramp collider climbs toward +x, and both its sides show the same part of the tile.
 		/// </summary>
 		[Fact]
 		public void StairFacingRightTurnsLikeCBlockNeighbourMaths()
@@ -106,6 +106,12 @@ namespace Tests
 			{
 				Assert.Equal(0.5f, meshData.vertices[i].y, 4);
 				Assert.True(meshData.vertices[i].x >= -C_EPSILON, "upper tread on the far side");
+			}
+			// The full-height halves of the sides, east (24-27) and west (32-35), take the same half
+			// of the tile.
+			for (int i = 0; i < 4; i++)
+			{
+				Assert.Contains(meshData.uv[32 + i], meshData.uv.GetRange(24, 4));
 			}
 		}
 

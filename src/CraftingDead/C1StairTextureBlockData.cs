@@ -64,9 +64,7 @@ namespace CraftingDead
                 pGenerateColliders, this.containsAlpha);
 
             Vector2 uv00, uv10, uv11, uv01;
-            // The upper tread always maps with EDirection.Down, unlike the other two quads, which
-            // follow the block's texture direction.
-            this.FaceHalfHorizontalUVs(EDirection.Down, out uv00, out uv10, out uv11, out uv01);
+            this.FaceHalfHorizontalUVs(pDirections.textureDirection, out uv00, out uv10, out uv11, out uv01);
             pMeshData.Add4Uvs(uv00, uv10, uv11, uv01, this.containsAlpha);
 
             // The riser quad is vertical, so its UVs take half of the tile with the extra flag
@@ -184,7 +182,7 @@ namespace CraftingDead
                 pGenerateColliders, this.containsAlpha);
 
             Vector2 uv00, uv10, uv11, uv01;
-            this.FaceHalfHorizontalUVs(pDirections.textureDirection, out uv00, out uv10, out uv11, out uv01);
+            this.FaceHalfHorizontalUVs(pDirections.textureDirection, out uv00, out uv10, out uv11, out uv01, true);
             pMeshData.Add4Uvs(uv00, uv10, uv11, uv01, this.containsAlpha);
 
             pMeshData.AddVerticesAndTriangles(

@@ -207,7 +207,7 @@ namespace CraftingDead {
 						this.directions.blockRotationX = ERotation.R315;
 					} else {
 						block = inGameController.world.GetBlock( position + CPosition3.left, true );
-						if (block != null && block.gameObjectComponent == null && aimedBlockPos == position + CPosition3.left) {
+						if (block != null && block.gameObjectComponent == null && block.hasEmptySpaces == false && aimedBlockPos == position + CPosition3.left) {
 							this.directions.blockRotationZ = ERotation.R315;
 						}
 					}

@@ -491,16 +491,16 @@ namespace CraftingDead
         }
 
         /// <summary>
-        /// Thin top strip 0.002 thick at y = 0.5, spanning the gap between the front and back
+        /// Thin top strip 0.004 thick at y = 0.5, spanning the gap between the front and back
         /// quads.
         /// </summary>
         public override void FaceDataUp(Vector3 pos, CMeshData pMeshData, ref SDirectionInfo pDirections, bool pGenerateColliders)
         {
             pMeshData.AddVerticesAndTriangles(
-                pos + CUtility.Rotate(0.5f, 0.5f, ZPos + 0.001f, ref pDirections),
-                pos + CUtility.Rotate(0.5f, 0.5f, ZPos - 0.001f, ref pDirections),
-                pos + CUtility.Rotate(-0.5f, 0.5f, ZPos - 0.001f, ref pDirections),
-                pos + CUtility.Rotate(-0.5f, 0.5f, ZPos + 0.001f, ref pDirections),
+                pos + CUtility.Rotate(0.5f, 0.5f, ZPos + 0.002f, ref pDirections),
+                pos + CUtility.Rotate(0.5f, 0.5f, ZPos - 0.002f, ref pDirections),
+                pos + CUtility.Rotate(-0.5f, 0.5f, ZPos - 0.002f, ref pDirections),
+                pos + CUtility.Rotate(-0.5f, 0.5f, ZPos + 0.002f, ref pDirections),
                 pGenerateColliders,
                 containsAlpha,
                 true);

@@ -64,9 +64,12 @@ namespace CraftingDead {
         if (Input.GetKeyDown(KeyCode.C))
         {
           isDeleteMode = !isDeleteMode;
-          // Pressing C removes the block at the current position on both toggles, not only when
-          // entering delete mode.
-          SolvoTix.CSingleton<CInGameController>.Instance.world.RemoveBlock(pos, ESource.PlayerOrNPC);
+          // Entering delete mode removes the block at the current position; leaving it removes
+          // nothing.
+          if (isDeleteMode)
+          {
+            SolvoTix.CSingleton<CInGameController>.Instance.world.RemoveBlock(pos, ESource.PlayerOrNPC);
+          }
         }
 
         // Only the sign of the wheel axis matters, so a notch moves exactly one block whatever its

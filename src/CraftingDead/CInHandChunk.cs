@@ -109,8 +109,8 @@ namespace CraftingDead
         }
 
         /// <summary>
-        /// With a prefab instance, only the object is destroyed and blockData is kept, so
-        /// UpdateMesh then touches a destroyed transform.
+        /// A prefab instance is destroyed, and blockData is cleared in both cases, so UpdateMesh
+        /// never touches the destroyed transform.
         /// </summary>
         public void RemoveBlock()
         {
@@ -118,10 +118,7 @@ namespace CraftingDead
             {
                 Destroy(blockGameObject);
             }
-            else
-            {
-                blockData = null;
-            }
+            blockData = null;
             UpdateMesh();
         }
 
