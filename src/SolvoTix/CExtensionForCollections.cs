@@ -234,14 +234,15 @@ namespace SolvoTix
         throw new ArgumentNullException("pArray");
       }
 
-      if (pArray.GetLength(0) == 0)
+      if (pArray.All(pRow => pRow.Length == 0))
       {
         throw new Exception("Collection is empty");
       }
 
-      // Only the outer length is checked; an empty inner row makes Random.Range return 0 and the
-      // indexer then throws.
+      // Empty inner rows hold no element, so the pick is repeated until a row has one.
       T[] row = pArray[Random.Range(0, pArray.GetLength(0))];
+      while (row.Length == 0)
+        row = pArray[Random.Range(0, pArray.GetLength(0))];
       return row[Random.Range(0, row.Length)];
     }
 

@@ -188,6 +188,7 @@ namespace SolvoTix
 
             if (!string.IsNullOrEmpty(www.error))
             {
+                www.Dispose();
                 nextHitTime = DateTime.Now.AddHours(1);
                 SetDateTimePref(prefsNextHitTime, nextHitTime);
 
@@ -198,6 +199,7 @@ namespace SolvoTix
             SetDateTimePref(prefsNextHitTime, nextHitTime);
 
             List<ResponseAppInfo> apps = responseParser.ParseResponse(www.text);
+            www.Dispose();
             if (apps == null)
                 yield break;
 
@@ -243,6 +245,9 @@ namespace SolvoTix
                 AndroidJavaObject packageManager = activity.Call<AndroidJavaObject>("getPackageManager");
                 Debug.Log(" ********LaunchOtherApp ");
                 javaClass = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", bundleId);
+                packageManager.Dispose();
+                activity.Dispose();
+                jc.Dispose();
             }
             catch (System.Exception e)
             {
@@ -252,6 +257,7 @@ namespace SolvoTix
             if (javaClass == null)
                 return false;
 
+            javaClass.Dispose();
             return true;
         }
 

@@ -108,9 +108,8 @@ namespace SolvoTix
     /// </summary>
     public static T RandomEnumValue<T>(Array array)
     {
-      // A fresh time-seeded System.Random per call can return the same index for calls made in
-      // quick succession; an empty array makes Next(0) return 0 and GetValue then throws.
-      int randomIndex = new System.Random().Next(array.Length);
+      // An empty array makes Range(0, 0) return 0 and GetValue then throws.
+      int randomIndex = UnityEngine.Random.Range(0, array.Length);
       return (T)array.GetValue(randomIndex);
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Android JNI bridge: no Java is loaded; it answers as a plain device that is not rooted and has no other app installed.
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : System.IDisposable
     {
         private readonly string className;
 
@@ -23,6 +23,11 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args)
         {
             return Answer<T>(methodName);
+        }
+
+        // No Java reference is held, so there is nothing to release.
+        public void Dispose()
+        {
         }
 
         // Boolean checks (root detection) answer false; the activity and package manager are plain
