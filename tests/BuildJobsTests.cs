@@ -271,6 +271,8 @@ namespace Tests
 			var world = game.world;
 			CPosition3 c = Arena(game, 4);
 			Func<int, int, CBlock> at = (dx, dz) => world.GetBlock(new CPosition3(c.x + dx, c.y, c.z + dz));
+			// A block high above the terrain gets a new chunk up to the top height (639).
+			Assert.NotNull(world.CreateBlock(EBlockType.Stones, new CPosition3(c.x, 75, c.z + 9), SDirectionInfo.defaultDirection, ESource.PlayerOrNPC));
 			// The picks go to the second hotbar slot; the first keeps the pickaxe.
 			Run("click Item2");
 			// Far row first, so the near blocks do not stand in the way of the taps; none is tapped in

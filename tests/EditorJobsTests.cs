@@ -44,11 +44,15 @@ namespace Tests
 			var game = WaitForGame();
 			Assert.Equal(CCraftingDead.EGameMode.EditorPoi, game.gameMode);
 
+			// A hole in the floor beside the origin, in another chunk, gets its bedrock back when a POI loads.
+			var hole = new CPosition3(-1, 0, -1);
+			game.world.RemoveBlock(hole, ESource.PlayerOrNPC);
 			Run("click ButtonPause");
 			Assert.Equal("EditorMenu", game.inGameManager.GetActualMenu());
 			Run("click ButtonLoadEditor");
 			Run("click ButtonLoadWorldPoi_MiniWood");
 			Assert.Equal("InGameMenu", game.inGameManager.GetActualMenu());
+			Assert.Equal(EBlockType.DarkMaterial, game.world.GetBlock(hole)?.type);
 			var top = new CPosition3(0, 1, 0);
 			Assert.Equal(EBlockType.PlankWood, game.world.GetBlock(top).type);
 			Assert.Null(game.world.GetBlock(new CPosition3(0, 2, 0)));

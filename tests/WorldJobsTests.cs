@@ -155,6 +155,10 @@ namespace Tests
 				for (int dz = -10; dz <= 10; dz += 10)
 					Assert.Contains(new CPosition2(at.x + dx, at.z + dz), columns);
 			Assert.All(columns, c => Assert.True(Math.Abs(c.y - at.z) <= 20 && Math.Abs(c.x - at.x) <= 20, "column " + c + " kept"));
+			// A chunk looked up and then recycled (as leaving its range does) is no longer found.
+			var edge = new CPosition3(at.x + 10, 0, at.z);
+			game.chunkRecycler.RecycleChunk(world.GetChunkByChunkPosition(edge));
+			Assert.Null(world.GetChunkByChunkPosition(edge));
 		}
 
 		/// <summary>J30, J4, J44: leaving through the pause menu writes the world, player, NPC and chunk
@@ -276,6 +280,29 @@ namespace Tests
 			Run("click ButtonMainMenu");
 			Assert.True(Poll(() => File.Exists(Saves("After", "world")) && File.Exists(Saves("After", "player"))));
 			Assert.False(Directory.Exists(Saves("Before")));
+
+			// A chunk save still queued at a rename goes into the renamed world when that is loaded
+			// again before the save writer reaches it.
+			using (var writer = new System.Threading.ManualResetEventSlim())
+			{
+				Run("click ButtonLoadWorld_After");
+				game = WaitForWorld();
+				CCraftingDead.Instance.threadManager.InvokeAsync(_ => writer.Wait(10000), null);
+				Run("touch 640 360");
+				Commands.Step(20);
+				Run("click ButtonPause");
+				Run("click ButtonRename");
+				Run("type InputWorldName Again");
+				Run("click ButtonRename");
+				Run("click ButtonMainMenu");
+				Run("click ButtonLoadWorld_Again");
+				Commands.Step(2);
+				writer.Set();
+				WaitForWorld();
+				writer.Reset();
+				CCraftingDead.Instance.threadManager.InvokeAsync(_ => writer.Set(), null);
+				Assert.True(writer.Wait(10000), "the save writer did not finish");
+			}
 			Assert.DoesNotContain("DirectoryNotFoundException", console.ToString());
 		}
 

@@ -873,12 +873,11 @@ namespace CraftingDead
                         {
                             lightGO = level[j];
                             lightGO.SetActive(false);
-                            position += lightGO.transform.localPosition;
+                            position += lightGO.transform.position;
                         }
 
-                        // This is an average of local positions. For example, torches at (1,0,1)
-                        // and (3,2,1) give (2,1,1). CreateLight receives this local value here,
-                        // while AddLight passes a world position.
+                        // This is an average of world positions, which CreateLight takes as AddLight
+                        // passes them. For example, torches at (1,0,1) and (3,2,1) give (2,1,1).
                         position.x /= count;
                         position.y /= count;
                         position.z /= count;
@@ -920,7 +919,9 @@ namespace CraftingDead
                 level = activeLights[i];
                 if (level.IsNotNull())
                 {
-                    RemoveLight(level);
+                    // A single torch is also in lights and went back above; only merged ones go here.
+                    if (level.GetComponent<CTorchLight>().isGenerated)
+                        RemoveLight(level);
                     activeLights[i] = null;
                 }
             }

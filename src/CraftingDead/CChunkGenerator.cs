@@ -330,7 +330,7 @@ namespace CraftingDead
                         // nothing lies above it; otherwise it is ground.
                         if (pInsertHeight <= i)
                         {
-                            var blockType = h <= maxHeight && world.GetBlock(new CPosition3(x, i + 1, z), true) == null
+                            var blockType = h < maxHeight && world.GetBlock(new CPosition3(x, i + 1, z), true) == null
                                 ? EBlockType.Grass
                                 : EBlockType.Ground;
                             world.CreateBlock(blockType, x, i, z, SDirectionInfo.defaultDirection, pSource, chunk);
@@ -379,10 +379,10 @@ namespace CraftingDead
             {
                 chunk.poiY = -1;
             }
-            if (containsPoi)
+            if (containsPoi && area.width > 0)
             {
                 // Only ground outside this chunk is filled; columns inside it were already handled
-                // above.
+                // above. A structure kept from a save has only its height here, no footprint.
                 SetTerrainUnderPoi(poiPosition, new Rect(pChunkPos.x, pChunkPos.z, CConstants.cChunkSize, CConstants.cChunkSize), limits: info, plusRadius: 0);
             }
             // Marks this column's chunks processed; the meaning of 5 is not shown here.

@@ -138,11 +138,11 @@ namespace CraftingDead
 
                 int pMinX = System.Math.Abs(chunk.position.x < -chunksVisibility ? chunk.position.x + chunksVisibility : 0);
 
-                int pMaxX = System.Math.Abs(chunk.position.x + CConstants.cChunkSize > chunksVisibility ? pMinX + (chunksVisibility - chunk.position.x) : 10);
+                int pMaxX = chunk.position.x + CConstants.cChunkSize > chunksVisibility ? pMinX + (chunksVisibility - chunk.position.x) : 10;
 
                 int pMinZ = System.Math.Abs(chunk.position.z < -chunksVisibility ? chunk.position.z + chunksVisibility : 0);
 
-                int pMaxZ = System.Math.Abs(chunk.position.z + CConstants.cChunkSize > chunksVisibility ? pMinZ + (chunksVisibility - chunk.position.z) : 10);
+                int pMaxZ = chunk.position.z + CConstants.cChunkSize > chunksVisibility ? pMinZ + (chunksVisibility - chunk.position.z) : 10;
 
                 // not generated edges of chunk to visibility 
                 // and always deleting all height blocks
@@ -155,7 +155,7 @@ namespace CraftingDead
                         CBlock noneedtoeveninit = chunk.GetBlock(x, 0, z, false);
                         // Bedrock is skipped where grass already covers the bottom layer.
                         if (noneedtoeveninit == null || noneedtoeveninit.type != EBlockType.Grass)// dont draw under grass top layer!
-                            inGamemanager.world.CreateBlock(EBlockType.DarkMaterial, x, 0, z, SDirectionInfo.defaultDirection, ESource.PoiGenerator);
+                            inGamemanager.world.CreateBlock(EBlockType.DarkMaterial, chunk.position.x + x, 0, chunk.position.z + z, SDirectionInfo.defaultDirection, ESource.PoiGenerator);
                     }
                 }
 

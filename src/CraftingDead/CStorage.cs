@@ -211,11 +211,13 @@ namespace CraftingDead
         /// </summary>
         public void SetWorldName(string pWorldName)
         {
+            string oldFolderName = actualWorldFolderName;
             actualWorldFolderName = saveFolderName + "/" + pWorldName + "/";
             actualWorldFileName = actualWorldFolderName + "world";
             actualPlayerFileName = actualWorldFolderName + "player";
             actualNpcFileName = actualWorldFolderName + "NPC";
-            worldRenamed = false;
+            // Saves queued before a rename still move into the renamed world while it is named again.
+            worldRenamed = worldRenamed && oldFolderName == actualWorldFolderName;
         }
 
         /// <summary>
@@ -232,7 +234,7 @@ namespace CraftingDead
             // The old folder must be read before SetWorldName overwrites actualWorldFolderName.
             string oldFolderName = actualWorldFolderName;
             SetWorldName(pWorldName);
-            // Set after SetWorldName, which clears it.
+            // Set after SetWorldName, which clears it for another folder.
             worldRenamed = true;
             // Renaming to the same name moves nothing and queues nothing.
             if (oldFolderName == actualWorldFolderName)

@@ -560,8 +560,8 @@ namespace CraftingDead
             }
 
             // A missing chunk is created on demand, except for PoiTerrainGenerator, which never
-            // creates chunks, and for positions outside ±10000 on x/z or outside 0..63 on y, where
-            // null is returned.
+            // creates chunks, and for positions outside ±10000 on x/z or outside 0..639 on y (the
+            // 64 chunk heights), where null is returned.
             if (chunk.IsNull())
             {
                 if (pSource == ESource.PoiTerrainGenerator)
@@ -570,7 +570,7 @@ namespace CraftingDead
                 }
                 if (chunkPos.x >= 10000 || chunkPos.x <= -10000 ||
                     chunkPos.z >= 10000 || chunkPos.z <= -10000 ||
-                    chunkPos.y < 0 || chunkPos.y >= 64)
+                    chunkPos.y < 0 || chunkPos.y >= 640)
                 {
                     return null;
                 }
@@ -841,6 +841,8 @@ namespace CraftingDead
             // currentChunks is keyed by chunk index, not world position.
             CPosition3 c = pChunk.position / 10;
             this.currentChunks.Remove(c);
+            // The one-entry lookup cache must not hand out the removed chunk, which is recycled.
+            this.lastFoundChunk.hasValue = false;
         }
         public bool RemoveBlock(CPosition3 pPosition, ESource pSource)
         {
