@@ -149,6 +149,19 @@ namespace Tests
 				Assert.True(WaitFor(() => zombie.damageHandler.health < 20, 10), "no hit with " + tool);
 				Assert.Equal(tool == EBlockType.IronAxe ? 4 : 0, (int)zombie.damageHandler.health);
 			}
+
+			// The bar follows a struck grass block looked at after another one of the same health.
+			Commands.Step(10);
+			Run("touch 640 360");
+			Assert.True(WaitFor(() => !zombie.gameObject.activeSelf, 190), "the last zombie stayed");
+			var camera = Kit.Get<Transform>(game.handItemController, "cameraPos");
+			int y = game.world.GetHighestBlock(0, 2);
+			var block = game.world.GetBlock(new CPosition3(0, y, 3), false);
+			AimAt(camera, () => new Vector3(0, y + 0.5f, 2));
+			AimAt(camera, () => new Vector3(0, y + 0.5f, 3));
+			Run("touch 640 360");
+			Assert.True(WaitFor(() => block.DamageHandler.health < 10, 20), "no hit on the block");
+			Assert.Contains("text Text \"8 / 10\"", Run("screen"));
 		}
 
 		/// <summary>J26 (bow): a shot uses an arrow, which flies and sticks; a head hit does 5 x 3, a
@@ -307,9 +320,9 @@ namespace Tests
 			Assert.Contains("text Fps \"30 FPS\"", Run("screen"));
 		}
 
-		/// <summary>J38: the banner hides under the menus and comes back; after a minute the
-		/// commercial break counts down, pauses, shows the interstitial, logs the impression and
-		/// resumes.</summary>
+		/// <summary>J38: the banner hides under the menus and comes back; after the first play's minute
+		/// and the minute between ads the commercial break counts down, pauses, shows the interstitial,
+		/// logs the impression and resumes.</summary>
 		[Fact]
 		public void Ads_BannerFollowsMenus_CommercialBreakResumes()
 		{
@@ -324,8 +337,10 @@ namespace Tests
 			Run("click ButtonCrossBack");
 			Assert.True(AdMobOf().bannerVisible);
 
+			// The first play waits a minute, then the minute between ads: no break before two minutes.
 			var breakScreen = game.commercialBreakScreen;
-			Assert.True(WaitFor(() => breakScreen.gameObject.activeSelf, 2100), "no commercial break");
+			Assert.False(WaitFor(() => breakScreen.gameObject.activeSelf, 3300), "a commercial break before two minutes");
+			Assert.True(WaitFor(() => breakScreen.gameObject.activeSelf, 600), "no commercial break");
 			Assert.True(game.paused);
 			Assert.Contains("text Number \"2\"", Run("screen"));
 			Assert.True(WaitFor(() => !breakScreen.gameObject.activeSelf, 90), "the break never ended");
@@ -366,6 +381,18 @@ namespace Tests
 			Assert.True(WaitFor(() => player.damageHandler.health < 100, 120), "no hit");
 			Commands.Step(1);
 			Assert.Contains(AdButton + " (disabled)", Run("screen"));
+
+			// Killed while it cools down: after the respawn at the bed the next hit brings it back.
+			PlaceBed(game, 4, 0);
+			PlaceNpc(ENpcType.Zombie, 2, true);
+			Assert.True(WaitFor(() => player.dead, 540), "not killed within the cooldown");
+			Commands.Step(2);
+			Run("click ButtonRespawn");
+			Assert.True(WaitFor(() => !Kit.Get<CUILoadingScreen>(game, "loadingScreen").gameObject.activeSelf, 300), "no respawn");
+			PlaceNpc(ENpcType.Zombie, 3, true);
+			Assert.True(WaitFor(() => player.damageHandler.health < 100, 120), "no hit after the respawn");
+			Commands.Step(1);
+			Assert.Contains(AdButton + "\n", Run("screen").Replace("\r", ""));
 		}
 
 		const string AdButton = "button ButtonAdHealth \"Watch an ad\"";

@@ -33,8 +33,9 @@ namespace CraftingDead {
 
             adColony = new AdColonyAds();
             adMob = new AdMob();
-            // The banner is scaled by the screen's dpi; a dpi of 0 would divide by zero.
-            adMobBannerSize = new AdSize((int)(640f * 180f / Screen.dpi), (int)(100f * 180f / Screen.dpi));
+            // The banner is scaled by the screen's dpi; a dpi of 0 (unknown) keeps it at 640x100.
+            float dpi = Screen.dpi > 0f ? Screen.dpi : 180f;
+            adMobBannerSize = new AdSize((int)(640f * 180f / dpi), (int)(100f * 180f / dpi));
 
             supersonic = new SupersonicAds();
 
@@ -90,7 +91,7 @@ namespace CraftingDead {
                 // Decrease time to show
                 case EState.InitialWaiting:
                 // Check if this is the first time user playes the game to never show ad
-                float tresholdTime = lastAdTime >= 0 ? 1f - lastAdTime : 60f;
+                float tresholdTime = lastAdTime >= 0 ? 60f - lastAdTime : 60f;
                 // Unscaled time keeps the countdown going while timeScale is 0.
                 time += Time.unscaledDeltaTime;
                 if(time >= tresholdTime) {

@@ -44,16 +44,18 @@ namespace CraftingDead {
 
         public void HideButton() {
             gameObject.SetActive(false);
+            // Hiding stops a pending check, so ShowButton may start a new one.
+            coroutine = null;
         }
 
         public void ShowButton() {
             // Guards against starting a second check while one is running or while the button is
             // already visible.
             if(coroutine != null || gameObject.activeSelf) return;
-            // The button is shown only when the player is not at full health, but the check still
-            // runs either way.
+            // The button is shown only when the player is not at full health, and the check runs
+            // only while it is shown.
             gameObject.SetActive(playerDamageHandler.health < playerDamageHandler.maxHealth);
-            coroutine = StartCoroutine(CheckCoroutine());
+            if(gameObject.activeSelf) coroutine = StartCoroutine(CheckCoroutine());
         }
 
         /// <summary>

@@ -169,10 +169,8 @@ namespace CraftingDead {
 
     public bool IsWeaponInHand(EBlockType pWeapon) {
       int index;
-      // An unknown type leaves index at zero, so it reports true when slot zero is shown, for
-      // example any iron item.
-      indexTable.TryGetValue(pWeapon, out index);
-      return index == weaponIndex;
+      // A type not in the table is never in hand.
+      return indexTable.TryGetValue(pWeapon, out index) && index == weaponIndex;
     }
 
     public bool Shoot() {

@@ -35,7 +35,7 @@ namespace CraftingDead {
 		public void ShowSlider( CDamageHandlerBase pTargetObject ) {
 
 			//Pokud je updatovany objekt stejny jako on byl v cachi, pak return
-			if ( this.health == pTargetObject.health && this.maxHealth == pTargetObject.maxHealth ) {
+			if ( this.lastTarget == pTargetObject && this.health == pTargetObject.health && this.maxHealth == pTargetObject.maxHealth ) {
 				return;
 			}
 
