@@ -52,7 +52,7 @@ namespace Tests
 
 		/// <summary>J25: the spawn loop puts day-one types at least 8 from the player; an enemy sees,
 		/// follows over the terrain and attacks through its attack animation event; a hurt friendly
-		/// one flees.</summary>
+		/// one flees; a flyer waits for its column; a spider loaded mid-climb climbs on.</summary>
 		[Fact]
 		public void Npcs_SpawnAwayFromPlayer_EnemyAttacks_FriendlyFlees()
 		{
@@ -91,10 +91,33 @@ namespace Tests
 			Assert.True(WaitFor(() => zombie.movingState == EMovingState.Attacking, 120), "the zombie did not reach the player");
 			Assert.True(Distance(zombie, game) < 2f, "the zombie stopped " + Distance(zombie, game) + " away");
 			Assert.True(WaitFor(() => game.playerManager.damageHandler.health < 100, 60), "the attack event did no damage");
+
+			// A bee (a flyer) wakes at once in a loaded column; in one not loaded yet, when it comes in.
+			PlaceNpc(ENpcType.ZombieBee, 15, false);
+			var p = game.playerTransform.position;
+			Assert.True(manager.GenerateNPC(ENpcType.ZombieBee, new Vector3(p.x, 40, p.z + 35), false));
+			var bee = manager.GetNpcsByType(ENpcType.ZombieBee, false).Single(n => !n.isActive);
+			Run("move 0 1 90");
+			Assert.True(WaitFor(() => bee.isActive, 300), "the bee never woke");
+			manager.OnNpcDied(bee); // room under the cap for the spider
+
+			// A spider saved mid-climb up a wall climbs on.
+			p = game.playerTransform.position;
+			int x = Mathf.RoundToInt(p.x), z = Mathf.RoundToInt(p.z) - 5, top = game.world.GetHighestBlock(x, z);
+			for (int dx = -1; dx <= 1; dx++)
+				for (int y = top + 1; y <= top + 5; y++)
+					game.world.CreateBlock(EBlockType.Stones, new CPosition3(x + dx, y, z - 2), SDirectionInfo.defaultDirection, ESource.PlayerOrNPC);
+			var saved = new SerializedNPCs().Init();
+			saved.npcs.Add(new CSerializedNPC { type = ENpcType.ZombieSpider, state = EMovingState.Walking, climb = true, position = new Vector3(x, top + 1, z), rotation = Quaternion.Euler(0, 180, 0), velocity = new Vector3(0, 0.02f, 0) });
+			manager.Load(saved, 6);
+			var spider = manager.GetNpcsByType(ENpcType.ZombieSpider, true).Single();
+			Commands.Step(30);
+			Assert.True(!spider.GetComponent<Rigidbody>().useGravity && spider.transform.position.y > top + 1.5f, "the spider did not climb on");
 		}
 
 		/// <summary>J25 (grazing): an animal standing on grass grazes by itself, in time: the grass under
-		/// it becomes ground, which grows back after 10 s.</summary>
+		/// it becomes ground, which grows back after 10 s; a hit mid-meal, or a load, does not stop its
+		/// grazing.</summary>
 		[Fact]
 		public void Grazing_TurnsGrassUnderTheAnimalToGround_ThenBack()
 		{
@@ -115,6 +138,25 @@ namespace Tests
 			Assert.Equal(EBlockType.Ground, grass.type);
 			Commands.Step(10);
 			Assert.Equal(EBlockType.Grass, grass.type);
+
+			// A hit while grazing ends the meal (the grass is eaten and grows back): the cow grazes again.
+			Assert.True(WaitFor(() => cow.movingState == EMovingState.Eating, 30000), "the cow never grazed again");
+			cow.GetDamage(new DamageInfo(1, EWeaponType.Hand, 0f, new DamageSource(game.playerTransform, game.playerManager)));
+			Commands.Step(310);
+			Assert.True(WaitFor(() => cow.movingState == EMovingState.Eating, 30000), "the cow never grazed after the hit");
+
+			// Saved mid-meal and loaded, it eats on with no grass in hand: a hit just ends the meal.
+			Run("click ButtonPause");
+			Run("click ButtonMainMenu");
+			Restart();
+			Run("click ButtonLoadWorld_T");
+			game = WaitForWorld();
+			var loaded = game.npcManager.GetNpcsByType(ENpcType.Cow, false).First(n => n.movingState == EMovingState.Eating);
+			Run("move -1 0 90");
+			Assert.True(WaitFor(() => loaded.isActive, 300), "the cow's column never came in");
+			Assert.Equal(EMovingState.Eating, loaded.movingState);
+			loaded.GetDamage(new DamageInfo(1, EWeaponType.Hand, 0f, new DamageSource(game.playerTransform, game.playerManager)));
+			Assert.Equal(EMovingState.Standing, loaded.movingState);
 		}
 
 		/// <summary>J26 (melee): the knife hits through its animation event for 8 sharp = 12; two taps
@@ -206,6 +248,9 @@ namespace Tests
 			Assert.Equal(10, arrows.Count);
 			Commands.Step(5);
 			Assert.True(arrows[0].activeSelf, "the first arrow was not reused");
+			// The zombie's body goes back to the pool and leaves the reused arrow alone.
+			Assert.True(WaitFor(() => !zombie.gameObject.activeSelf, 60), "the body never went away");
+			Assert.True(arrows[0].activeSelf, "the dead zombie hid the reused arrow");
 			Assert.Equal(19, player.GetAmountItem(EBlockType.Arrow));
 
 			player.RemoveItem(EBlockType.Arrow, 19);

@@ -84,6 +84,16 @@ namespace CraftingDead {
             }
         }
 
+        /// <summary>
+        /// A hit knocks the creature out of a meal, so the meal is finished first: the grass is
+        /// eaten and grazing can start again once it grows back.
+        /// </summary>
+        public override bool GetDamage(DamageInfo pDamageInfo) {
+            if (this.movingState == EMovingState.Eating)
+                this.CompleteEat();
+            return base.GetDamage(pDamageInfo);
+        }
+
         protected void MoveForward(bool pRunning) {
             this.SetMovingState(pRunning ? EMovingState.Running : EMovingState.Walking);
             this.RecomputeVelocity();
@@ -163,6 +173,9 @@ namespace CraftingDead {
         /// so grazing can resume.
         /// </summary>
         protected void CompleteEat() {
+            // A creature loaded in the Eating state has no block: its meal just ends.
+            if (this.eatingBlock == null)
+                return;
             this.eatingBlock.SetBlock(EBlockType.Ground);
             this.eatingBlock.chunk.UpdateNext();
             this.eatingBlock.chunk.Timer(delegate {

@@ -645,6 +645,7 @@ namespace CraftingDead
                 {
                     arrows[i].gameObject.SetActive(false);
                 }
+                arrows.Clear();
             }
         }
 
@@ -800,7 +801,7 @@ namespace CraftingDead
         {
             if (anim != null)
             {
-                anim.speed = pValue ? 0 : 1;
+                anim.speed = pValue ? 0 : animSpeed;
             }
         }
 

@@ -243,14 +243,17 @@ namespace CraftingDead {
             // The NPC is counted even while inactive or queued, so it still counts against
             // maxNpcCount; listed before the overlap check, so a Destroy there removes it again.
             npcList.Add(npc);
-            // Flyers activate only if their column chunk is being processed. Otherwise they stay
-            // disabled without being queued in npcToActivate.
+            // Flyers activate at once if their column is being processed (that set is keyed by
+            // column index). Otherwise they are parked in npcToActivate by the column's corner, as
+            // ground NPCs are below.
             if (npc.typeOfMove == EMovingType.Flying) {
                 var pos2 = new CPosition2(CWorld.GetClosestChunkCoord(pPosition.x), CWorld.GetClosestChunkCoord(pPosition.z));
-                if (world.currentProcessedChunks2D.Contains(pos2))
+                if (world.currentProcessedChunks2D.Contains(new CPosition2(pos2.x / 10, pos2.y / 10)))
                     OnNpcGenerated(npc);
-                else
+                else {
+                    npcToActivate.Add(pos2, npc);
                     poolId.gameObject.SetActive(false);
+                }
             }
             else {
                 // Ground NPCs resolve their chunk one unit below the feet. If that chunk isn't
@@ -309,7 +312,7 @@ namespace CraftingDead {
             for (int i = npcList.Count - 1; i >= 0; i--) {
                 var npc = npcList[i];
                 var pos = npc.transform.position;
-                if (pos.x >= pChunkPos.x && pos.x < maxPos.x && pos.z > pChunkPos.z && pos.z < maxPos.z && pos.y >= pChunkPos.y)
+                if (pos.x >= pChunkPos.x && pos.x < maxPos.x && pos.z >= pChunkPos.z && pos.z < maxPos.z && pos.y >= pChunkPos.y)
                     npc.Destroy();
             }
         }

@@ -27,8 +27,13 @@ namespace CraftingDead {
             anim.SetBool(Animations.Climbing, false);
         }
 
+        /// <summary>
+        /// A spider saved mid-climb climbs on, up or down as its saved velocity went.
+        /// </summary>
         protected override void SetData(bool pClimbing) {
             this.climbing = pClimbing;
+            if (pClimbing)
+                StartClimb(velocity.y < 0 ? -1 : 1);
         }
 
         /// <summary>
