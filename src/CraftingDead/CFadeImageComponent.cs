@@ -14,8 +14,6 @@ namespace CraftingDead
 		[SerializeField, Tooltip("Jak dlouho bude trvat")]
 		float fadeDuration;
 
-		private static readonly Color whiteColor = new Color(1, 1, 1, 1);
-
 		private LTDescr hideTween;
 
 		public void Show()
