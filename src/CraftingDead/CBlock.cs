@@ -374,34 +374,34 @@ namespace CraftingDead {
 			local.x += this.x;
 			local.y += this.y;
 			local.z += this.z;
-			if (local.x >= 0 && local.x < 10 && local.y >= 0 && local.y < 10 && local.z >= 0 && local.z < 10) {
+			if (local.x >= 0 && local.x < CChunk.CHUNK_SIZE && local.y >= 0 && local.y < CChunk.CHUNK_SIZE && local.z >= 0 && local.z < CChunk.CHUNK_SIZE) {
 				return (this.chunk.GetBlock(local, false));
 			}
 
-			if (local.x == 10 && pChunkNeighbours.right.IsNotNull()) {
+			if (local.x == CChunk.CHUNK_SIZE && pChunkNeighbours.right.IsNotNull()) {
 				local.x = 0;
 				return (pChunkNeighbours.right.GetBlock(local, false));
 			}
 			if (local.x == -1 && pChunkNeighbours.left.IsNotNull()) {
-				local.x = 9;
+				local.x = CChunk.LAST_BLOCK;
 				return (pChunkNeighbours.left.GetBlock(local, false));
 			}
 
-			if (local.y == 10 && pChunkNeighbours.up.IsNotNull()) {
+			if (local.y == CChunk.CHUNK_SIZE && pChunkNeighbours.up.IsNotNull()) {
 				local.y = 0;
 				return (pChunkNeighbours.up.GetBlock(local, false));
 			}
 			if (local.y == -1 && pChunkNeighbours.down.IsNotNull()) {
-				local.y = 9;
+				local.y = CChunk.LAST_BLOCK;
 				return (pChunkNeighbours.down.GetBlock(local, false));
 			}
 
-			if (local.z == 10 && pChunkNeighbours.forward.IsNotNull()) {
+			if (local.z == CChunk.CHUNK_SIZE && pChunkNeighbours.forward.IsNotNull()) {
 				local.z = 0;
 				return (pChunkNeighbours.forward.GetBlock(local, false));
 			}
 			if (local.z == -1 && pChunkNeighbours.back.IsNotNull()) {
-				local.z = 9;
+				local.z = CChunk.LAST_BLOCK;
 				return (pChunkNeighbours.back.GetBlock(local, false));
 			}
 			return (null);
@@ -413,12 +413,12 @@ namespace CraftingDead {
 			bool hasEmptySpaces = this.hasEmptySpaces;
 			// Water never hides a non-water face, so shores still draw; two water cells do hide
 			// their shared face.
-			bool dropsShadow = this.type != EBlockType.Water01;
+			bool notWater = this.type != EBlockType.Water01;
 			Vector3 position = new Vector3(this.x, this.y, this.z);
 			// Blocks with empty spaces always draw all faces, since their own gaps expose
 			// neighbours.
 			block = hasEmptySpaces ? null : this.GetBlockWithRotation(0, 1, 0, pChunkNeighbours);
-			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (dropsShadow == true && block.type == EBlockType.Water01)) {
+			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (notWater == true && block.type == EBlockType.Water01)) {
 				this.directions.textureDirection = EDirection.Up;
 				// When collider geometry differs, the visible face is drawn without a collider and
 				// a separate collider face is added.
@@ -430,7 +430,7 @@ namespace CraftingDead {
 				}
 			}
 			block = hasEmptySpaces ? null : this.GetBlockWithRotation(0, -1, 0, pChunkNeighbours);
-			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (dropsShadow == true && block.type == EBlockType.Water01)) {
+			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (notWater == true && block.type == EBlockType.Water01)) {
 				this.directions.textureDirection = EDirection.Down;
 				if (this.blockData.hasSameColliderGeometry) {
 					this.blockData.FaceDataDown(position, pMeshData, ref this.directions, generateCollider);
@@ -440,7 +440,7 @@ namespace CraftingDead {
 				}
 			}
 			block = hasEmptySpaces ? null : this.GetBlockWithRotation(0, 0, -1, pChunkNeighbours);
-			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (dropsShadow == true && block.type == EBlockType.Water01)) {
+			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (notWater == true && block.type == EBlockType.Water01)) {
 				this.directions.textureDirection = EDirection.Front;
 				if (this.blockData.hasSameColliderGeometry) {
 					this.blockData.FaceDataNorth(position, pMeshData, ref this.directions, generateCollider);
@@ -450,7 +450,7 @@ namespace CraftingDead {
 				}
 			}
 			block = hasEmptySpaces ? null : this.GetBlockWithRotation(0, 0, 1, pChunkNeighbours);
-			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (dropsShadow == true && block.type == EBlockType.Water01)) {
+			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (notWater == true && block.type == EBlockType.Water01)) {
 				this.directions.textureDirection = EDirection.Back;
 				if (this.blockData.hasSameColliderGeometry) {
 					this.blockData.FaceDataSouth(position, pMeshData, ref this.directions, generateCollider);
@@ -460,7 +460,7 @@ namespace CraftingDead {
 				}
 			}
 			block = hasEmptySpaces ? null : this.GetBlockWithRotation(1, 0, 0, pChunkNeighbours);
-			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (dropsShadow == true && block.type == EBlockType.Water01)) {
+			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (notWater == true && block.type == EBlockType.Water01)) {
 				this.directions.textureDirection = EDirection.Right;
 				if (this.blockData.hasSameColliderGeometry) {
 					this.blockData.FaceDataEast(position, pMeshData, ref this.directions, generateCollider);
@@ -470,7 +470,7 @@ namespace CraftingDead {
 				}
 			}
 			block = hasEmptySpaces ? null : this.GetBlockWithRotation(-1, 0, 0, pChunkNeighbours);
-			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (dropsShadow == true && block.type == EBlockType.Water01)) {
+			if (block == null || block.type == EBlockType.None || block.hasEmptySpaces == true || (notWater == true && block.type == EBlockType.Water01)) {
 				this.directions.textureDirection = EDirection.Left;
 				if (this.blockData.hasSameColliderGeometry) {
 					this.blockData.FaceDataWest(position, pMeshData, ref this.directions, generateCollider);
@@ -500,7 +500,7 @@ namespace CraftingDead {
 			// past the existing ones in the shared mesh.
 			int originalVertexCount = pMeshData.vertices.Count;
 			int originalColVertexCount = pMeshData.colVertices.Count;
-			int vertexCount3 = triangles.Length;
+			int triangleIndexCount = triangles.Length;
 			bool open = false;
 			switch (this.type) {
 				case EBlockType.Door01:
@@ -556,19 +556,19 @@ namespace CraftingDead {
 					case EBlockType.Door02:
 					case EBlockType.DoorGold:
 					case EBlockType.DoorDia:
-						CGameObjectDoor gameObject = (CGameObjectDoor)this.gameObjectComponent;
-						if (gameObject != null && open) {
+						CGameObjectDoor door = (CGameObjectDoor)this.gameObjectComponent;
+						if (door != null && open) {
 							switch (this.directions.textureDirection) {
 								case EDirection.Front:
 								case EDirection.Left:
 									// An open door is turned 90 degrees around its hinge pivot,
 									// the sign chosen by texture direction, before the general
 									// rotation.
-									vertex = CUtility.RotateVectorAroundPivot( vertices[i], gameObject.pivot, CUtility.Rotate(CUtility.rotateYPlus90, this.directions ) );
+									vertex = CUtility.RotateVectorAroundPivot( vertices[i], door.pivot, CUtility.Rotate(CUtility.rotateYPlus90, this.directions ) );
 									break;
 								case EDirection.Back:
 								case EDirection.Right:
-									vertex = CUtility.RotateVectorAroundPivot( vertices[i], gameObject.pivot, CUtility.Rotate(-CUtility.rotateYPlus90, this.directions) );
+									vertex = CUtility.RotateVectorAroundPivot( vertices[i], door.pivot, CUtility.Rotate(-CUtility.rotateYPlus90, this.directions) );
 									break;
 							}
 						}
@@ -587,7 +587,7 @@ namespace CraftingDead {
 				}
 			}
 			//triangles
-			for (int i = 0; i < vertexCount3; i++) {
+			for (int i = 0; i < triangleIndexCount; i++) {
 				int vert = triangles[i];
 				thisTriangles.Add(vert + originalVertexCount);
 				// Collider triangles use their own vertex offset, since colVertices only grows
