@@ -653,8 +653,8 @@ namespace CraftingDead
             torchLight.isGenerated = false;
             // These are the single-torch values. They must match the case 1 branch in
             // CreateHelperLights, because a regrouped torch is reset to them.
-            torchLight.intensity = 2;
-            torchLight.range = 15;
+            torchLight.intensity = CConfigGame.Settings.C_POINT_LIGHTS_INTENSITY;
+            torchLight.range = CConfigGame.Settings.C_POINT_LIGHTS_RANGE;
 
             ProcessLights();
         }
@@ -797,18 +797,18 @@ namespace CraftingDead
                 CPosition3 pos = light.Key;
                 // Octant index = (y >= 5 ? 4 : 0) + (z >= 5 ? 2 : 0) + (x >= 5 ? 1 : 0). For
                 // example, the torch at (7, 2, 8) goes to octant 3.
-                if (pos.y < 5)
+                if (pos.y < CHUNK_SIZE_HALF)
                 {
-                    if (pos.x < 5)
+                    if (pos.x < CHUNK_SIZE_HALF)
                     {
-                        if (pos.z < 5)
+                        if (pos.z < CHUNK_SIZE_HALF)
                             i = 0;
                         else
                             i = 2;
                     }
                     else
                     {
-                        if (pos.z < 5)
+                        if (pos.z < CHUNK_SIZE_HALF)
                             i = 1;
                         else
                             i = 3;
@@ -816,16 +816,16 @@ namespace CraftingDead
                 }
                 else
                 {
-                    if (pos.x < 5)
+                    if (pos.x < CHUNK_SIZE_HALF)
                     {
-                        if (pos.z < 5)
+                        if (pos.z < CHUNK_SIZE_HALF)
                             i = 4;
                         else
                             i = 6;
                     }
                     else
                     {
-                        if (pos.z < 5)
+                        if (pos.z < CHUNK_SIZE_HALF)
                             i = 5;
                         else
                             i = 7;
@@ -842,7 +842,7 @@ namespace CraftingDead
             UnityEngine.GameObject lightGO;
             CTorchLight torchLight;
             Vector3 position;
-            int active;
+            int extraTorches;
             for (int i = 0; i < 8; ++i)
             {
                 List<GameObject> level = levels[i];
@@ -863,8 +863,8 @@ namespace CraftingDead
 
                         torchLight = lightGO.GetComponent<CTorchLight>();
                         torchLight.isGenerated = false;
-                        torchLight.intensity = 2;
-                        torchLight.range = 15;
+                        torchLight.intensity = CConfigGame.Settings.C_POINT_LIGHTS_INTENSITY;
+                        torchLight.range = CConfigGame.Settings.C_POINT_LIGHTS_RANGE;
                         break;
 
                     default:
@@ -884,15 +884,15 @@ namespace CraftingDead
 
                         GameObject light = world.CreateLight(this, position);
                         activeLights[i] = light;
-                        // `active` is the number of torches beyond the first. Intensity goes 2 +
+                        // `extraTorches` is the number of torches beyond the first. Intensity goes 2 +
                         // 0.2 per extra torch, capped at 3, which is reached at 5 extra. Range
                         // goes 15 + 1.5 per extra torch, capped at 20, which is reached at 4
                         // extra. So 3 torches give intensity 2.4 and range 18.
-                        active = --count;
+                        extraTorches = --count;
                         torchLight = light.GetComponent<CTorchLight>();
                         torchLight.isGenerated = true;
-                        torchLight.intensity = Math.Min(2.0F + 0.2F * active, 3);
-                        torchLight.range = Math.Min(15 + 1.5F * active, 20);
+                        torchLight.intensity = Math.Min(CConfigGame.Settings.C_POINT_LIGHTS_INTENSITY + 0.2F * extraTorches, CConfigGame.Settings.C_POINT_LIGHTS_INTENSITY_MAX);
+                        torchLight.range = Math.Min(CConfigGame.Settings.C_POINT_LIGHTS_RANGE + 1.5F * extraTorches, CConfigGame.Settings.C_POINT_LIGHTS_RANGE_MAX);
                         break;
                 }
 
@@ -913,15 +913,15 @@ namespace CraftingDead
             }
             lights.Clear();
 
-            UnityEngine.GameObject level;
+            UnityEngine.GameObject activeLight;
             for (int i = 0; i < 8; ++i)
             {
-                level = activeLights[i];
-                if (level.IsNotNull())
+                activeLight = activeLights[i];
+                if (activeLight.IsNotNull())
                 {
                     // A single torch is also in lights and went back above; only merged ones go here.
-                    if (level.GetComponent<CTorchLight>().isGenerated)
-                        RemoveLight(level);
+                    if (activeLight.GetComponent<CTorchLight>().isGenerated)
+                        RemoveLight(activeLight);
                     activeLights[i] = null;
                 }
             }
