@@ -97,13 +97,13 @@ namespace CraftingDead {
             inventoryManager = inGameController.crossMenu.GetBlockManager();
 			craftingManager = inGameController.crossMenu.GetCraftManager();
 
-			// The bar has five slots; ReloadGUI, LoadGuiItem and RemoveAllItems loop to a fixed 5
+			// The bar has five slots; ReloadGUI, LoadGuiItem and RemoveAllItems loop to the same count
 			// and rely on this size.
-			barItems = new EBlockType[5];
+			barItems = new EBlockType[CConfigGame.Player.C_BOTTOM_BAR_ITEM_COUNT];
 
 			// Radius passed to IsBlockTypeNear when the crafting menu opens to check for a
 			// crafting table or furnace.
-			sourceSearchRadius = 8;
+			sourceSearchRadius = CConfigGame.Player.C_CRAFT_SOURCE_RANGE;
 		}
 
 		#endregion MONOBEHAVIOUR
@@ -146,13 +146,13 @@ namespace CraftingDead {
 		/// Funkce, ktera resi prehrani ikon v spodnim baru
 		/// </summary>
 		public void ReloadGUI() {
-			for ( int i = 0; i < 5; i++ ) {
+			for ( int i = 0; i < CConfigGame.Player.C_BOTTOM_BAR_ITEM_COUNT; i++ ) {
 				LoadGuiItem( i );
 			}
 		}
 
 		public void LoadGuiItem( EBlockType pItemType ) {
-			for ( int i = 0; i < 5; i++ ) {
+			for ( int i = 0; i < CConfigGame.Player.C_BOTTOM_BAR_ITEM_COUNT; i++ ) {
 				if ( barItems[i] == pItemType ) {
 					LoadGuiItem( i );
 					break;
@@ -326,15 +326,15 @@ namespace CraftingDead {
 			int freeIndex = -1;
 
 			for ( int i = 0; i < barItems.Length; i++ ) {
-				EBlockType actIndex = barItems[i];
+				EBlockType actType = barItems[i];
 
 				// A type already on the bar is never added a second time.
-				if ( pType == actIndex ) {
+				if ( pType == actType ) {
 					return;
 				}
 
 				// Only the first empty slot is kept, so new blocks fill the bar from the left.
-				if ( actIndex == EBlockType.None && freeIndex == -1 ) {
+				if ( actType == EBlockType.None && freeIndex == -1 ) {
 					freeIndex = i;
 				}
 			}
@@ -391,7 +391,7 @@ namespace CraftingDead {
 		/// </summary>
 		public void RemoveAllItems() {
 			//zresetuje všechny sloty
-			for ( int i = 0; i < 5; i++ ) {
+			for ( int i = 0; i < CConfigGame.Player.C_BOTTOM_BAR_ITEM_COUNT; i++ ) {
 				barItems[i] = EBlockType.None;
 				barItemImages[i].sprite = null;
 				barItemCounters[i].text = String.Empty;
