@@ -114,7 +114,7 @@ namespace CraftingDead {
                 time += Time.unscaledDeltaTime;
 
                 // Check if ad can be shown in-game
-                if(time >= 60f) {
+                if(time >= CConfigGame.Ads.C_TIME_BETWEEN_ADS) {
                     ShowAd();
                     time = 0f;
                 }
