@@ -37,7 +37,7 @@ namespace CraftingDead
 
             // Terrain heights span 5 to 30 from a random seed, so the same coordinates give the
             // same height only within one generator's lifetime.
-            terrainGenerator = new CDynamicTerrainGenerator(5, 30, Random.Range(1, 1024));
+            terrainGenerator = new CDynamicTerrainGenerator(CConfigTerrain.C_GEN_MIN_HEIGHT, CConfigTerrain.C_GEN_MAX_HEIGHT, Random.Range(1, 1024));
             treeGenerator = new CTreeGenerator(world);
             poiGenerator = new CPoiGenerator(world);
 
@@ -214,7 +214,7 @@ namespace CraftingDead
             bool spawnNPC = true;
             // Tree chance per block for this chunk, between 0 and 1.6 percent, so tree density
             // varies by chunk.
-            float blankFloat = Random.Range(0f, 0.016f);
+            float treesProbability = Random.Range(CConfigTerrain.C_TREES_PROBABILITY_MIN, CConfigTerrain.C_TREES_PROBABILITY_MAX);
             var info = SPoiPosInfo.empty;
             var area = emptyRect;
             bool containsPoi = false;
@@ -303,7 +303,7 @@ namespace CraftingDead
                         world.CreateBlock(EBlockType.DarkMaterial, x, 0, z, SDirectionInfo.defaultDirection, pSource, chunk);
                         // Bottom ore layer is 4 to 9 blocks deep by smooth noise, never deeper
                         // than the surface.
-                        int pVerticalRange = (int)(Mathf.PerlinNoise(x * 0.1f, z * 0.1f) * 6f) + 4;
+                        int pVerticalRange = (int)(Mathf.PerlinNoise(x * 0.1f, z * 0.1f) * CConfigTerrain.C_RARES_HEIGHT_DIFF) + CConfigTerrain.C_RARES_MIN_HEIGHT;
                         pVerticalRange = Mathf.Min(pVerticalRange, i);
                         //add rare ores etc.
                         for (int pVerticalPosition = 1; pVerticalPosition < pVerticalRange; pVerticalPosition++)
@@ -342,7 +342,7 @@ namespace CraftingDead
                     {
                         // One roll of 0.15 percent per column until a creature spawns, so at most
                         // one per chunk.
-                        if (spawnNPC && Random.value < 0.0015f)
+                        if (spawnNPC && Random.value < CConfigGame.NPC.C_NPC_PROBABILITY_PER_BLOCK)
                         {
                             var pos = new Vector3(x, i + 0.6f, z);
                             if (npcManager.GenerateRandomNPC(pos))
@@ -350,12 +350,12 @@ namespace CraftingDead
                                 // spawn only 1 npc per chunk
                                 spawnNPC = false;
                             }
-                        } else if (Random.value < 0.06f)
+                        } else if (Random.value < CConfigTerrain.C_GRASS_PROBABILITY)
                             GenerateRandomPlant(x, i + 1, z);
-                        else if (Random.value < 0.0025f)
+                        else if (Random.value < CConfigTerrain.C_MUSHROOM_PROBABILITY)
                             GenerateMushroom(x, i + 1, z);
 
-                        else if (!containsPoi && Random.value < blankFloat)
+                        else if (!containsPoi && Random.value < treesProbability)
                             treeGenerator.GenerateRandomTree(x, i + 1, z);
                     }
                 }
