@@ -55,14 +55,14 @@ namespace CraftingDead
         {
             // Integer division truncates toward zero, so negative corners such as -10 map to -1
             // only when they are exact multiples of 10.
-            var chunkPos2D = new CPosition2(x / 10, z / 10);
+            var chunkPos2D = new CPosition2(x / CConstants.cChunkSize, z / CConstants.cChunkSize);
 
             // The set guards against handling the same column twice while it stays in range; the
             // recycler removes it again when the column leaves view.
             if (!world.currentProcessedChunks2D.Add(chunkPos2D))
                 return;
 
-            storage.Log("GenerateVerticalChunks: " + chunkPos2D * 10);
+            storage.Log("GenerateVerticalChunks: " + chunkPos2D * CConstants.cChunkSize);
 
             CBitField64 chunksProcessed = (ulong)0;
 
@@ -106,7 +106,7 @@ namespace CraftingDead
                     world.AddPositionToGenerateQueue(chunkPos3D, ESource.WorldGenerator);
                 }
 
-                chunkPos3D.y -= 10;
+                chunkPos3D.y -= CConstants.cChunkSize;
             }
         }
 
@@ -152,7 +152,7 @@ namespace CraftingDead
             {
                 if (pChunksMap.GetBit(i))
                 {
-                    worldPosition.y = i * 10;
+                    worldPosition.y = i * CConstants.cChunkSize;
                     world.AddPositionToGenerateQueue(worldPosition, ESource.DiskLoader);
                 }
             }
@@ -185,8 +185,8 @@ namespace CraftingDead
             int pMax = 0;
             int pHeight;
 
-            for (int x = pChunkPosX; x < pChunkPosX + 10; x++)
-                for (int z = pChunkPosZ; z < pChunkPosZ + 10; z++)
+            for (int x = pChunkPosX; x < pChunkPosX + CConstants.cChunkSize; x++)
+                for (int z = pChunkPosZ; z < pChunkPosZ + CConstants.cChunkSize; z++)
                     if ((pHeight = terrainGenerator.GetRandomHeight(x, z)) > pMax)
                         pMax = pHeight;
 

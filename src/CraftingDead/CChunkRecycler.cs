@@ -59,7 +59,7 @@ namespace CraftingDead
             chunksVisibility = pChunksVisibility;
             // Removal distance is one chunk beyond visibility, so edge chunks are not dropped and
             // rebuilt when the player crosses back and forth.
-            lastVisibleChunkPos = (pChunksVisibility + 1) * 10;
+            lastVisibleChunkPos = (pChunksVisibility + 1) * CChunk.LENGTH;
 
             chunksVisibilityChanged = true;
         }
@@ -82,9 +82,9 @@ namespace CraftingDead
             chunk.Init(pPosition);
             // The currentChunks key is in chunk units while the chunk itself keeps its block
             // position.
-            pPosition.x /= 10;
-            pPosition.y /= 10;
-            pPosition.z /= 10;
+            pPosition.x /= CChunk.LENGTH;
+            pPosition.y /= CChunk.LENGTH;
+            pPosition.z /= CChunk.LENGTH;
             world.currentChunks.Add(pPosition, chunk);
 
             return chunk;
@@ -130,8 +130,8 @@ namespace CraftingDead
                         continue;
 
                     chunksToRemove.Add(chunk);
-                    pos.x = chunkPos.x / 10;
-                    pos.y = chunkPos.z / 10;
+                    pos.x = chunkPos.x / CChunk.LENGTH;
+                    pos.y = chunkPos.z / CChunk.LENGTH;
                     // Forgetting the column lets GenerateVerticalChunks handle it again when it
                     // comes back in range.
                     world.currentProcessedChunks2D.Remove(pos);
