@@ -209,7 +209,7 @@ namespace CraftingDead
             int maxHeightMinus1 = maxHeight - 1;
             int h;
             bool isBottomChunk = pChunkPos.y == 0;
-            int i = 0;
+            int topHeight = 0;
             int limitY = 0;
             bool spawnNPC = true;
             // Tree chance per block for this chunk, between 0 and 1.6 percent, so tree density
@@ -290,13 +290,13 @@ namespace CraftingDead
                     if (hasPoi)
                     {
                         // poy take precedence
-                        i = limitY;
+                        topHeight = limitY;
                     }
                     else
                     {
                         // Clamped so a column reaching higher only fills this cube's top layer;
                         // the chunk above continues it.
-                        i = System.Math.Min(h, maxHeightMinus1);
+                        topHeight = System.Math.Min(h, maxHeightMinus1);
                     }
                     if (isBottomChunk)
                     {
@@ -304,7 +304,7 @@ namespace CraftingDead
                         // Bottom ore layer is 4 to 9 blocks deep by smooth noise, never deeper
                         // than the surface.
                         int pVerticalRange = (int)(Mathf.PerlinNoise(x * 0.1f, z * 0.1f) * CConfigTerrain.C_RARES_HEIGHT_DIFF) + CConfigTerrain.C_RARES_MIN_HEIGHT;
-                        pVerticalRange = Mathf.Min(pVerticalRange, i);
+                        pVerticalRange = Mathf.Min(pVerticalRange, topHeight);
                         //add rare ores etc.
                         for (int pVerticalPosition = 1; pVerticalPosition < pVerticalRange; pVerticalPosition++)
                         {
@@ -322,18 +322,18 @@ namespace CraftingDead
                     }
                     if (pInsertHeight < maxHeight)
                     {
-                        for (var pVerticalPosition = pInsertHeight; pVerticalPosition < i; ++pVerticalPosition)
+                        for (var pVerticalPosition = pInsertHeight; pVerticalPosition < topHeight; ++pVerticalPosition)
                         {
                             world.CreateBlock(EBlockType.Stones, x, pVerticalPosition, z, SDirectionInfo.defaultDirection, pSource, chunk);
                         }
                         // The top block is grass only when the column ends in this cube and
                         // nothing lies above it; otherwise it is ground.
-                        if (pInsertHeight <= i)
+                        if (pInsertHeight <= topHeight)
                         {
-                            var blockType = h < maxHeight && world.GetBlock(new CPosition3(x, i + 1, z), true) == null
+                            var blockType = h < maxHeight && world.GetBlock(new CPosition3(x, topHeight + 1, z), true) == null
                                 ? EBlockType.Grass
                                 : EBlockType.Ground;
-                            world.CreateBlock(blockType, x, i, z, SDirectionInfo.defaultDirection, pSource, chunk);
+                            world.CreateBlock(blockType, x, topHeight, z, SDirectionInfo.defaultDirection, pSource, chunk);
                         }
                     }
                     // Decorations only on surfaces inside this cube and outside a structure
@@ -344,19 +344,19 @@ namespace CraftingDead
                         // one per chunk.
                         if (spawnNPC && Random.value < CConfigGame.NPC.C_NPC_PROBABILITY_PER_BLOCK)
                         {
-                            var pos = new Vector3(x, i + 0.6f, z);
+                            var pos = new Vector3(x, topHeight + 0.6f, z);
                             if (npcManager.GenerateRandomNPC(pos))
                             {
                                 // spawn only 1 npc per chunk
                                 spawnNPC = false;
                             }
                         } else if (Random.value < CConfigTerrain.C_GRASS_PROBABILITY)
-                            GenerateRandomPlant(x, i + 1, z);
+                            GenerateRandomPlant(x, topHeight + 1, z);
                         else if (Random.value < CConfigTerrain.C_MUSHROOM_PROBABILITY)
-                            GenerateMushroom(x, i + 1, z);
+                            GenerateMushroom(x, topHeight + 1, z);
 
                         else if (!containsPoi && Random.value < treesProbability)
-                            treeGenerator.GenerateRandomTree(x, i + 1, z);
+                            treeGenerator.GenerateRandomTree(x, topHeight + 1, z);
                     }
                 }
             }
@@ -397,14 +397,14 @@ namespace CraftingDead
         private void SetTerrainUnderPoi(CPosition3 pPoiPosition, Rect pChunkRect, SPoiPosInfo limits, int plusRadius)
         {
             int leftX = pPoiPosition.x + limits.limitMin.x - plusRadius;
-            int rightZ = pPoiPosition.z + limits.limitMin.y - plusRadius;
+            int firstZ = pPoiPosition.z + limits.limitMin.y - plusRadius;
             int lastX = pPoiPosition.x + limits.limitMax.x + plusRadius;
             int lastZ = pPoiPosition.z + limits.limitMax.y + plusRadius;
             var pos = new Vector2();
             for (int x = leftX; x <= lastX; x++)
             {
                 pos.x = x;
-                for (int z = rightZ; z <= lastZ; z++)
+                for (int z = firstZ; z <= lastZ; z++)
                 {
                     pos.y = z;
                     if (pChunkRect.Contains(pos))
@@ -435,7 +435,7 @@ namespace CraftingDead
         /// </summary>
         private EBlockType GetRareBlock(float pRandomValue)
         {
-            float totalProb = 0;
+            float blockProbability = 0;
             float diapozon = 0;
             int indexTupleu = 0;
             int length = CConfigTerrain.blocksRareGeneratorData.Count;
@@ -445,8 +445,8 @@ namespace CraftingDead
                 SolvoTix.Tuple<EBlockType, float> blockRareData =
                     CConfigTerrain.blocksRareGeneratorData[indexTupleu];
 
-                totalProb = blockRareData.Item2;
-                diapozon += totalProb;
+                blockProbability = blockRareData.Item2;
+                diapozon += blockProbability;
 
                 if (pRandomValue <= diapozon)
                 {
