@@ -52,7 +52,7 @@ public class CCraftingItemComponent : CMonoBehaviour
     /// <summary>
     /// Moves the time label up by 20 when no source icon is shown, filling the empty space.
     /// </summary>
-    private static Vector3 timeVector1 = new Vector3(0f, 20f, 0f);
+    private static Vector3 noSourceTimeOffset = new Vector3(0f, 20f, 0f);
     private CCraftingManager craftingManager;
     private Image image;
     #endregion
@@ -139,7 +139,7 @@ public class CCraftingItemComponent : CMonoBehaviour
                 sourceIcon.enabled = false;
                 // Adds to the current position, so calling Init twice on one prefab shifts the
                 // label twice.
-                timeTransform.localPosition += timeVector1;
+                timeTransform.localPosition += noSourceTimeOffset;
                 break;
 
         }
