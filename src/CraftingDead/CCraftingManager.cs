@@ -479,13 +479,13 @@ namespace CraftingDead
         /// <summary>
         /// Check if we have everything to craft item
         /// </summary>
-        /// <param name="pBlockType"></param>
+        /// <param name="pCraftCombo"></param>
         /// <returns></returns>
-        private bool CheckCraftItem(ECraftingCombo pBlockType)
+        private bool CheckCraftItem(ECraftingCombo pCraftCombo)
         {
             SCraftingResource[] craftingResources;
 
-            CConfigCrafting.craftingCombosResources.TryGetValue(pBlockType, out craftingResources);
+            CConfigCrafting.craftingCombosResources.TryGetValue(pCraftCombo, out craftingResources);
 
             // A recipe with no resource entry is never treated as craftable.
             if (craftingResources == null) return false;
@@ -816,10 +816,10 @@ namespace CraftingDead
                 // check, jestli nebezela coroutine, kterou je treba dat dale
                 if (i == 0)
                 {
-                    CCraftingItemWaiting item1 = productList[i].GetComponent<CCraftingItemWaiting>();
+                    CCraftingItemWaiting firstItem = productList[i].GetComponent<CCraftingItemWaiting>();
                     
-                    Coroutine routine = playerManager.StartCoroutine(CraftingCoroutine(item1.ProduceTime), false);
-                    item1.SetTimer(routine);
+                    Coroutine routine = playerManager.StartCoroutine(CraftingCoroutine(firstItem.ProduceTime), false);
+                    firstItem.SetTimer(routine);
                 }
             }
 
@@ -1002,13 +1002,13 @@ namespace CraftingDead
         /// <param name="pId"></param>
         public void CraftingItemWaitClick(int pId)
         {
-            CCraftingItemWaiting item1 = productList[pId].GetComponent<CCraftingItemWaiting>();
+            CCraftingItemWaiting waitingCraftItem = productList[pId].GetComponent<CCraftingItemWaiting>();
 
             SCraftingResource[] sourceValues;
 
             // The refund uses the recipe's resource list times the slot's multiplier, so it
             // returns everything reserved for the whole stack.
-            CConfigCrafting.craftingCombosResources.TryGetValue(item1.CraftCombo, out sourceValues);
+            CConfigCrafting.craftingCombosResources.TryGetValue(waitingCraftItem.CraftCombo, out sourceValues);
 
             // return resources to block manager
             if (sourceValues != null)
@@ -1017,12 +1017,12 @@ namespace CraftingDead
                 {
                     // None entries are padding in a resource list, and nothing is added for them.
                     if (sourceValues[j].blockType != EBlockType.None)
-                        blockManager.AddItem(sourceValues[j].blockType, sourceValues[j].amount * item1.GetMultiplier());
+                        blockManager.AddItem(sourceValues[j].blockType, sourceValues[j].amount * waitingCraftItem.GetMultiplier());
                 }
             }
 
             // remove item
-            item1.ResetTimer();
+            waitingCraftItem.ResetTimer();
 
             // check of wait list to move
             CheckWaitList(pId);
