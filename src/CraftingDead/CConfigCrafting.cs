@@ -208,17 +208,17 @@ namespace CraftingDead
 		/// </summary>
 		public static List<ECraftingCombo> GetItemsByCategory(SCraftingCategory pCategory)
 		{
-			List<ECraftingCombo> temp = new List<ECraftingCombo>();
+			List<ECraftingCombo> items = new List<ECraftingCombo>();
 
 			foreach (var keyValuePair in CConfigCrafting.categories)
 			{
 				if (keyValuePair.Value.Compare(pCategory))
 				{
-					temp.Add(keyValuePair.Key);
+					items.Add(keyValuePair.Key);
 				}
 			}
 
-			return temp;
+			return items;
 		}
 
 		/// <summary>

@@ -113,13 +113,13 @@ namespace CraftingDead
 		/// </summary>
 		public static WeaponInfo GetWeaponInfo(EBlockType pWeapon)
 		{
-			WeaponInfo x;
-			if (!weaponDamages.TryGetValue(pWeapon, out x))
+			WeaponInfo info;
+			if (!weaponDamages.TryGetValue(pWeapon, out info))
 			{
 				CDebug.LogError($"{pWeapon} neni v CConfigWeapons.weaponDamages");
 			}
 
-			return x;
+			return info;
 		}
 	}
 }
