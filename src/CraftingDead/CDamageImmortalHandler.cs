@@ -13,7 +13,7 @@ namespace CraftingDead
         /// <summary>
         /// Health and maxHealth start at 32767, the short maximum, so alive stays true.
         /// </summary>
-        protected CDamageImmortalHandler() : base(0x7fff, 0x7fff)
+        protected CDamageImmortalHandler() : base(short.MaxValue, short.MaxValue)
         {
         }
 
