@@ -19,7 +19,7 @@ namespace CraftingDead
         /// </summary>
         public override void Damage(DamageInfo pDamageInfo)
         {
-            int num;
+            int damage;
             switch (pDamageInfo.weaponType)
             {
                 case EWeaponType.Hand:
@@ -27,26 +27,26 @@ namespace CraftingDead
                 case EWeaponType.Axe:
                 case EWeaponType.Hammer:
                 case EWeaponType.Arrow:
-                    num = pDamageInfo.damage;
+                    damage = pDamageInfo.damage;
                     break;
 
                 case EWeaponType.Shovel:
                     // Integer division means a 1-damage shovel hit would be 0, so the Max keeps at
                     // least 1.
-                    num = Math.Max(pDamageInfo.damage / 2, 1);
+                    damage = Math.Max(pDamageInfo.damage / 2, 1);
                     break;
 
                 case EWeaponType.Sharp:
                     // The cast truncates, so 3 damage becomes 4 (4.5 rounded down).
-                    num = (int) (pDamageInfo.damage * 1.5f);
+                    damage = (int) (pDamageInfo.damage * 1.5f);
                     break;
 
                 default:
                     CDebug.LogError(pDamageInfo.weaponType + " neni definovany v DamageHandleri");
-                    num = 0;
+                    damage = 0;
                     break;
             }
-            Damage(num);
+            Damage(damage);
             // The source is recorded even when the hit did no damage.
             this.lastDamageSource = pDamageInfo.source;
         }

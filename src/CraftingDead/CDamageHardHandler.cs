@@ -17,38 +17,38 @@ namespace CraftingDead
         /// </summary>
         public override void Damage(DamageInfo pDamageInfo)
         {
-            int num;
+            int damage;
             switch (pDamageInfo.weaponType)
             {
                 case EWeaponType.Shovel:
                     // For example, 10 shovel damage gives 10/4 = 2.
-                    num = Math.Max(pDamageInfo.damage / 4, 1);
+                    damage = Math.Max(pDamageInfo.damage / 4, 1);
                     break;
 
                 case EWeaponType.Axe:
                 case EWeaponType.Sharp:
-                    num = Math.Max(pDamageInfo.damage / 8, 1);
+                    damage = Math.Max(pDamageInfo.damage / 8, 1);
                     break;
 
                 case EWeaponType.Hammer:
-                    num = Math.Max(pDamageInfo.damage / 2, 1);
+                    damage = Math.Max(pDamageInfo.damage / 2, 1);
                     break;
 
                 case EWeaponType.Pickaxe:
-                    num = pDamageInfo.damage;
+                    damage = pDamageInfo.damage;
                     break;
 
                 case EWeaponType.Hand:
                 case EWeaponType.Arrow:
-                    num = 0;
+                    damage = 0;
                     break;
 
                 default:
                     CDebug.LogError(pDamageInfo.weaponType + " neni definovany v DamageHandleri");
-                    num = 0;
+                    damage = 0;
                     break;
             }
-            Damage(num);
+            Damage(damage);
         }
     }
 }

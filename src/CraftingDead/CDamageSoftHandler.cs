@@ -17,41 +17,41 @@ namespace CraftingDead
         /// </summary>
         public override void Damage(DamageInfo pDamageInfo)
         {
-            int num;
+            int damage;
             switch (pDamageInfo.weaponType)
             {
                 case EWeaponType.Pickaxe:
                     // For example, 5 pickaxe damage gives 5/2 = 2.
-                    num = Math.Max(pDamageInfo.damage / 2, 1);
+                    damage = Math.Max(pDamageInfo.damage / 2, 1);
                     break;
 
                 case EWeaponType.Axe:
-                    num = Math.Max(pDamageInfo.damage / 8, 1);
+                    damage = Math.Max(pDamageInfo.damage / 8, 1);
                     break;
 
                 case EWeaponType.Hammer:
                 case EWeaponType.Sharp:
-                    num = Math.Max(pDamageInfo.damage / 4, 1);
+                    damage = Math.Max(pDamageInfo.damage / 4, 1);
                     break;
 
                 case EWeaponType.Shovel:
-                    num = pDamageInfo.damage;
+                    damage = pDamageInfo.damage;
                     break;
 
                 case EWeaponType.Hand:
-                    num = 1;
+                    damage = 1;
                     break;
 
                 case EWeaponType.Arrow:
-                    num = 0;
+                    damage = 0;
                     break;
 
                 default:
                     CDebug.LogError(pDamageInfo.weaponType + " neni definovany v DamageHandleri");
-                    num = 0;
+                    damage = 0;
                     break;
             }
-            Damage(num);
+            Damage(damage);
         }
     }
 }

@@ -17,41 +17,41 @@ namespace CraftingDead
         /// </summary>
         public override void Damage(DamageInfo pDamageInfo)
         {
-            int num;
+            int damage;
             switch (pDamageInfo.weaponType)
             {
                 case EWeaponType.Pickaxe:
-                    num = Math.Max(pDamageInfo.damage / 4, 1);
+                    damage = Math.Max(pDamageInfo.damage / 4, 1);
                     break;
 
                 case EWeaponType.Shovel:
                     // For example, 7 shovel damage gives 0, raised to 1 by the Max.
-                    num = Math.Max(pDamageInfo.damage / 8, 1);
+                    damage = Math.Max(pDamageInfo.damage / 8, 1);
                     break;
 
                 case EWeaponType.Hammer:
                 case EWeaponType.Sharp:
-                    num = Math.Max(pDamageInfo.damage / 2, 1);
+                    damage = Math.Max(pDamageInfo.damage / 2, 1);
                     break;
 
                 case EWeaponType.Axe:
-                    num = pDamageInfo.damage;
+                    damage = pDamageInfo.damage;
                     break;
 
                 case EWeaponType.Hand:
-                    num = 1;
+                    damage = 1;
                     break;
 
                 case EWeaponType.Arrow:
-                    num = 0;
+                    damage = 0;
                     break;
 
                 default:
                     CDebug.LogError(pDamageInfo.weaponType + " neni definovany v DamageHandleri");
-                    num = 0;
+                    damage = 0;
                     break;
             }
-            Damage(num);
+            Damage(damage);
         }
     }
 }
