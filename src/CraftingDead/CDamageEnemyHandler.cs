@@ -60,7 +60,7 @@ namespace CraftingDead
             {
                 // Damage is scaled by (125 - armor) / 125 using integer math. For example, 10
                 // damage at 100 armor gives 10*25/125 = 2, and at 0 armor gives all 10.
-                health -= (short) ((pRawDamage * (0x7d - armor)) / 0x7d);
+                health -= (short) ((pRawDamage * (125 - armor)) / 125);
                 if (health < 0)
                 {
                     health = 0;
