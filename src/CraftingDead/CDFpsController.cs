@@ -195,12 +195,12 @@ namespace CraftingDead {
         /// </summary>
         bool CanJumpOver(Vector3 pColliderPos) {
             var pos = transform.position;
-            CBlock rightBlock = world.GetBlock((CPosition3) pos, true);
-            if (rightBlock == null)
+            CBlock block = world.GetBlock((CPosition3) pos, true);
+            if (block == null)
                 return world.GetBlock((CPosition3) (pos + pColliderPos + CVector3.up), true) == null;
             else {
                 if (world.GetBlock((CPosition3) (pos + CVector3.up), true) == null) {
-                    if (rightBlock.blockData.hasMeshCollider) // quads for doors's fix
+                    if (block.blockData.hasMeshCollider) // quads for doors's fix
                         return true;
                     return world.GetBlock((CPosition3) (pos + pColliderPos + CVector3.up), true) == null && world.GetBlock((CPosition3) (pos + pColliderPos), true) != null;
                 }
@@ -283,8 +283,8 @@ namespace CraftingDead {
 
         bool IsStillOnClimbObj() {
             var pos = transform.position;
-            CBlock block = world.GetBlock((CPosition3) pos, true), rightBlock = block;
-            return block != null && rightBlock.type == EBlockType.WoodLadder;
+            CBlock block = world.GetBlock((CPosition3) pos, true);
+            return block != null && block.type == EBlockType.WoodLadder;
         }
     }
 }
