@@ -36,12 +36,12 @@ namespace CraftingDead
         {
             // Abs mirrors noise across the axes, so negative coordinates repeat the positive
             // pattern.
-            float pHeight = SimplexNoise.Generate(Math.Abs(pX * SIMPLEX_SCALE), Math.Abs(pZ * SIMPLEX_SCALE)) +
+            float noise = SimplexNoise.Generate(Math.Abs(pX * SIMPLEX_SCALE), Math.Abs(pZ * SIMPLEX_SCALE)) +
                 (float)Math.Sin((pX + pZ) * SIN_SCALE) + 2;
 
             // Sum ranges roughly 0 to 4 before dividing by 4. For example, with 5 to 30, a value
             // of 2 gives 2/4*25+5 = 17.
-            return (int)((pHeight / 4) * heightDifference + minHeight);
+            return (int)((noise / 4) * heightDifference + minHeight);
         }
     }
 }
