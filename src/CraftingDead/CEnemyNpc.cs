@@ -267,11 +267,11 @@ namespace CraftingDead {
         /// is night (full 360 view), or the player is inside the half visibility angle.
         /// </summary>
         protected virtual void NormalBehaviour() {
-            Vector3 vector = this.GetPlayerDirection(true);
-            if (this.canAttackAtPlayer && this.playerManager.alive && vector.magnitude < this.visibilityDistance) {
+            Vector3 playerDirection = this.GetPlayerDirection(true);
+            if (this.canAttackAtPlayer && this.playerManager.alive && playerDirection.magnitude < this.visibilityDistance) {
                 if (this.haveDirectRayToPlayer) {
                     this.SetDamageTarget(this.playerManager, false);
-                } else if (this.lastDamageWasFromPlayer || this.dayController.isNight || Vector3.Angle(vector, transform.forward) < this.visibilityAngle) {
+                } else if (this.lastDamageWasFromPlayer || this.dayController.isNight || Vector3.Angle(playerDirection, transform.forward) < this.visibilityAngle) {
                     this.StartFollowPlayer();
                 }
             } else if (!this.HaveSpace(2, size.y)) {
@@ -292,12 +292,12 @@ namespace CraftingDead {
             if (this.jumping) {
                 return;
             }
-            float num = this.GetPlayerDirection(true).magnitude;
-            if (this.playerManager.dead || num > this.visibilityDistance) {
+            float playerDistance = this.GetPlayerDirection(true).magnitude;
+            if (this.playerManager.dead || playerDistance > this.visibilityDistance) {
                 this.StopFollowingPlayer();
                 return;
             }
-            if (num > this.damageRange) {
+            if (playerDistance > this.damageRange) {
                 if (!this.OnPlayerOutOfDamageWhileFollowing()) {
                     return;
                 }
@@ -357,7 +357,7 @@ namespace CraftingDead {
                 return true;
             }
             RaycastHit raycastHit = this.FindRaycastHit(0, size.y, true);
-            if ((bool)raycastHit.collider) {
+            if (raycastHit.collider) {
                 DamagedObjectInfo damagedObjectInfo = CUtility.GetDamagedObjectInfo(raycastHit, gameController.world);
                 if (!(damagedObjectInfo.damageable is CEnemyNpc)) {
                     SetDamageTarget(damagedObjectInfo.damageable, true);
@@ -471,7 +471,7 @@ namespace CraftingDead {
             this.jumping = false;
             this.CastHeightRays();
             if (!this.IsColliderInFront()) {
-                if (this.frontObjectCounter >= 10) {
+                if (this.frontObjectCounter >= FRONT_OBJECT_COUNTER_MAX) {
                     this.SetIdle();
                 } else {
                     if (this.isPathFindingActive) {
@@ -505,13 +505,13 @@ namespace CraftingDead {
         /// 0.002 so standing always starts walking.
         /// </summary>
         protected virtual void MakeRandomDecisionInDay(bool pForced) {
-            float num = pForced ? UnityEngine.Random.Range(0f, 0.002f) : UnityEngine.Random.value;
+            float roll = pForced ? UnityEngine.Random.Range(0f, 0.002f) : UnityEngine.Random.value;
             switch (this.movingState) {
                 case EMovingState.Standing: {
-                        if (num < 0.001f) {
+                        if (roll < 0.001f) {
                             this.SetRandomLookingDirection(false);
                         }
-                        if (num < 0.002f) {
+                        if (roll < 0.002f) {
                             this.SetRandomLookingDirection(false);
                             this.MoveForward(EMovingState.Walking, false);
                             return;
@@ -519,11 +519,11 @@ namespace CraftingDead {
                         break;
                     }
                 case EMovingState.Walking: {
-                        if (num < 0.001f) {
+                        if (roll < 0.001f) {
                             this.SetIdle();
                             return;
                         }
-                        if (num < 0.002f) {
+                        if (roll < 0.002f) {
                             this.SetRandomLookingDirection(false);
                         }
                         break;
@@ -536,15 +536,15 @@ namespace CraftingDead {
         /// player.
         /// </summary>
         protected virtual void MakeRandomDecisionAtNight(bool pForced) {
-            float num = pForced ? UnityEngine.Random.Range(0f, 0.01f) : UnityEngine.Random.value;
+            float roll = pForced ? UnityEngine.Random.Range(0f, 0.01f) : UnityEngine.Random.value;
             switch (this.movingState) {
                 case EMovingState.Standing: {
-                        if (num < 0.005f) {
+                        if (roll < 0.005f) {
                             this.SetRandomLookingDirection(false);
                             this.MoveForward(EMovingState.Walking, false);
                             return;
                         }
-                        if (num < 0.01f) {
+                        if (roll < 0.01f) {
                             this.LookAtPlayer(false);
                             this.MoveForward(EMovingState.Walking, false);
                             return;
@@ -552,15 +552,15 @@ namespace CraftingDead {
                         break;
                     }
                 case EMovingState.Walking: {
-                        if (num < 0.0025f) {
+                        if (roll < 0.0025f) {
                             this.SetIdle();
                             return;
                         }
-                        if (num < 0.005f) {
+                        if (roll < 0.005f) {
                             this.SetRandomLookingDirection(false);
                             return;
                         }
-                        if (num < 0.01f) {
+                        if (roll < 0.01f) {
                             this.LookAtPlayer(false);
                         }
                         break;
@@ -582,10 +582,10 @@ namespace CraftingDead {
         /// </summary>
         protected void LookAtPlayer(bool pReverse = false) {
             if (pReverse) {
-                Vector3 vector = this.playerTransform.position;
-                vector.x = -vector.x;
-                vector.z = -vector.z;
-                this.SetLookingDirection(vector);
+                Vector3 mirroredPosition = this.playerTransform.position;
+                mirroredPosition.x = -mirroredPosition.x;
+                mirroredPosition.z = -mirroredPosition.z;
+                this.SetLookingDirection(mirroredPosition);
                 return;
             }
             this.SetLookingDirection(this.playerTransform.position);
