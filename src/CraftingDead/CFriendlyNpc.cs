@@ -49,7 +49,7 @@ namespace CraftingDead {
                 return;
             }
             if (!this.IsColliderInFront()) {
-                if (this.frontObjectCounter >= 10) {
+                if (this.frontObjectCounter >= FRONT_OBJECT_COUNTER_MAX) {
                     this.SetIdle();
                 } else {
                     this.SetRandomLookingDirection(false);
@@ -104,22 +104,22 @@ namespace CraftingDead {
         /// running states; eating ends on a 0.1 percent chance per tick.
         /// </summary>
         protected override void MakeRandomDecision(bool pForced = false) {
-            float num = pForced ? UnityEngine.Random.Range(0f, 0.004f) : UnityEngine.Random.value;
+            float roll = pForced ? UnityEngine.Random.Range(0f, 0.004f) : UnityEngine.Random.value;
             switch (this.movingState) {
                 case EMovingState.Standing: {
-                        if (num < 0.001f) {
+                        if (roll < 0.001f) {
                             this.SetRandomLookingDirection(false);
                             return;
                         }
-                        if (num < 0.002f) {
+                        if (roll < 0.002f) {
                             this.Eat();
                             return;
                         }
-                        if (num < 0.003f) {
+                        if (roll < 0.003f) {
                             this.MoveForward(true);
                             return;
                         }
-                        if (num < 0.004f) {
+                        if (roll < 0.004f) {
                             this.SetRandomLookingDirection(false);
                             this.MoveForward(false);
                             return;
@@ -127,37 +127,37 @@ namespace CraftingDead {
                         break;
                     }
                 case EMovingState.Walking: {
-                        if (num < 0.001f) {
+                        if (roll < 0.001f) {
                             this.SetIdle();
                             return;
                         }
-                        if (num < 0.002f) {
+                        if (roll < 0.002f) {
                             this.MoveForward(true);
                             return;
                         }
-                        if (num < 0.003f) {
+                        if (roll < 0.003f) {
                             this.Eat();
                             return;
                         }
-                        if (num < 0.004f) {
+                        if (roll < 0.004f) {
                             this.SetRandomLookingDirection(false);
                             return;
                         }
                         break;
                     }
                 case EMovingState.Running: {
-                        if (num < 0.002f) {
+                        if (roll < 0.002f) {
                             this.SetIdle();
                             return;
                         }
-                        if (num < 0.004f) {
+                        if (roll < 0.004f) {
                             this.MoveForward(false);
                             return;
                         }
                         break;
                     }
                 case EMovingState.Eating: {
-                        if (num < 0.001f) {
+                        if (roll < 0.001f) {
                             this.CompleteEat();
                             this.SetRandomLookingDirection(false);
                             this.MoveForward(false);
