@@ -51,9 +51,9 @@ namespace CraftingDead
 
 		void SetTextAlpha( float pAlpha )
 		{
-			var imageColor = text.color;
-			imageColor.a = pAlpha;
-			text.color = imageColor;
+			var textColor = text.color;
+			textColor.a = pAlpha;
+			text.color = textColor;
 		}
 	}
 }
