@@ -48,9 +48,9 @@ namespace CraftingDead
         {
             // Setting through the properties writes each value back to prefs and saves, so the
             // first run stores the defaults 50 and 40.
-            renderDistance = CPlayerPrefsX.GetFloat("renderDistance", 50);
-            touchSensitivity = CPlayerPrefsX.GetFloat("sensitivity", 40);
-            audioEnabled = CPlayerPrefsX.GetBool("audioEnabled", true);
+            renderDistance = CPlayerPrefsX.GetFloat("renderDistance", CConfigGame.Settings.C_DEFAULT_RENDER_DISTANCE);
+            touchSensitivity = CPlayerPrefsX.GetFloat("sensitivity", CConfigGame.Settings.C_DEFAULT_SENSITIVITY);
+            audioEnabled = CPlayerPrefsX.GetBool("audioEnabled", CConfigGame.Settings.C_DEFAULT_AUDIO_ENABLED);
         }
         #endregion
     }
