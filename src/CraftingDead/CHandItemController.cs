@@ -114,7 +114,7 @@ namespace CraftingDead {
       arrows = new List<GameObject>();
       // The pool size of ten must match the modulo in ShootArrow, or indices will skip or overrun
       // the list.
-      for (int from = 0; from < 10; from++) {
+      for (int i = 0; i < CConfigGame.Settings.C_DEFAULT_ARROW_COUNT; i++) {
         var newArrow = Instantiate(arrowPrefab);
         newArrow.SetActive(false);
         newArrow.transform.SetParent(container.transform);
@@ -138,8 +138,7 @@ namespace CraftingDead {
     private void ShowWeapon(int pWeaponIndex) {
       weaponIndex = pWeaponIndex;
       for (int index = 0; index < weapons.Length; index++) {
-        var boolean = index == pWeaponIndex;
-        weapons[index].SetActive(boolean);
+        weapons[index].SetActive(index == pWeaponIndex);
       }
       // Runs after weaponType is set, so the crosshair reflects the newly held item.
       crosshair.SetActive(IsBowInHand);
@@ -199,8 +198,7 @@ namespace CraftingDead {
       RaycastHit hit;
       // Short one-unit check at the spawn point so an arrow starting inside something hits it
       // directly rather than being launched through it.
-      var boolean = Physics.Raycast(new Ray(position, actualArrow.transform.forward), out hit, 1f, LayerMasks.ProjectileCollision, QueryTriggerInteraction.Ignore);
-      if (boolean) {
+      if (Physics.Raycast(new Ray(position, actualArrow.transform.forward), out hit, 1f, LayerMasks.ProjectileCollision, QueryTriggerInteraction.Ignore)) {
         var info = CUtility.GetDamagedObjectInfo(hit, SolvoTix.CSingleton<CInGameController>.Instance.world);
         // Nothing damageable, or hard or immortal targets: the arrow is deactivated, the pool slot
         // is not advanced and false is returned.
@@ -214,7 +212,7 @@ namespace CraftingDead {
       nextArrow++;
       // Wraps the pool index, for example nine plus one becomes zero, so the oldest arrow is
       // reused.
-      nextArrow %= 10;
+      nextArrow %= CConfigGame.Settings.C_DEFAULT_ARROW_COUNT;
       return true;
     }
 
