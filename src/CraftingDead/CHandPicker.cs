@@ -78,7 +78,7 @@ namespace CraftingDead
         protected float npcDistance
         {
             // With an empty hand the reach is 9 units; otherwise the held item's own range.
-            get { return handBlock == null ? 9.0f : handBlock.range; }
+            get { return handBlock == null ? CConfigGame.Player.C_DEFAULT_HAND_RANGE : handBlock.range; }
         }
 
         private bool isDraggingJoystick { get { return  joystick.IsJoystickHolded();} }
@@ -260,12 +260,12 @@ namespace CraftingDead
                     {
                         case EBlockType.Chest:
 
-                            CObjectChest tempChest = world.currentChest;
+                            CObjectChest previousChest = world.currentChest;
                             CObjectChest currentMapChest = world.GetChest(block.globalPosition);
 
                             // Item prefabs of another chest are unloaded before switching so its
                             // items do not mix into this one.
-                            if (!ReferenceEquals(tempChest, currentMapChest))
+                            if (!ReferenceEquals(previousChest, currentMapChest))
                             {
                                 inGameController.chestMenu.chestChestMenuScript.UnloadAllItemPrefabs();
                             }
