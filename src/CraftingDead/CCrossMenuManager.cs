@@ -59,7 +59,7 @@ public class CCrossMenuManager : CMonoBehaviour
         for (int i = 0; i < tabsObject.Length; i++)
         {
             RectTransform rect = (RectTransform) tabsObject[i].transform;
-            ((RectTransform)tabsObject[i].transform).sizeDelta = new Vector2(rect.sizeDelta.x + difference, rect.sizeDelta.y);
+            rect.sizeDelta = new Vector2(rect.sizeDelta.x + difference, rect.sizeDelta.y);
         }
 
         // Tab 2 is the block inventory, which IsInventoryOpen checks for.
