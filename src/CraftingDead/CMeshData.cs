@@ -16,14 +16,14 @@ namespace CraftingDead
         private const int C_COLLIDER_MESH_SIZE = 0x7d00;
         private const int C_SOLID_MESH_SIZE = 0x7d00;
         private const int C_TRANSPARENT_MESH_SIZE = 0x3e8;
-        public readonly List<int> colTriangles = new List<int>(0x7d00);
-        public readonly List<Vector3> colVertices = new List<Vector3>(0x7d00);
-        public readonly List<int> triangles = new List<int>(0x7d00);
-        public readonly List<Vector2> uv = new List<Vector2>(0x7d00);
-        public readonly List<int> trianglesTransparent = new List<int>(0x3e8);
-        public readonly List<Vector2> uvTransparent = new List<Vector2>(0x3e8);
-        public readonly List<Vector3> vertices = new List<Vector3>(0x7d00);
-        public readonly List<Vector3> verticesTransparent = new List<Vector3>(0x3e8);
+        public readonly List<int> colTriangles = new List<int>(C_COLLIDER_MESH_SIZE);
+        public readonly List<Vector3> colVertices = new List<Vector3>(C_COLLIDER_MESH_SIZE);
+        public readonly List<int> triangles = new List<int>(C_SOLID_MESH_SIZE);
+        public readonly List<Vector2> uv = new List<Vector2>(C_SOLID_MESH_SIZE);
+        public readonly List<int> trianglesTransparent = new List<int>(C_TRANSPARENT_MESH_SIZE);
+        public readonly List<Vector2> uvTransparent = new List<Vector2>(C_TRANSPARENT_MESH_SIZE);
+        public readonly List<Vector3> vertices = new List<Vector3>(C_SOLID_MESH_SIZE);
+        public readonly List<Vector3> verticesTransparent = new List<Vector3>(C_TRANSPARENT_MESH_SIZE);
 
         /// <summary>
         /// Only the x and y of each Vector3 are kept by the cast to Vector2.
