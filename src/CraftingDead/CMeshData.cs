@@ -182,13 +182,13 @@ namespace CraftingDead
                 vertices.Add(vertex2);
                 vertices.Add(vertex3);
                 vertices.Add(vertex4);
-                int num2 = vertices.Count;
-                triangles.Add(num2 - 4);
-                triangles.Add(num2 - 3);
-                triangles.Add(num2 - 2);
-                triangles.Add(num2 - 4);
-                triangles.Add(num2 - 2);
-                triangles.Add(num2 - 1);
+                int count = vertices.Count;
+                triangles.Add(count - 4);
+                triangles.Add(count - 3);
+                triangles.Add(count - 2);
+                triangles.Add(count - 4);
+                triangles.Add(count - 2);
+                triangles.Add(count - 1);
                 uv.Add(uv1);
                 uv.Add(uv2);
                 uv.Add(uv3);
@@ -242,10 +242,10 @@ namespace CraftingDead
                     vertices.Add(vertex1);
                     vertices.Add(vertex2);
                     vertices.Add(vertex3);
-                    int num2 = vertices.Count;
-                    triangles.Add(num2 - 3);
-                    triangles.Add(num2 - 2);
-                    triangles.Add(num2 - 1);
+                    int count = vertices.Count;
+                    triangles.Add(count - 3);
+                    triangles.Add(count - 2);
+                    triangles.Add(count - 1);
                 }
             }
             if (pGenerateCollider)
@@ -253,10 +253,10 @@ namespace CraftingDead
                 colVertices.Add(vertex1);
                 colVertices.Add(vertex2);
                 colVertices.Add(vertex3);
-                int num3 = colVertices.Count;
-                colTriangles.Add(num3 - 3);
-                colTriangles.Add(num3 - 2);
-                colTriangles.Add(num3 - 1);
+                int count = colVertices.Count;
+                colTriangles.Add(count - 3);
+                colTriangles.Add(count - 2);
+                colTriangles.Add(count - 1);
             }
         }
 
@@ -288,13 +288,13 @@ namespace CraftingDead
                     vertices.Add(vertex2);
                     vertices.Add(vertex3);
                     vertices.Add(vertex4);
-                    int num2 = vertices.Count;
-                    triangles.Add(num2 - 4);
-                    triangles.Add(num2 - 3);
-                    triangles.Add(num2 - 2);
-                    triangles.Add(num2 - 4);
-                    triangles.Add(num2 - 2);
-                    triangles.Add(num2 - 1);
+                    int count = vertices.Count;
+                    triangles.Add(count - 4);
+                    triangles.Add(count - 3);
+                    triangles.Add(count - 2);
+                    triangles.Add(count - 4);
+                    triangles.Add(count - 2);
+                    triangles.Add(count - 1);
                 }
             }
             if (pGenerateCollider)
@@ -303,13 +303,13 @@ namespace CraftingDead
                 colVertices.Add(vertex2);
                 colVertices.Add(vertex3);
                 colVertices.Add(vertex4);
-                int num3 = colVertices.Count;
-                colTriangles.Add(num3 - 4);
-                colTriangles.Add(num3 - 3);
-                colTriangles.Add(num3 - 2);
-                colTriangles.Add(num3 - 4);
-                colTriangles.Add(num3 - 2);
-                colTriangles.Add(num3 - 1);
+                int count = colVertices.Count;
+                colTriangles.Add(count - 4);
+                colTriangles.Add(count - 3);
+                colTriangles.Add(count - 2);
+                colTriangles.Add(count - 4);
+                colTriangles.Add(count - 2);
+                colTriangles.Add(count - 1);
             }
         }
 
