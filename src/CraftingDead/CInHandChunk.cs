@@ -146,20 +146,20 @@ namespace CraftingDead
                     // The block's mesh is built at (0,1,0), the same offset used for prefab
                     // instances in SetBlock.
                     SDirectionInfo dirInfo = new SDirectionInfo(playerManager.frontSide, playerManager.rotationX, playerManager.rotationZ);
-                    Vector3 vector2 = new Vector3(0f, 1f, 0f);
-                    blockData.FaceDataUp(vector2, meshData, ref dirInfo, false);
-                    blockData.FaceDataDown(vector2, meshData, ref dirInfo, false);
-                    blockData.FaceDataNorth(vector2, meshData, ref dirInfo, false);
-                    blockData.FaceDataSouth(vector2, meshData, ref dirInfo, false);
-                    blockData.FaceDataEast(vector2, meshData, ref dirInfo, false);
-                    blockData.FaceDataWest(vector2, meshData, ref dirInfo, false);
+                    Vector3 blockPosition = new Vector3(0f, 1f, 0f);
+                    blockData.FaceDataUp(blockPosition, meshData, ref dirInfo, false);
+                    blockData.FaceDataDown(blockPosition, meshData, ref dirInfo, false);
+                    blockData.FaceDataNorth(blockPosition, meshData, ref dirInfo, false);
+                    blockData.FaceDataSouth(blockPosition, meshData, ref dirInfo, false);
+                    blockData.FaceDataEast(blockPosition, meshData, ref dirInfo, false);
+                    blockData.FaceDataWest(blockPosition, meshData, ref dirInfo, false);
                     // Diagonal faces are only added for blocks that have empty spaces.
                     if (blockData.hasEmptySpaces)
                     {
-                        blockData.FaceDataLeftBackDiagonal(vector2, meshData, ref dirInfo, false);
-                        blockData.FaceDataLeftFrontDiagonal(vector2, meshData, ref dirInfo, false);
-                        blockData.FaceDataRightBackDiagonal(vector2, meshData, ref dirInfo, false);
-                        blockData.FaceDataRightFrontDiagonal(vector2, meshData, ref dirInfo, false);
+                        blockData.FaceDataLeftBackDiagonal(blockPosition, meshData, ref dirInfo, false);
+                        blockData.FaceDataLeftFrontDiagonal(blockPosition, meshData, ref dirInfo, false);
+                        blockData.FaceDataRightBackDiagonal(blockPosition, meshData, ref dirInfo, false);
+                        blockData.FaceDataRightFrontDiagonal(blockPosition, meshData, ref dirInfo, false);
                     }
                 }
             }
