@@ -193,7 +193,7 @@ namespace CraftingDead
             CBitField64 chunksProcessed = (ulong)0;
 
             // Columns already generated are reloaded; editor map loads skip the last storage flag.
-            if (world.allProcessedChunks2D.TryGetValue(new CPosition2(pChunkPosX / 10, pChunkPosZ / 10), out chunksProcessed)) //Chunky jsou vygenerovane
+            if (world.allProcessedChunks2D.TryGetValue(new CPosition2(pChunkPosX / CChunk.LENGTH, pChunkPosZ / CChunk.LENGTH), out chunksProcessed)) //Chunky jsou vygenerovane
             {
                 storage.LoadVerticalChunks(pChunkPosX, pChunkPosZ, chunksProcessed, world, ESource.InitLoader, !world.EditorLoadMap);
                 return;

@@ -248,7 +248,7 @@ namespace CraftingDead {
             // ground NPCs are below.
             if (npc.typeOfMove == EMovingType.Flying) {
                 var pos2 = new CPosition2(CWorld.GetClosestChunkCoord(pPosition.x), CWorld.GetClosestChunkCoord(pPosition.z));
-                if (world.currentProcessedChunks2D.Contains(new CPosition2(pos2.x / 10, pos2.y / 10)))
+                if (world.currentProcessedChunks2D.Contains(new CPosition2(pos2.x / CChunk.LENGTH, pos2.y / CChunk.LENGTH)))
                     OnNpcGenerated(npc);
                 else {
                     npcToActivate.Add(pos2, npc);
@@ -308,7 +308,7 @@ namespace CraftingDead {
 
         public void RemoveNpcsAtChunk(CPosition3 pChunkPos) {
             // Covers a span of 10 on each axis from the chunk origin, with no upper bound on y.
-            var maxPos = (CPosition3) new Vector3(pChunkPos.x + 10, pChunkPos.y + 10, pChunkPos.z + 10);
+            var maxPos = (CPosition3) new Vector3(pChunkPos.x + CChunk.LENGTH, pChunkPos.y + CChunk.LENGTH, pChunkPos.z + CChunk.LENGTH);
             for (int i = npcList.Count - 1; i >= 0; i--) {
                 var npc = npcList[i];
                 var pos = npc.transform.position;
