@@ -370,11 +370,11 @@ namespace CraftingDead {
             SetPauseMovement(!firstPersonController.enabled);
         }
 
-        public void SetPauseMovement(bool pPause) {
-            // Despite its name, the argument enables movement: true turns the controller on.
-            firstPersonController.enabled = pPause;
+        public void SetPauseMovement(bool pEnableMovement) {
+            // Despite the method's name, the argument enables movement: true turns the controller on.
+            firstPersonController.enabled = pEnableMovement;
             // Touch input is reset whenever movement stops, so held touches do not carry over.
-            if(!pPause)
+            if(!pEnableMovement)
                 firstPersonController.touchController.Reset();
         }
     }
