@@ -680,8 +680,8 @@ namespace CraftingDead
                     LeanTween.rotateLocal(gameObject, transform.localRotation.eulerAngles + 90 * Vector3.left, 1f);
                     break;
                 case EMovingType.FourLegs:
-                    Vector3 left = UnityEngine.Random.value < 0.5f ? Vector3.forward : Vector3.back;
-                    LeanTween.rotateLocal(gameObject, transform.localRotation.eulerAngles + 90 * left, 1f);
+                    Vector3 fallAxis = UnityEngine.Random.value < 0.5f ? Vector3.forward : Vector3.back;
+                    LeanTween.rotateLocal(gameObject, transform.localRotation.eulerAngles + 90 * fallAxis, 1f);
                     break;
                 case EMovingType.Flying:
                     body.useGravity = true;
