@@ -258,14 +258,14 @@ namespace CraftingDead {
             // nastaveni scrollbaru
             // v ose X ubrano z prave strany bloku x == END_POS_X25
             // v ose ubrano y >= 25, coz je optimalni vyska pro pouziti
-            Vector3 vA = itemsTableTransform.sizeDelta;
+            Vector3 tableSize = itemsTableTransform.sizeDelta;
             // Rows are counted from every cell, hidden ones included, plus one spare row; 10 cells
             // with 4 columns give 2.5 + 1 = 3.5 rows.
-            vA.y = inventoryItemList.Count / (float) columns + 1;
+            tableSize.y = inventoryItemList.Count / (float) columns + 1;
             // Each row is given 74 units of height, and 25 is added as a margin at the bottom of
             // the scroll area.
-            vA.y = vA.y * 74 + ( itemsTableTransform.parent as RectTransform ).rect.y + 25f;
-            itemsTableTransform.sizeDelta = vA;
+            tableSize.y = tableSize.y * 74 + ( itemsTableTransform.parent as RectTransform ).rect.y + 25f;
+            itemsTableTransform.sizeDelta = tableSize;
         }
 
         /// <summary>
