@@ -194,12 +194,12 @@ namespace CraftingDead {
         /// GetRandomNPC returns None and GenerateNPC refuses.
         /// </summary>
         public bool GenerateRandomNPC(ENpcCategory pCategory, Vector3 pPosition, bool pCheckDownBlocks = true) {
-            var array = CConfigGame.NPC.npcCategoriesData[pCategory];
+            var categoryTypes = CConfigGame.NPC.npcCategoriesData[pCategory];
             var possibles = new List<KeyValuePair<ENpcType, SNpcGeneratorData>>();
             var list = possibleNpcsToGenerate;
             for (int i = 0; i < list.Count; i++) {
                 var data = list[i];
-                foreach (var type in array) {
+                foreach (var type in categoryTypes) {
                     if (data.Key == type) {
                         possibles.Add(data);
                         break;
