@@ -47,8 +47,7 @@ namespace CraftingDead {
 		public void PulseHealth() {
 			// Grows over pulseTime and then shrinks back over the same time, so one pulse takes
 			// twice pulseTime, 6 seconds by default.
-			LTDescr LTD = LeanTween.scale( healthIcon, maxScaleVec, pulseTime );
-			LTD.setOnComplete( () => {
+			LeanTween.scale( healthIcon, maxScaleVec, pulseTime ).setOnComplete( () => {
 				LeanTween.scale( healthIcon, origScaleVec, pulseTime );
 			} );
 		}
@@ -57,8 +56,7 @@ namespace CraftingDead {
 		/// Pulsace zbroje
 		/// </summary>
 		public void PulseArmor() {
-			LTDescr LTD = LeanTween.scale( armorIcon, maxScaleVec, pulseTime );
-			LTD.setOnComplete( () => {
+			LeanTween.scale( armorIcon, maxScaleVec, pulseTime ).setOnComplete( () => {
 				LeanTween.scale( armorIcon, origScaleVec, pulseTime );
 			} );
 		}

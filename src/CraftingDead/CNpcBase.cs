@@ -689,8 +689,7 @@ namespace CraftingDead
             }
             // The fade takes 3 s, and Destroy follows 1 s after it, so a body stays about 4 s
             // after death.
-            LTDescr alpha = LeanTween.alpha(meshRenderer.gameObject, 0, DEATH_FADE_TIME);
-            alpha.setOnComplete(() =>
+            LeanTween.alpha(meshRenderer.gameObject, 0, DEATH_FADE_TIME).setOnComplete(() =>
             {
                 this.Timer(Destroy, 1f);
             });
