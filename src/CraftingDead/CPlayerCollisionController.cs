@@ -6,12 +6,12 @@ namespace CraftingDead
     {
         private void OnTriggerEnter(Collider pCollider)
         {
-            CEnemyNpc aenemy = pCollider.GetComponent<CEnemyNpc>();
+            CEnemyNpc enemy = pCollider.GetComponent<CEnemyNpc>();
             
             // Any enemy entering the player's trigger turns to face the player's position.
-            if (aenemy.IsNotNull())
+            if (enemy.IsNotNull())
             {
-                aenemy.SetLookingDirection(transform.position);
+                enemy.SetLookingDirection(transform.position);
 			}
         }
     }
