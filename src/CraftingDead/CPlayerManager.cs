@@ -106,9 +106,9 @@ namespace CraftingDead
 			serializedPlayer = new CSerializedPlayer()
 				.Init();
 
-			var rgb = GetComponent<Rigidbody>();
-			if (rgb)
-				rgb.freezeRotation = true;
+			var body = GetComponent<Rigidbody>();
+			if (body)
+				body.freezeRotation = true;
 		}
 
 		/// <summary>
@@ -118,7 +118,7 @@ namespace CraftingDead
 		/// </summary>
 		public void Init( bool pRespawned = false )
 		{
-			InitHealth( 100, 0 );
+			InitHealth( CConfigGame.Player.C_START_HEALTH, CConfigGame.Player.C_START_ARMOR );
 
 			healthAdButtonController.Init();
 
@@ -467,7 +467,7 @@ namespace CraftingDead
 		/// </summary>
 		public void Respawn()
 		{
-			InitHealth( 100, 0 );
+			InitHealth( CConfigGame.Player.C_START_HEALTH, CConfigGame.Player.C_START_ARMOR );
 			hudFilterController.Reset();
 
 			handChunk.RemoveBlock();
@@ -639,8 +639,7 @@ namespace CraftingDead
 		{
 			if( pBlock != null && pBlock.isSpikes )
 			{
-				var weaponInfo = pBlock.weaponInfo;
-				GetDamage( weaponInfo.CreateDamageInfo() );
+				GetDamage( pBlock.weaponInfo.CreateDamageInfo() );
 
 				// spikes damage
 				pBlock.GetDamage( spikesDamageInfo );
