@@ -35,8 +35,8 @@ namespace CraftingDead
 
         public bool GeneratePoi(CWorld pWorld, CPosition3 pBlockPosition, string pPoiName)
         {
-            SPoiPosInfo pPoiInfo;
-            return GeneratePoi(pWorld, pBlockPosition, pPoiName, out pPoiInfo);
+            SPoiPosInfo poiInfo;
+            return GeneratePoi(pWorld, pBlockPosition, pPoiName, out poiInfo);
         }
 
         public bool GeneratePoi(CWorld pWorld, CPosition3 pBlockPosition, string pPoiName, out SPoiPosInfo pPoiInfo)
@@ -136,25 +136,25 @@ namespace CraftingDead
             {
                 CChunk chunk = chunkPair.Value;
 
-                int pMinX = System.Math.Abs(chunk.position.x < -chunksVisibility ? chunk.position.x + chunksVisibility : 0);
+                int minX = System.Math.Abs(chunk.position.x < -chunksVisibility ? chunk.position.x + chunksVisibility : 0);
 
-                int pMaxX = chunk.position.x + CConstants.cChunkSize > chunksVisibility ? pMinX + (chunksVisibility - chunk.position.x) : 10;
+                int maxX = chunk.position.x + CConstants.cChunkSize > chunksVisibility ? minX + (chunksVisibility - chunk.position.x) : CConstants.cChunkSize;
 
-                int pMinZ = System.Math.Abs(chunk.position.z < -chunksVisibility ? chunk.position.z + chunksVisibility : 0);
+                int minZ = System.Math.Abs(chunk.position.z < -chunksVisibility ? chunk.position.z + chunksVisibility : 0);
 
-                int pMaxZ = chunk.position.z + CConstants.cChunkSize > chunksVisibility ? pMinZ + (chunksVisibility - chunk.position.z) : 10;
+                int maxZ = chunk.position.z + CConstants.cChunkSize > chunksVisibility ? minZ + (chunksVisibility - chunk.position.z) : CConstants.cChunkSize;
 
                 // not generated edges of chunk to visibility 
                 // and always deleting all height blocks
                 // just to quess what env is there.
 
-                for (int x = pMinX; x < pMaxX; x++)
+                for (int x = minX; x < maxX; x++)
                 {
-                    for (int z = pMinZ; z < pMaxZ; z++)
+                    for (int z = minZ; z < maxZ; z++)
                     {
-                        CBlock noneedtoeveninit = chunk.GetBlock(x, 0, z, false);
+                        CBlock bottomBlock = chunk.GetBlock(x, 0, z, false);
                         // Bedrock is skipped where grass already covers the bottom layer.
-                        if (noneedtoeveninit == null || noneedtoeveninit.type != EBlockType.Grass)// dont draw under grass top layer!
+                        if (bottomBlock == null || bottomBlock.type != EBlockType.Grass)// dont draw under grass top layer!
                             inGamemanager.world.CreateBlock(EBlockType.DarkMaterial, chunk.position.x + x, 0, chunk.position.z + z, SDirectionInfo.defaultDirection, ESource.PoiGenerator);
                     }
                 }
@@ -163,14 +163,14 @@ namespace CraftingDead
                 {
                     for (int z = 0; z < CConstants.cChunkSize; z++)
                     {
-                        for (int y = 0; y < 10; y++)
+                        for (int y = 0; y < CConstants.cChunkSize; y++)
                         {
                             // The bottom layer of a chunk based at height 0 is kept.
                             if (y == 0 && (int)chunk.transform.position.y == 0) {
                                 continue; // bedrock below zero!
                             }
-                            CBlock hasBlock = chunk.GetBlock(x, y, z, false);
-                            if (hasBlock != null)
+                            CBlock block = chunk.GetBlock(x, y, z, false);
+                            if (block != null)
                             {
                                 chunk.RemoveBlock(new CPosition3(x, y, z), ESource.PoiGenerator);
                             }
