@@ -220,7 +220,7 @@ namespace CraftingDead {
             CastHeightRays();
             if (!IsColliderInFront()) {
                 // nenarazili sme na ziadnu stenu
-                if (frontObjectCounter >= 10)
+                if (frontObjectCounter >= FRONT_OBJECT_COUNTER_MAX)
                     SetIdle();
                 else if (isPathFindingActive)
                     FindOtherWay();
