@@ -99,7 +99,7 @@ namespace CraftingDead
             }
         };
 
-        private readonly WaitCallback jsonReadChunkCallback2 = args =>
+        private readonly WaitCallback jsonReadChunkByPositionCallback = args =>
         {
             JsonLoadChunkArgsByPosition jsonLoadChunkArgs = (JsonLoadChunkArgsByPosition)args;
             // The file name is built when the job runs, from the current world folder, so a queued
@@ -623,21 +623,21 @@ namespace CraftingDead
         private void LoadVerticalChunksNew(int pChunkPosX, int pChunkPosZ, CBitField64 pChunksMap, CWorld pWorld, ESource pSource, bool isSave)
         {
             Log("CStorage.LoadVerticalChunksNew: [" + pChunkPosX + ", " + pChunkPosZ + "]");
-            CPosition3 pChunkPosition = new CPosition3(pChunkPosX, 0, pChunkPosZ);
+            CPosition3 chunkPosition = new CPosition3(pChunkPosX, 0, pChunkPosZ);
             // Bit i stands for the chunk at y = i*10, so bit 2 loads y = 20 and bit 63 loads y =
             // 630. Levels load from the top down.
             for (int i = 63; i >= 0; i--)
             {
                 if (pChunksMap.GetBit(i))
                 {
-                    pChunkPosition.y = i*10;
+                    chunkPosition.y = i*CChunk.LENGTH;
                     if (isSave)
                     {
-                        LoadChunkFromSave(pWorld, pChunkPosition, pSource);
+                        LoadChunkFromSave(pWorld, chunkPosition, pSource);
                     }
                     else
                     {
-                        LoadChunkFromMap(pWorld, pChunkPosition, pSource);
+                        LoadChunkFromMap(pWorld, chunkPosition, pSource);
                     }
                 }
             }
@@ -654,16 +654,16 @@ namespace CraftingDead
                 while (chunkPosition.y < 64)
                 {
                     LoadChunkFromSave(pWorld, chunkPosition, pSource);
-                    chunkPosition.y += 10;
+                    chunkPosition.y += CChunk.LENGTH;
                 }
             }
             else
             {
-                CPosition3 chunkPosition2 = new CPosition3(pChunkPosX, 0, pChunkPosZ);
-                while (chunkPosition2.y < 64)
+                CPosition3 chunkPosition = new CPosition3(pChunkPosX, 0, pChunkPosZ);
+                while (chunkPosition.y < 64)
                 {
-                    LoadChunkFromMap(pWorld, chunkPosition2, pSource);
-                    chunkPosition2.y += 10;
+                    LoadChunkFromMap(pWorld, chunkPosition, pSource);
+                    chunkPosition.y += CChunk.LENGTH;
                 }
             }
         }
@@ -709,10 +709,10 @@ namespace CraftingDead
             List<string> list = new List<string>();
             if (Directory.Exists(mapFolderName))
             {
-                string[] files = Directory.GetDirectories(mapFolderName);
-                foreach (string file in files)
+                string[] folders = Directory.GetDirectories(mapFolderName);
+                foreach (string folder in folders)
                 {
-                    list.Add(new DirectoryInfo(file).Name);
+                    list.Add(new DirectoryInfo(folder).Name);
                 }
             }
             return list;
@@ -765,7 +765,7 @@ namespace CraftingDead
                 action = str => pOnLoadAction(JsonUtility.FromJson<CSerializedChunk>(str)),
                 position = pChunkPosition
             };
-            threadManager.InvokeAsync(jsonReadChunkCallback2, loadArgs);
+            threadManager.InvokeAsync(jsonReadChunkByPositionCallback, loadArgs);
         }
 
         private void LoadJsonChunkData(string pSaveFile, Action<CSerializedChunk> pOnLoadAction)
