@@ -89,7 +89,7 @@ namespace CraftingDead
 			var containerSizeDelta = containerTransform.sizeDelta;
 			// Height grows by BUTTON_HEIGHT per row, as the buttons are spaced, recalculated for
 			// every button, so the last button sets the final size.
-			containerSizeDelta.y = (pPoiIndex/2 + 1)*BUTTON_HEIGHT + ((RectTransform)(Transform)containerTransform.parent).rect.y - 30;
+			containerSizeDelta.y = (pPoiIndex/2 + 1)*BUTTON_HEIGHT + ((RectTransform)containerTransform.parent).rect.y - 30;
 			containerTransform.sizeDelta = containerSizeDelta;
 
 			// Add button to reference
