@@ -77,8 +77,7 @@ namespace CraftingDead
             serializedChests.chests.Clear();
             foreach (var kvp in pWorld.chestMap)
             {
-                CObjectChest chest = kvp.Value;
-                serializedChests.chests.Add(chest.Save());
+                serializedChests.chests.Add(kvp.Value.Save());
             }
             
             seconds = pDayController.seconds;
