@@ -20,9 +20,9 @@ namespace CraftingDead {
             }
         }
 
-        public void SetText( int pText ) {
+        public void SetText( int pNumber ) {
             try {
-                numberText.text = pText.ToString();
+                numberText.text = pNumber.ToString();
             } catch ( System.Exception ex ) {
                 Debug.LogError( "SetText: " + ex.Message );
             }
