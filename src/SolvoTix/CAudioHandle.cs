@@ -80,8 +80,7 @@ namespace SolvoTix
         {
             // Every source is a component on the same GameObject, so all of them share its
             // position.
-            AudioSource newSource = soundSource.AddComponent<AudioSource>();
-            return newSource;
+            return soundSource.AddComponent<AudioSource>();
         }
 
         void PlaySound(AudioSource pSource, TEnumCat pCategoryId, int pId, bool pIs2D, bool pLoop)
