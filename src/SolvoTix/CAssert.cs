@@ -25,10 +25,9 @@ namespace SolvoTix
             // reference.
             if (_obj == null)
             {
-                string log = StackTrace();
                 // The transform is passed as log context so the editor can highlight it; with null
                 // there is none.
-                Debug.LogError(log, _transform);
+                Debug.LogError(StackTrace(), _transform);
             }
         }
 
@@ -41,8 +40,7 @@ namespace SolvoTix
             // Only the array reference is checked; null elements inside it are not reported.
             if (_obj == null)
             {
-                string log = StackTrace();
-                Debug.LogError(log);
+                Debug.LogError(StackTrace());
             }
         }
 
@@ -69,9 +67,8 @@ namespace SolvoTix
         /// </summary>
         static string StackTrace()
         {
-            string strLog = "Null reference in "
+            return "Null reference in "
                     + UnityEngine.StackTraceUtility.ExtractStackTrace();
-            return strLog;
         }
 
     }
