@@ -237,14 +237,14 @@ namespace SolvoTix
             if (installed)
                 return true;
 
-            AndroidJavaObject javaClass = null;
+            AndroidJavaObject launchIntent = null;
             try
             {
                 AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
                 AndroidJavaObject packageManager = activity.Call<AndroidJavaObject>("getPackageManager");
                 Debug.Log(" ********LaunchOtherApp ");
-                javaClass = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", bundleId);
+                launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", bundleId);
                 packageManager.Dispose();
                 activity.Dispose();
                 jc.Dispose();
@@ -254,10 +254,10 @@ namespace SolvoTix
                 Debug.Log("exception" + e.Message);
             }
 
-            if (javaClass == null)
+            if (launchIntent == null)
                 return false;
 
-            javaClass.Dispose();
+            launchIntent.Dispose();
             return true;
         }
 
