@@ -90,9 +90,9 @@ namespace SolvoTix.Mobile
                 {
                     // Shake is added after smoothing, so it is also stored as the previous
                     // rotation and feeds next frame's blend.
-                    var o = painHud.shakeController.shakeOffset;
-                    camRotation.x += o.y;
-                    camRotation.y += o.x;
+                    var shakeOffset = painHud.shakeController.shakeOffset;
+                    camRotation.x += shakeOffset.y;
+                    camRotation.y += shakeOffset.x;
                 }
 
                 // Pitch goes on the camera and yaw on the body so the body stays upright; the
