@@ -95,11 +95,11 @@ namespace SolvoTix
     /// <summary>
     /// Zastavi zapnuty casovac
     /// </summary>
-    public static void StopTimer(this MonoBehaviour pMono, IEnumerator pDelegate)
+    public static void StopTimer(this MonoBehaviour pMono, IEnumerator pTimer)
     {
       // Needs the same MonoBehaviour that started the coroutine, and stopping it does nothing once
       // it has finished.
-      pMono.StopCoroutine(pDelegate);
+      pMono.StopCoroutine(pTimer);
     }
   }
 }
