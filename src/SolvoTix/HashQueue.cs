@@ -13,9 +13,9 @@ namespace SolvoTix
     private readonly Queue<T> queue;
     private readonly HashSet<T> hashSet;
 
-    public HashQueue(int count = 0, IEqualityComparer<T> pEqualityComparer = null)
+    public HashQueue(int pCapacity = 0, IEqualityComparer<T> pEqualityComparer = null)
     {
-      queue = new Queue<T>(count);
+      queue = new Queue<T>(pCapacity);
       hashSet = new HashSet<T>(pEqualityComparer);
     }
 
