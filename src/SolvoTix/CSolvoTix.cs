@@ -98,8 +98,7 @@ namespace SolvoTix
     /// </summary>
     public static T RandomEnumValue<T>()
     {
-      var v = Enum.GetValues(typeof(T));
-      return RandomEnumValue<T>(v);
+      return RandomEnumValue<T>(Enum.GetValues(typeof(T)));
     }
 
 
