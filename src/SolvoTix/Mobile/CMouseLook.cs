@@ -189,13 +189,13 @@ namespace SolvoTix.Mobile
             q.w = 1.0f;
 
             //Zmen radiány na stupne.
-            float angleX = 2.0F * 57.29578F * Mathf.Atan( q.x );
+            float angleX = 2.0F * Mathf.Rad2Deg * Mathf.Atan( q.x );
 
             // Example: x = tan(50°) gives 100°, clamped to 90°, and written back as tan(45°) = 1.
             angleX = Mathf.Clamp( angleX, MinimumX, MaximumX );
 
             //A nazad.
-            q.x = Mathf.Tan( 0.5F * 0.01745329F * angleX );
+            q.x = Mathf.Tan( 0.5F * Mathf.Deg2Rad * angleX );
 
             return q;
         }
