@@ -283,6 +283,7 @@ namespace Tests
 
 			// A chunk save still queued at a rename goes into the renamed world when that is loaded
 			// again before the save writer reaches it.
+			Restart();
 			using (var writer = new System.Threading.ManualResetEventSlim())
 			{
 				Run("click ButtonLoadWorld_After");
