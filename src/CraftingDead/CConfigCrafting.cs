@@ -318,207 +318,207 @@ namespace CraftingDead
 			// previous tool. For example, IronShovel takes 1 StoneShovel plus 4 Plank, so a
 			// DiaShovel built from scratch costs 1 Stone and 16 Plank across four crafts, with
 			// times 10 + 15 + 20 + 40 = 85.
-			Dictionary<ECraftingCombo, SCraftingResource[]> temp1 = new Dictionary<ECraftingCombo, SCraftingResource[]>(new ECraftingComboComparer());
+			Dictionary<ECraftingCombo, SCraftingResource[]> resources = new Dictionary<ECraftingCombo, SCraftingResource[]>(new ECraftingComboComparer());
 
 			#region Glass
-			temp1.Add(ECraftingCombo.Glass02, new SCraftingResource[] { new SCraftingResource(EBlockType.Sand, 2) });
+			resources.Add(ECraftingCombo.Glass02, new SCraftingResource[] { new SCraftingResource(EBlockType.Sand, 2) });
 			#endregion
 			#region Plank
 			// These five trade 1 log for 2 generic Plank in 3. The species entries below instead
 			// trade 4 logs for 4 species planks in 5.
-			temp1.Add(ECraftingCombo.PlankWood01, new SCraftingResource[] { new SCraftingResource(EBlockType.Birch, 1) });
-			temp1.Add(ECraftingCombo.PlankWood02, new SCraftingResource[] { new SCraftingResource(EBlockType.BigOak, 1) });
-			temp1.Add(ECraftingCombo.PlankWood03, new SCraftingResource[] { new SCraftingResource(EBlockType.Spruce, 1) });
-			temp1.Add(ECraftingCombo.PlankWood04, new SCraftingResource[] { new SCraftingResource(EBlockType.Oak, 1) });
-			temp1.Add(ECraftingCombo.PlankWood05, new SCraftingResource[] { new SCraftingResource(EBlockType.TreeJungle, 1) });
-			temp1.Add(ECraftingCombo.PlankBirch01, new SCraftingResource[] { new SCraftingResource(EBlockType.Birch, 4) });
-			temp1.Add(ECraftingCombo.PlankBigOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.BigOak, 4) });
-			temp1.Add(ECraftingCombo.PlankSpruce01, new SCraftingResource[] { new SCraftingResource(EBlockType.Spruce, 4) });
-			temp1.Add(ECraftingCombo.PlankOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.Oak, 4) });
-			temp1.Add(ECraftingCombo.PlankJungle01, new SCraftingResource[] { new SCraftingResource(EBlockType.TreeJungle, 4) });
+			resources.Add(ECraftingCombo.PlankWood01, new SCraftingResource[] { new SCraftingResource(EBlockType.Birch, 1) });
+			resources.Add(ECraftingCombo.PlankWood02, new SCraftingResource[] { new SCraftingResource(EBlockType.BigOak, 1) });
+			resources.Add(ECraftingCombo.PlankWood03, new SCraftingResource[] { new SCraftingResource(EBlockType.Spruce, 1) });
+			resources.Add(ECraftingCombo.PlankWood04, new SCraftingResource[] { new SCraftingResource(EBlockType.Oak, 1) });
+			resources.Add(ECraftingCombo.PlankWood05, new SCraftingResource[] { new SCraftingResource(EBlockType.TreeJungle, 1) });
+			resources.Add(ECraftingCombo.PlankBirch01, new SCraftingResource[] { new SCraftingResource(EBlockType.Birch, 4) });
+			resources.Add(ECraftingCombo.PlankBigOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.BigOak, 4) });
+			resources.Add(ECraftingCombo.PlankSpruce01, new SCraftingResource[] { new SCraftingResource(EBlockType.Spruce, 4) });
+			resources.Add(ECraftingCombo.PlankOak01, new SCraftingResource[] { new SCraftingResource(EBlockType.Oak, 4) });
+			resources.Add(ECraftingCombo.PlankJungle01, new SCraftingResource[] { new SCraftingResource(EBlockType.TreeJungle, 4) });
 			#endregion
 			#region Stair and Half
-			temp1.Add(ECraftingCombo.StoneBrick01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 4) });
-			temp1.Add(ECraftingCombo.StairStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1) });
+			resources.Add(ECraftingCombo.StoneBrick01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 4) });
+			resources.Add(ECraftingCombo.StairStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1) });
 			// Stairs consume species planks or bricks, not the generic Plank that tools use. Those
 			// inputs must first come from the Plank section or StoneBrick01.
-			temp1.Add(ECraftingCombo.StairBigOak, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankBigOak, 1) });
-			temp1.Add(ECraftingCombo.StairStoneBrick, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBrick, 1) });
-			temp1.Add(ECraftingCombo.StairBirch, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankBirch, 1) });
-			temp1.Add(ECraftingCombo.StairMossy, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBrickMossy, 1) });
+			resources.Add(ECraftingCombo.StairBigOak, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankBigOak, 1) });
+			resources.Add(ECraftingCombo.StairStoneBrick, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBrick, 1) });
+			resources.Add(ECraftingCombo.StairBirch, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankBirch, 1) });
+			resources.Add(ECraftingCombo.StairMossy, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBrickMossy, 1) });
 			// HalfStone01 is the only entry with a Furnace source in categories. It therefore
 			// appears only in Furnace queries on the Block tab.
-			temp1.Add(ECraftingCombo.HalfStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1) });
+			resources.Add(ECraftingCombo.HalfStone01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1) });
 			#endregion
 			#region Shovel
-			temp1.Add(ECraftingCombo.StoneShovel01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.IronShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneShovel, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.GoldShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.IronShovel, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.DiaShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldShovel, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.StoneShovel01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.IronShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneShovel, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.GoldShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.IronShovel, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.DiaShovel, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldShovel, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Knife
-			temp1.Add(ECraftingCombo.StoneKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.IronKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneKnife, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.GoldKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.IronKnife, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.DiaKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldKnife, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.StoneKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.IronKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneKnife, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.GoldKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.IronKnife, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.DiaKnife, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldKnife, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Spear
-			temp1.Add(ECraftingCombo.StoneSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 2), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.IronSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneSpear, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.GoldSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.IronSpear, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.DiaSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldSpear, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.StoneSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 2), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.IronSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneSpear, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.GoldSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.IronSpear, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.DiaSpear, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldSpear, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Axe
-			temp1.Add(ECraftingCombo.StoneAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.IronAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneAxe, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.GoldAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronAxe, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.DiaAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldAxe, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.StoneAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.IronAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneAxe, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.GoldAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronAxe, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.DiaAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldAxe, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Pick Axe
 			// Pickaxes take 2 Plank per tier where the other tools take 4. The Stone tier also
 			// needs 2 Stone.
-			temp1.Add(ECraftingCombo.StonePickAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 2), new SCraftingResource(EBlockType.PlankWood, 2) });
-			temp1.Add(ECraftingCombo.IronPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StonePickAxe, 1), new SCraftingResource(EBlockType.PlankWood, 2) });
-			temp1.Add(ECraftingCombo.GoldPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronPickAxe, 1), new SCraftingResource(EBlockType.PlankWood, 2) });
-			temp1.Add(ECraftingCombo.DiaPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldPickAxe, 1), new SCraftingResource(EBlockType.PlankWood, 2) });
+			resources.Add(ECraftingCombo.StonePickAxe01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 2), new SCraftingResource(EBlockType.PlankWood, 2) });
+			resources.Add(ECraftingCombo.IronPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.StonePickAxe, 1), new SCraftingResource(EBlockType.PlankWood, 2) });
+			resources.Add(ECraftingCombo.GoldPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.IronPickAxe, 1), new SCraftingResource(EBlockType.PlankWood, 2) });
+			resources.Add(ECraftingCombo.DiaPickAxe, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldPickAxe, 1), new SCraftingResource(EBlockType.PlankWood, 2) });
 			#endregion
 			#region Hammer
-			temp1.Add(ECraftingCombo.StoneHammer01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.IronHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneHammer, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.GoldHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.IronHammer, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
-			temp1.Add(ECraftingCombo.DiaHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldHammer, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.StoneHammer01, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.IronHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneHammer, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.GoldHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.IronHammer, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
+			resources.Add(ECraftingCombo.DiaHammer, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldHammer, 1), new SCraftingResource(EBlockType.PlankWood, 4) });
 			#endregion
 			#region Bow
 			// StoneBow is the only first-tier tool without Stone. Each bow tier costs 5 Plank plus
 			// the previous bow.
-			temp1.Add(ECraftingCombo.StoneBow, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
-			temp1.Add(ECraftingCombo.IronBow, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBow, 1), new SCraftingResource(EBlockType.PlankWood, 5) });
-			temp1.Add(ECraftingCombo.GoldBow, new SCraftingResource[] { new SCraftingResource(EBlockType.IronBow, 1), new SCraftingResource(EBlockType.PlankWood, 5) });
-			temp1.Add(ECraftingCombo.DiaBow, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldBow, 1), new SCraftingResource(EBlockType.PlankWood, 5) });
+			resources.Add(ECraftingCombo.StoneBow, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			resources.Add(ECraftingCombo.IronBow, new SCraftingResource[] { new SCraftingResource(EBlockType.StoneBow, 1), new SCraftingResource(EBlockType.PlankWood, 5) });
+			resources.Add(ECraftingCombo.GoldBow, new SCraftingResource[] { new SCraftingResource(EBlockType.IronBow, 1), new SCraftingResource(EBlockType.PlankWood, 5) });
+			resources.Add(ECraftingCombo.DiaBow, new SCraftingResource[] { new SCraftingResource(EBlockType.GoldBow, 1), new SCraftingResource(EBlockType.PlankWood, 5) });
 			#endregion
 			#region Arrow
-			temp1.Add(ECraftingCombo.Arrow01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
+			resources.Add(ECraftingCombo.Arrow01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
 			#endregion
 			#region Misc
-			temp1.Add(ECraftingCombo.WoodSpikes01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
-			temp1.Add(ECraftingCombo.Bed01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
-			temp1.Add(ECraftingCombo.Door01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 50) });
-			temp1.Add(ECraftingCombo.Door02, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
-			temp1.Add(ECraftingCombo.CraftingTable, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
-			temp1.Add(ECraftingCombo.Chest, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 10) });
-			temp1.Add(ECraftingCombo.Furnace, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 5) });
-			temp1.Add(ECraftingCombo.Bookshelf, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
-			temp1.Add(ECraftingCombo.WoodLadder, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
-			temp1.Add(ECraftingCombo.Fence01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 2) });
+			resources.Add(ECraftingCombo.WoodSpikes01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
+			resources.Add(ECraftingCombo.Bed01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
+			resources.Add(ECraftingCombo.Door01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 50) });
+			resources.Add(ECraftingCombo.Door02, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			resources.Add(ECraftingCombo.CraftingTable, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			resources.Add(ECraftingCombo.Chest, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 10) });
+			resources.Add(ECraftingCombo.Furnace, new SCraftingResource[] { new SCraftingResource(EBlockType.Stones, 5) });
+			resources.Add(ECraftingCombo.Bookshelf, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			resources.Add(ECraftingCombo.WoodLadder, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			resources.Add(ECraftingCombo.Fence01, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 2) });
 			#endregion
 			#region Food
-			temp1.Add(ECraftingCombo.BowlEmpty, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
+			resources.Add(ECraftingCombo.BowlEmpty, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 1) });
 			// This needs the output of BowlEmpty, so the empty bowl must be crafted first.
-			temp1.Add(ECraftingCombo.BowlMushroom, new SCraftingResource[] { new SCraftingResource(EBlockType.BowlEmpty, 1), new SCraftingResource(EBlockType.Leafs1, 6) });
+			resources.Add(ECraftingCombo.BowlMushroom, new SCraftingResource[] { new SCraftingResource(EBlockType.BowlEmpty, 1), new SCraftingResource(EBlockType.Leafs1, 6) });
 			#endregion
 
 			#region Torch
-			temp1.Add(ECraftingCombo.Torch, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
+			resources.Add(ECraftingCombo.Torch, new SCraftingResource[] { new SCraftingResource(EBlockType.PlankWood, 5) });
 			#endregion
 
 			// The table is published only after every Add succeeded, so readers never see a partly
 			// filled dictionary.
-			craftingCombosResources = temp1;
+			craftingCombosResources = resources;
 
-			Dictionary<ECraftingCombo, SCraftingProduct> temp2 = new Dictionary<ECraftingCombo, SCraftingProduct>(new ECraftingComboComparer());
+			Dictionary<ECraftingCombo, SCraftingProduct> products = new Dictionary<ECraftingCombo, SCraftingProduct>(new ECraftingComboComparer());
 
 			#region Glass
-			temp2.Add(ECraftingCombo.Glass02, new SCraftingProduct(new SCraftingResource(EBlockType.Glass, 1), 5));
+			products.Add(ECraftingCombo.Glass02, new SCraftingProduct(new SCraftingResource(EBlockType.Glass, 1), 5));
 			#endregion
 			#region Plank
-			temp2.Add(ECraftingCombo.PlankWood01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
-			temp2.Add(ECraftingCombo.PlankWood02, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
-			temp2.Add(ECraftingCombo.PlankWood03, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
-			temp2.Add(ECraftingCombo.PlankWood04, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
-			temp2.Add(ECraftingCombo.PlankWood05, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
-			temp2.Add(ECraftingCombo.PlankBirch01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankBirch, 4), 5));
-			temp2.Add(ECraftingCombo.PlankBigOak01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankBigOak, 4), 5));
-			temp2.Add(ECraftingCombo.PlankOak01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankOak, 4), 5));
-			temp2.Add(ECraftingCombo.PlankJungle01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankJungle, 4), 5));
-			temp2.Add(ECraftingCombo.PlankSpruce01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankSpruce, 4), 5));
+			products.Add(ECraftingCombo.PlankWood01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
+			products.Add(ECraftingCombo.PlankWood02, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
+			products.Add(ECraftingCombo.PlankWood03, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
+			products.Add(ECraftingCombo.PlankWood04, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
+			products.Add(ECraftingCombo.PlankWood05, new SCraftingProduct(new SCraftingResource(EBlockType.PlankWood, 2), 3));
+			products.Add(ECraftingCombo.PlankBirch01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankBirch, 4), 5));
+			products.Add(ECraftingCombo.PlankBigOak01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankBigOak, 4), 5));
+			products.Add(ECraftingCombo.PlankOak01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankOak, 4), 5));
+			products.Add(ECraftingCombo.PlankJungle01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankJungle, 4), 5));
+			products.Add(ECraftingCombo.PlankSpruce01, new SCraftingProduct(new SCraftingResource(EBlockType.PlankSpruce, 4), 5));
 			#endregion
 			#region Stair and Half
-			temp2.Add(ECraftingCombo.StairStone01, new SCraftingProduct(new SCraftingResource(EBlockType.StairStone, 1), 5));
-			temp2.Add(ECraftingCombo.StairBigOak, new SCraftingProduct(new SCraftingResource(EBlockType.StairBigOak, 1), 5));
-			temp2.Add(ECraftingCombo.StairStoneBrick, new SCraftingProduct(new SCraftingResource(EBlockType.StairStoneBrick, 1), 5));
-			temp2.Add(ECraftingCombo.StairBirch, new SCraftingProduct(new SCraftingResource(EBlockType.StairBirch, 1), 5));
-			temp2.Add(ECraftingCombo.StairMossy, new SCraftingProduct(new SCraftingResource(EBlockType.StairStoneBrickMossy, 1), 5));
-			temp2.Add(ECraftingCombo.HalfStone01, new SCraftingProduct(new SCraftingResource(EBlockType.HalfStone, 1), 5));
+			products.Add(ECraftingCombo.StairStone01, new SCraftingProduct(new SCraftingResource(EBlockType.StairStone, 1), 5));
+			products.Add(ECraftingCombo.StairBigOak, new SCraftingProduct(new SCraftingResource(EBlockType.StairBigOak, 1), 5));
+			products.Add(ECraftingCombo.StairStoneBrick, new SCraftingProduct(new SCraftingResource(EBlockType.StairStoneBrick, 1), 5));
+			products.Add(ECraftingCombo.StairBirch, new SCraftingProduct(new SCraftingResource(EBlockType.StairBirch, 1), 5));
+			products.Add(ECraftingCombo.StairMossy, new SCraftingProduct(new SCraftingResource(EBlockType.StairStoneBrickMossy, 1), 5));
+			products.Add(ECraftingCombo.HalfStone01, new SCraftingProduct(new SCraftingResource(EBlockType.HalfStone, 1), 5));
 			#endregion
 			#region Shovel
-			temp2.Add(ECraftingCombo.StoneShovel01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneShovel, 1), 10));
-			temp2.Add(ECraftingCombo.IronShovel, new SCraftingProduct(new SCraftingResource(EBlockType.IronShovel, 1), 15));
-			temp2.Add(ECraftingCombo.GoldShovel, new SCraftingProduct(new SCraftingResource(EBlockType.GoldShovel, 1), 20));
-			temp2.Add(ECraftingCombo.DiaShovel, new SCraftingProduct(new SCraftingResource(EBlockType.DiaShovel, 1), 40));
+			products.Add(ECraftingCombo.StoneShovel01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneShovel, 1), 10));
+			products.Add(ECraftingCombo.IronShovel, new SCraftingProduct(new SCraftingResource(EBlockType.IronShovel, 1), 15));
+			products.Add(ECraftingCombo.GoldShovel, new SCraftingProduct(new SCraftingResource(EBlockType.GoldShovel, 1), 20));
+			products.Add(ECraftingCombo.DiaShovel, new SCraftingProduct(new SCraftingResource(EBlockType.DiaShovel, 1), 40));
 			#endregion
 			#region Knife
-			temp2.Add(ECraftingCombo.StoneKnife, new SCraftingProduct(new SCraftingResource(EBlockType.StoneKnife, 1), 10));
-			temp2.Add(ECraftingCombo.IronKnife, new SCraftingProduct(new SCraftingResource(EBlockType.IronKnife, 1), 15));
-			temp2.Add(ECraftingCombo.GoldKnife, new SCraftingProduct(new SCraftingResource(EBlockType.GoldKnife, 1), 20));
-			temp2.Add(ECraftingCombo.DiaKnife, new SCraftingProduct(new SCraftingResource(EBlockType.DiaKnife, 1), 40));
+			products.Add(ECraftingCombo.StoneKnife, new SCraftingProduct(new SCraftingResource(EBlockType.StoneKnife, 1), 10));
+			products.Add(ECraftingCombo.IronKnife, new SCraftingProduct(new SCraftingResource(EBlockType.IronKnife, 1), 15));
+			products.Add(ECraftingCombo.GoldKnife, new SCraftingProduct(new SCraftingResource(EBlockType.GoldKnife, 1), 20));
+			products.Add(ECraftingCombo.DiaKnife, new SCraftingProduct(new SCraftingResource(EBlockType.DiaKnife, 1), 40));
 			#endregion
 			#region Spear
-			temp2.Add(ECraftingCombo.StoneSpear, new SCraftingProduct(new SCraftingResource(EBlockType.StoneSpear, 1), 15));
-			temp2.Add(ECraftingCombo.IronSpear, new SCraftingProduct(new SCraftingResource(EBlockType.IronSpear, 1), 20));
-			temp2.Add(ECraftingCombo.GoldSpear, new SCraftingProduct(new SCraftingResource(EBlockType.GoldSpear, 1), 30));
-			temp2.Add(ECraftingCombo.DiaSpear, new SCraftingProduct(new SCraftingResource(EBlockType.DiaSpear, 1), 60));
+			products.Add(ECraftingCombo.StoneSpear, new SCraftingProduct(new SCraftingResource(EBlockType.StoneSpear, 1), 15));
+			products.Add(ECraftingCombo.IronSpear, new SCraftingProduct(new SCraftingResource(EBlockType.IronSpear, 1), 20));
+			products.Add(ECraftingCombo.GoldSpear, new SCraftingProduct(new SCraftingResource(EBlockType.GoldSpear, 1), 30));
+			products.Add(ECraftingCombo.DiaSpear, new SCraftingProduct(new SCraftingResource(EBlockType.DiaSpear, 1), 60));
 			#endregion
 			#region Axe
-			temp2.Add(ECraftingCombo.StoneAxe01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneAxe, 1), 15));
-			temp2.Add(ECraftingCombo.IronAxe, new SCraftingProduct(new SCraftingResource(EBlockType.IronAxe, 1), 20));
-			temp2.Add(ECraftingCombo.GoldAxe, new SCraftingProduct(new SCraftingResource(EBlockType.GoldAxe, 1), 30));
-			temp2.Add(ECraftingCombo.DiaAxe, new SCraftingProduct(new SCraftingResource(EBlockType.DiaAxe, 1), 60));
+			products.Add(ECraftingCombo.StoneAxe01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneAxe, 1), 15));
+			products.Add(ECraftingCombo.IronAxe, new SCraftingProduct(new SCraftingResource(EBlockType.IronAxe, 1), 20));
+			products.Add(ECraftingCombo.GoldAxe, new SCraftingProduct(new SCraftingResource(EBlockType.GoldAxe, 1), 30));
+			products.Add(ECraftingCombo.DiaAxe, new SCraftingProduct(new SCraftingResource(EBlockType.DiaAxe, 1), 60));
 			#endregion
 			#region Pick Axe
-			temp2.Add(ECraftingCombo.StonePickAxe01, new SCraftingProduct(new SCraftingResource(EBlockType.StonePickAxe, 1), 20));
-			temp2.Add(ECraftingCombo.IronPickAxe, new SCraftingProduct(new SCraftingResource(EBlockType.IronPickAxe, 1), 30));
-			temp2.Add(ECraftingCombo.GoldPickAxe, new SCraftingProduct(new SCraftingResource(EBlockType.GoldPickAxe, 1), 40));
-			temp2.Add(ECraftingCombo.DiaPickAxe, new SCraftingProduct(new SCraftingResource(EBlockType.DiaPickAxe, 1), 80));
+			products.Add(ECraftingCombo.StonePickAxe01, new SCraftingProduct(new SCraftingResource(EBlockType.StonePickAxe, 1), 20));
+			products.Add(ECraftingCombo.IronPickAxe, new SCraftingProduct(new SCraftingResource(EBlockType.IronPickAxe, 1), 30));
+			products.Add(ECraftingCombo.GoldPickAxe, new SCraftingProduct(new SCraftingResource(EBlockType.GoldPickAxe, 1), 40));
+			products.Add(ECraftingCombo.DiaPickAxe, new SCraftingProduct(new SCraftingResource(EBlockType.DiaPickAxe, 1), 80));
 			#endregion
 			#region Hammer
-			temp2.Add(ECraftingCombo.StoneHammer01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneHammer, 1), 15));
-			temp2.Add(ECraftingCombo.IronHammer, new SCraftingProduct(new SCraftingResource(EBlockType.IronHammer, 1), 20));
-			temp2.Add(ECraftingCombo.GoldHammer, new SCraftingProduct(new SCraftingResource(EBlockType.GoldHammer, 1), 30));
-			temp2.Add(ECraftingCombo.DiaHammer, new SCraftingProduct(new SCraftingResource(EBlockType.DiaHammer, 1), 60));
+			products.Add(ECraftingCombo.StoneHammer01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneHammer, 1), 15));
+			products.Add(ECraftingCombo.IronHammer, new SCraftingProduct(new SCraftingResource(EBlockType.IronHammer, 1), 20));
+			products.Add(ECraftingCombo.GoldHammer, new SCraftingProduct(new SCraftingResource(EBlockType.GoldHammer, 1), 30));
+			products.Add(ECraftingCombo.DiaHammer, new SCraftingProduct(new SCraftingResource(EBlockType.DiaHammer, 1), 60));
 			#endregion
 			#region Bow
-			temp2.Add(ECraftingCombo.StoneBow, new SCraftingProduct(new SCraftingResource(EBlockType.StoneBow, 1), 15));
-			temp2.Add(ECraftingCombo.IronBow, new SCraftingProduct(new SCraftingResource(EBlockType.IronBow, 1), 20));
-			temp2.Add(ECraftingCombo.GoldBow, new SCraftingProduct(new SCraftingResource(EBlockType.GoldBow, 1), 30));
-			temp2.Add(ECraftingCombo.DiaBow, new SCraftingProduct(new SCraftingResource(EBlockType.DiaBow, 1), 60));
+			products.Add(ECraftingCombo.StoneBow, new SCraftingProduct(new SCraftingResource(EBlockType.StoneBow, 1), 15));
+			products.Add(ECraftingCombo.IronBow, new SCraftingProduct(new SCraftingResource(EBlockType.IronBow, 1), 20));
+			products.Add(ECraftingCombo.GoldBow, new SCraftingProduct(new SCraftingResource(EBlockType.GoldBow, 1), 30));
+			products.Add(ECraftingCombo.DiaBow, new SCraftingProduct(new SCraftingResource(EBlockType.DiaBow, 1), 60));
 			#endregion
 			#region Arrow
-			temp2.Add(ECraftingCombo.Arrow01, new SCraftingProduct(new SCraftingResource(EBlockType.Arrow, 1), 5));
+			products.Add(ECraftingCombo.Arrow01, new SCraftingProduct(new SCraftingResource(EBlockType.Arrow, 1), 5));
 			#endregion
 			#region Misc
-			temp2.Add(ECraftingCombo.WoodSpikes01, new SCraftingProduct(new SCraftingResource(EBlockType.WoodSpikes, 1), 5));
-			temp2.Add(ECraftingCombo.StoneBrick01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneBrick, 1), 5));
-			temp2.Add(ECraftingCombo.Bed01, new SCraftingProduct(new SCraftingResource(EBlockType.Bed, 1), 5));
-			temp2.Add(ECraftingCombo.BowlEmpty, new SCraftingProduct(new SCraftingResource(EBlockType.BowlEmpty, 1), 5));
-			temp2.Add(ECraftingCombo.BowlMushroom, new SCraftingProduct(new SCraftingResource(EBlockType.BowlMushroom, 1), 5));
+			products.Add(ECraftingCombo.WoodSpikes01, new SCraftingProduct(new SCraftingResource(EBlockType.WoodSpikes, 1), 5));
+			products.Add(ECraftingCombo.StoneBrick01, new SCraftingProduct(new SCraftingResource(EBlockType.StoneBrick, 1), 5));
+			products.Add(ECraftingCombo.Bed01, new SCraftingProduct(new SCraftingResource(EBlockType.Bed, 1), 5));
+			products.Add(ECraftingCombo.BowlEmpty, new SCraftingProduct(new SCraftingResource(EBlockType.BowlEmpty, 1), 5));
+			products.Add(ECraftingCombo.BowlMushroom, new SCraftingProduct(new SCraftingResource(EBlockType.BowlMushroom, 1), 5));
 			#endregion
 			#region Torch
-			temp2.Add(ECraftingCombo.Torch, new SCraftingProduct(new SCraftingResource(EBlockType.Torch, 1), 5));
+			products.Add(ECraftingCombo.Torch, new SCraftingProduct(new SCraftingResource(EBlockType.Torch, 1), 5));
 			#endregion
 			#region Block
-			temp2.Add(ECraftingCombo.Door01, new SCraftingProduct(new SCraftingResource(EBlockType.Door01, 1), 5));
-			temp2.Add(ECraftingCombo.Door02, new SCraftingProduct(new SCraftingResource(EBlockType.Door02, 1), 5));
-			temp2.Add(ECraftingCombo.CraftingTable, new SCraftingProduct(new SCraftingResource(EBlockType.CraftingTable, 1), 10));
-			temp2.Add(ECraftingCombo.Chest, new SCraftingProduct(new SCraftingResource(EBlockType.Chest, 1), 10));
-			temp2.Add(ECraftingCombo.Furnace, new SCraftingProduct(new SCraftingResource(EBlockType.Furnace, 1), 10));
-			temp2.Add(ECraftingCombo.Bookshelf, new SCraftingProduct(new SCraftingResource(EBlockType.Bookshelf, 1), 15));
-			temp2.Add(ECraftingCombo.WoodLadder, new SCraftingProduct(new SCraftingResource(EBlockType.WoodLadder, 1), 5));
-			temp2.Add(ECraftingCombo.Fence01, new SCraftingProduct(new SCraftingResource(EBlockType.Fence01, 1), 5));
+			products.Add(ECraftingCombo.Door01, new SCraftingProduct(new SCraftingResource(EBlockType.Door01, 1), 5));
+			products.Add(ECraftingCombo.Door02, new SCraftingProduct(new SCraftingResource(EBlockType.Door02, 1), 5));
+			products.Add(ECraftingCombo.CraftingTable, new SCraftingProduct(new SCraftingResource(EBlockType.CraftingTable, 1), 10));
+			products.Add(ECraftingCombo.Chest, new SCraftingProduct(new SCraftingResource(EBlockType.Chest, 1), 10));
+			products.Add(ECraftingCombo.Furnace, new SCraftingProduct(new SCraftingResource(EBlockType.Furnace, 1), 10));
+			products.Add(ECraftingCombo.Bookshelf, new SCraftingProduct(new SCraftingResource(EBlockType.Bookshelf, 1), 15));
+			products.Add(ECraftingCombo.WoodLadder, new SCraftingProduct(new SCraftingResource(EBlockType.WoodLadder, 1), 5));
+			products.Add(ECraftingCombo.Fence01, new SCraftingProduct(new SCraftingResource(EBlockType.Fence01, 1), 5));
 			#endregion
 
 			// Output amounts are per craft. For example, PlankBirch01 yields 4 PlankBirch for 4
 			// Birch, a 1:1 ratio, while PlankWood01 doubles its input.
-			craftingCombosProducts = temp2;
+			craftingCombosProducts = products;
 		}
 	}
 }
