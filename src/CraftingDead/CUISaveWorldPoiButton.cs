@@ -89,7 +89,7 @@ namespace CraftingDead {
                 blocks.Add(chunk.Value.currentBlocks);
                 positions.Add(chunk.Value.position);
             }
-            return new CSerializedPoi(blocks, positions);;
+            return new CSerializedPoi(blocks, positions);
         }
     }
 }
