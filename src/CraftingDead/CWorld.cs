@@ -338,9 +338,9 @@ namespace CraftingDead
 
                 // Distance is measured to the chunk centre (origin + half of the 10-block edge) so
                 // the nearest chunk is handled first.
-                chunkPos.x = tuple.Item1.x + 5;
-                chunkPos.y = tuple.Item1.y + 5;
-                chunkPos.z = tuple.Item1.z + 5;
+                chunkPos.x = tuple.Item1.x + CChunk.CHUNK_SIZE_HALF;
+                chunkPos.y = tuple.Item1.y + CChunk.CHUNK_SIZE_HALF;
+                chunkPos.z = tuple.Item1.z + CChunk.CHUNK_SIZE_HALF;
                 float distance = playerPos.Distance3D(chunkPos);
                 if (distance < minDistance)
                 {
@@ -363,9 +363,9 @@ namespace CraftingDead
 
             foreach (var tuple in this.chunksToGenerate)
             {
-                chunkPos.x = tuple.Item1.x + 5;
-                chunkPos.y = tuple.Item1.y + 5;
-                chunkPos.z = tuple.Item1.z + 5;
+                chunkPos.x = tuple.Item1.x + CChunk.CHUNK_SIZE_HALF;
+                chunkPos.y = tuple.Item1.y + CChunk.CHUNK_SIZE_HALF;
+                chunkPos.z = tuple.Item1.z + CChunk.CHUNK_SIZE_HALF;
                 float distance = playerPos.Distance3D(chunkPos);
 
                 if (distance < minDistance)
@@ -568,8 +568,8 @@ namespace CraftingDead
                 {
                     return null;
                 }
-                if (chunkPos.x >= 10000 || chunkPos.x <= -10000 ||
-                    chunkPos.z >= 10000 || chunkPos.z <= -10000 ||
+                if (chunkPos.x >= CConfigGame.World.C_MAX_CHUNKS_SIZE || chunkPos.x <= -CConfigGame.World.C_MAX_CHUNKS_SIZE ||
+                    chunkPos.z >= CConfigGame.World.C_MAX_CHUNKS_SIZE || chunkPos.z <= -CConfigGame.World.C_MAX_CHUNKS_SIZE ||
                     chunkPos.y < 0 || chunkPos.y >= 640)
                 {
                     return null;
@@ -589,9 +589,9 @@ namespace CraftingDead
                         // Chunk positions are in world units (multiples of 10), so /10 gives the
                         // chunk index; e.g. chunkPos (30, 20, -10) gives column (3, -1) and height
                         // bit 2.
-                        if (this.allProcessedChunks2D.TryGetValue(new CPosition2(chunkPos.x / 10, chunkPos.z / 10), out var bitfield64))
+                        if (this.allProcessedChunks2D.TryGetValue(new CPosition2(chunkPos.x / CChunk.CHUNK_SIZE, chunkPos.z / CChunk.CHUNK_SIZE), out var bitfield64))
                         {
-                            bool tmpProcessed = bitfield64.GetBit(chunkPos.y / 10);
+                            bool tmpProcessed = bitfield64.GetBit(chunkPos.y / CChunk.CHUNK_SIZE);
 
                             if (tmpProcessed)
                             {
@@ -662,8 +662,8 @@ namespace CraftingDead
         {
             // Marks the pCount - 1 chunks stacked above chunkPos as processed, skipping those not
             // loaded; chunkPos itself is left alone.
-            int end = (chunkPos.y + pCount * 10);
-            chunkPos.y += 10;
+            int end = (chunkPos.y + pCount * CChunk.CHUNK_SIZE);
+            chunkPos.y += CChunk.CHUNK_SIZE;
             while (chunkPos.y < end)
             {
                 CChunk tmpChunk = this.GetChunkByChunkPosition(chunkPos);
@@ -674,7 +674,7 @@ namespace CraftingDead
                         tmpChunk.processed = true;
                     }
                 }
-                chunkPos.y += 10;
+                chunkPos.y += CChunk.CHUNK_SIZE;
             }
         }
 
@@ -683,8 +683,8 @@ namespace CraftingDead
         /// </summary>
         public void RecalculateChunkMap(CPosition3 chunkPos)
         {
-            CPosition2 pos2D = new CPosition2(chunkPos.x / 10, chunkPos.z / 10);
-            int heightIndex = chunkPos.y / 10;
+            CPosition2 pos2D = new CPosition2(chunkPos.x / CChunk.CHUNK_SIZE, chunkPos.z / CChunk.CHUNK_SIZE);
+            int heightIndex = chunkPos.y / CChunk.CHUNK_SIZE;
             if (this.allProcessedChunks2D.TryGetValue(pos2D, out CBitField64 bitfield64))
             {
                 bitfield64.SetBit(heightIndex, true);
@@ -763,7 +763,7 @@ namespace CraftingDead
         private void UpdateNearNeighbourChunks(CPosition3 pChunkPos, CPosition3 pBlockPos)
         {
             // Chunk position in world units becomes the chunk index used as the currentChunks key.
-            pChunkPos /= 10;
+            pChunkPos /= CChunk.CHUNK_SIZE;
             CChunk tmp;
             // Local coordinates 0 and 9 are the faces of a 10-block chunk.
             if (pBlockPos.x == 0)
@@ -774,7 +774,7 @@ namespace CraftingDead
                     tmp.UpdateNext();
                 }
             }
-            if (pBlockPos.x == 9)
+            if (pBlockPos.x == CChunk.LAST_BLOCK)
             {
                 this.currentChunks.TryGetValue(pChunkPos + CPosition3.right, out tmp);
                 if (tmp != null)
@@ -790,7 +790,7 @@ namespace CraftingDead
                     tmp.UpdateNext();
                 }
             }
-            if (pBlockPos.y == 9)
+            if (pBlockPos.y == CChunk.LAST_BLOCK)
             {
                 this.currentChunks.TryGetValue(pChunkPos + CPosition3.up, out tmp);
                 if (tmp != null)
@@ -806,7 +806,7 @@ namespace CraftingDead
                     tmp.UpdateNext();
                 }
             }
-            if (pBlockPos.z == 9)
+            if (pBlockPos.z == CChunk.LAST_BLOCK)
             {
                 this.currentChunks.TryGetValue(pChunkPos + CPosition3.forward, out tmp);
                 if (tmp != null)
@@ -839,7 +839,7 @@ namespace CraftingDead
             this.gameController.npcManager.RemoveNpcsAtChunk(pChunk.position);
             pChunk.Disable();
             // currentChunks is keyed by chunk index, not world position.
-            CPosition3 c = pChunk.position / 10;
+            CPosition3 c = pChunk.position / CChunk.CHUNK_SIZE;
             this.currentChunks.Remove(c);
             // The one-entry lookup cache must not hand out the removed chunk, which is recycled.
             this.lastFoundChunk.hasValue = false;
@@ -884,37 +884,37 @@ namespace CraftingDead
         /// </summary>
         public static int GetClosestChunkCoord(float val)
         {
-            return (int)Math.Floor(val / C_CHUNK_SIZE_D) * 10;
+            return (int)Math.Floor(val / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE;
         }
 
         public static int GetClosestChunkCoord(int val)
         {
-            return (int)Math.Floor(val / C_CHUNK_SIZE_D) * 10;
+            return (int)Math.Floor(val / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE;
         }
 
         public static CPosition3 GetClosestChunkPosition(int x, int y, int z)
         {
             return new CPosition3
             {
-                x = (int)Math.Floor(x / C_CHUNK_SIZE_D) * 10,
-                y = (int)Math.Floor(y / C_CHUNK_SIZE_D) * 10,
-                z = (int)Math.Floor(z / C_CHUNK_SIZE_D) * 10
+                x = (int)Math.Floor(x / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE,
+                y = (int)Math.Floor(y / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE,
+                z = (int)Math.Floor(z / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE
             };
         }
         public static CPosition3 GetClosestChunkPosition(CPosition3 pPosition)
         {
-            pPosition.x = (int)Math.Floor(pPosition.x / C_CHUNK_SIZE_D) * 10;
-            pPosition.y = (int)Math.Floor(pPosition.y / C_CHUNK_SIZE_D) * 10;
-            pPosition.z = (int)Math.Floor(pPosition.z / C_CHUNK_SIZE_D) * 10;
+            pPosition.x = (int)Math.Floor(pPosition.x / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE;
+            pPosition.y = (int)Math.Floor(pPosition.y / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE;
+            pPosition.z = (int)Math.Floor(pPosition.z / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE;
             return pPosition;
         }
         public static CPosition3 GetClosestChunkPosition(Vector3 pPosition)
         {
             return new CPosition3
             {
-                x = (int)Math.Floor(pPosition.x / C_CHUNK_SIZE_D) * 10,
-                y = (int)Math.Floor(pPosition.y / C_CHUNK_SIZE_D) * 10,
-                z = (int)Math.Floor(pPosition.z / C_CHUNK_SIZE_D) * 10
+                x = (int)Math.Floor(pPosition.x / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE,
+                y = (int)Math.Floor(pPosition.y / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE,
+                z = (int)Math.Floor(pPosition.z / C_CHUNK_SIZE_D) * CChunk.CHUNK_SIZE
             };
         }
 
@@ -925,9 +925,9 @@ namespace CraftingDead
         public CChunk GetChunkByChunkPosition(CPosition3 pPos)
         {
             // Integer division works here because chunk positions are already multiples of 10.
-            pPos.x /= 10;
-            pPos.y /= 10;
-            pPos.z /= 10;
+            pPos.x /= CChunk.CHUNK_SIZE;
+            pPos.y /= CChunk.CHUNK_SIZE;
+            pPos.z /= CChunk.CHUNK_SIZE;
             // Only a hit is cached; a miss returns null without changing the cache.
             if (this.lastFoundChunk.position == pPos && this.lastFoundChunk.hasValue)
             {
@@ -946,9 +946,9 @@ namespace CraftingDead
         public CChunk GetChunkByChunkPosition(CPosition3 pPos, CPosition3 pOffset)
         {
             // The offset is in chunk indices, not world units.
-            pPos.x = pPos.x / 10 + pOffset.x;
-            pPos.y = pPos.y / 10 + pOffset.y;
-            pPos.z = pPos.z / 10 + pOffset.z;
+            pPos.x = pPos.x / CChunk.CHUNK_SIZE + pOffset.x;
+            pPos.y = pPos.y / CChunk.CHUNK_SIZE + pOffset.y;
+            pPos.z = pPos.z / CChunk.CHUNK_SIZE + pOffset.z;
 
             this.currentChunks.TryGetValue(pPos, out CChunk tmpChunk);
             return tmpChunk;
@@ -960,7 +960,7 @@ namespace CraftingDead
             CPosition3 pos = new CPosition3(x, 0, z);
             // Scans world heights 0..639 (64 chunks of 10); returns -1 if the whole column is
             // full.
-            while (pos.y <= 639)
+            while (pos.y <= CConfigGame.World.C_MAX_BLOCKS_HEIGHT)
             {
                 if (this.GetBlock(pos) == null)
                 {
@@ -975,7 +975,7 @@ namespace CraftingDead
         public int GetHighestBlock(int x, int z)
         {
             // Returns -1 when the column holds no blocks.
-            CPosition3 pos = new CPosition3(x, 639, z);
+            CPosition3 pos = new CPosition3(x, CConfigGame.World.C_MAX_BLOCKS_HEIGHT, z);
             while (pos.y >= 0)
             {
                 if (this.GetBlock(pos) != null)
