@@ -142,8 +142,8 @@ namespace CraftingDead
             this.version = save.version;
             this.EditorMapSize = save.mapSize;
             this.allProcessedChunks2D.Clear();
-            int n2 = save.map2D.Count;
-            for (int i = 0; i < n2; i++)
+            int count = save.map2D.Count;
+            for (int i = 0; i < count; i++)
             {
                 // Saves older than version 6 have no per-height bits; their columns are kept with
                 // all bits cleared.
@@ -191,10 +191,10 @@ namespace CraftingDead
             int count = this.bedPositions.Count;
             for (int i = 0; i < count; ++i)
             {
-                float tmp = pPosition.Distance3D(this.bedPositions[i].ToVector3());
-                if (closest > tmp)
+                float distance = pPosition.Distance3D(this.bedPositions[i].ToVector3());
+                if (closest > distance)
                 {
-                    closest = tmp;
+                    closest = distance;
                 }
             }
 
@@ -418,10 +418,10 @@ namespace CraftingDead
 
         public void UpdateAllChunks()
         {
-            foreach (KeyValuePair<CPosition3, CChunk> tmp in this.currentChunks)
+            foreach (KeyValuePair<CPosition3, CChunk> pair in this.currentChunks)
             {
-                tmp.Value.UpdateNext();
-                tmp.Value.UpdateMesh();
+                pair.Value.UpdateNext();
+                pair.Value.UpdateMesh();
             }
             this.chunksToUpdate.Clear();
         }
@@ -764,54 +764,54 @@ namespace CraftingDead
         {
             // Chunk position in world units becomes the chunk index used as the currentChunks key.
             pChunkPos /= CChunk.CHUNK_SIZE;
-            CChunk tmp;
+            CChunk neighbour;
             // Local coordinates 0 and 9 are the faces of a 10-block chunk.
             if (pBlockPos.x == 0)
             {
-                this.currentChunks.TryGetValue(pChunkPos + CPosition3.left, out tmp);
-                if (tmp != null)
+                this.currentChunks.TryGetValue(pChunkPos + CPosition3.left, out neighbour);
+                if (neighbour != null)
                 {
-                    tmp.UpdateNext();
+                    neighbour.UpdateNext();
                 }
             }
             if (pBlockPos.x == CChunk.LAST_BLOCK)
             {
-                this.currentChunks.TryGetValue(pChunkPos + CPosition3.right, out tmp);
-                if (tmp != null)
+                this.currentChunks.TryGetValue(pChunkPos + CPosition3.right, out neighbour);
+                if (neighbour != null)
                 {
-                    tmp.UpdateNext();
+                    neighbour.UpdateNext();
                 }
             }
             if (pBlockPos.y == 0)
             {
-                this.currentChunks.TryGetValue(pChunkPos + CPosition3.down, out tmp);
-                if (tmp != null)
+                this.currentChunks.TryGetValue(pChunkPos + CPosition3.down, out neighbour);
+                if (neighbour != null)
                 {
-                    tmp.UpdateNext();
+                    neighbour.UpdateNext();
                 }
             }
             if (pBlockPos.y == CChunk.LAST_BLOCK)
             {
-                this.currentChunks.TryGetValue(pChunkPos + CPosition3.up, out tmp);
-                if (tmp != null)
+                this.currentChunks.TryGetValue(pChunkPos + CPosition3.up, out neighbour);
+                if (neighbour != null)
                 {
-                    tmp.UpdateNext();
+                    neighbour.UpdateNext();
                 }
             }
             if (pBlockPos.z == 0)
             {
-                this.currentChunks.TryGetValue(pChunkPos + CPosition3.back, out tmp);
-                if (tmp != null)
+                this.currentChunks.TryGetValue(pChunkPos + CPosition3.back, out neighbour);
+                if (neighbour != null)
                 {
-                    tmp.UpdateNext();
+                    neighbour.UpdateNext();
                 }
             }
             if (pBlockPos.z == CChunk.LAST_BLOCK)
             {
-                this.currentChunks.TryGetValue(pChunkPos + CPosition3.forward, out tmp);
-                if (tmp != null)
+                this.currentChunks.TryGetValue(pChunkPos + CPosition3.forward, out neighbour);
+                if (neighbour != null)
                 {
-                    tmp.UpdateNext();
+                    neighbour.UpdateNext();
                 }
             }
         }
@@ -1026,9 +1026,9 @@ namespace CraftingDead
         /// </summary>
         public void ProcessAllQueues()
         {
-            foreach (var tmp in this.chunksToGenerate)
+            foreach (var tuple in this.chunksToGenerate)
             {
-                this.gameController.chunkRecycler.chunkGenerator.CreateChunkContent(tmp.Item1, tmp.Item2);
+                this.gameController.chunkRecycler.chunkGenerator.CreateChunkContent(tuple.Item1, tuple.Item2);
             }
             this.chunksToGenerate.Clear();
             this.chunksToUpdate.Clear();
@@ -1037,9 +1037,9 @@ namespace CraftingDead
 
         public void SaveAllChunks()
         {
-            foreach (KeyValuePair<CPosition3, CChunk> tmp in this.currentChunks)
+            foreach (KeyValuePair<CPosition3, CChunk> pair in this.currentChunks)
             {
-                tmp.Value.Save();
+                pair.Value.Save();
             }
         }
 
