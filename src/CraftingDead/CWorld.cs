@@ -839,8 +839,7 @@ namespace CraftingDead
             this.gameController.npcManager.RemoveNpcsAtChunk(pChunk.position);
             pChunk.Disable();
             // currentChunks is keyed by chunk index, not world position.
-            CPosition3 c = pChunk.position / CChunk.CHUNK_SIZE;
-            this.currentChunks.Remove(c);
+            this.currentChunks.Remove(pChunk.position / CChunk.CHUNK_SIZE);
             // The one-entry lookup cache must not hand out the removed chunk, which is recycled.
             this.lastFoundChunk.hasValue = false;
         }
