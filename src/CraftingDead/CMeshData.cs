@@ -10,12 +10,11 @@ namespace CraftingDead
     public class CMeshData
     {
         /// <summary>
-        /// 0x7d00 is 32000 and 0x3e8 is 1000. They are only starting capacities, and the lists
-        /// still grow past them.
+        /// Only starting capacities; the lists still grow past them.
         /// </summary>
-        private const int C_COLLIDER_MESH_SIZE = 0x7d00;
-        private const int C_SOLID_MESH_SIZE = 0x7d00;
-        private const int C_TRANSPARENT_MESH_SIZE = 0x3e8;
+        private const int C_COLLIDER_MESH_SIZE = 32000;
+        private const int C_SOLID_MESH_SIZE = 32000;
+        private const int C_TRANSPARENT_MESH_SIZE = 1000;
         public readonly List<int> colTriangles = new List<int>(C_COLLIDER_MESH_SIZE);
         public readonly List<Vector3> colVertices = new List<Vector3>(C_COLLIDER_MESH_SIZE);
         public readonly List<int> triangles = new List<int>(C_SOLID_MESH_SIZE);
